@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using EB;
+using Debug = EB.Debug;
 
 public class EBFontSelector : UIFontBase
 {

@@ -23,7 +23,7 @@ public class GachaManager : MonoBehaviour
     List<GachaTable> tables = null;
     List<string> attractItems = null;
 
-    Hub hub;
+    EB.Sparx.Hub hub;
 
     string gachaTimestamp = string.Empty;
 

@@ -1,7 +1,6 @@
 using ProtoBuf;
 using EB.Sparx;
 using UnityEngine;
-using Scoring;
 
 public class GridItem : MonoBehaviour {
 
