@@ -1,9 +1,135 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
 
 class Program
 {
 	static void Main(string[] args)
 	{
-		Console.WriteLine("usage: dotnet run --project example -- <PopupName>");
+		if (args.Length < 1)
+		{
+			Console.WriteLine("usage: dotnet run --project example -- <PopupName>");
+			return;
+		}
+		Host.Reset();
+		new GameObject("Setup").AddComponent<Setup>();
+		for (int i = 0; i < 300 && !Setup.Instance._gameStarted; i++)
+		{
+			Host.Step();
+		}
+		if (ScreenManager.Instance.OpenPopup(args[0], true, true, false, true) == null)
+		{
+			return;
+		}
+		Host.Step(5);
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Trim().Split(' ');
+			string rest = string.Join(" ", words.Skip(1));
+			switch (words[0])
+			{
+			case "click": Touch(rest, go => UICamera.Click(go)); break;
+			case "press": Touch(rest, go => UICamera.Press(go, true)); break;
+			case "release": Touch(rest, go => UICamera.Press(go, false)); break;
+			case "drag":
+				if (words.Length < 4) { Console.WriteLine("drag PATH DX DY"); break; }
+				Vector2 delta = new Vector2(Number(words[words.Length - 2]), Number(words[words.Length - 1]));
+				Touch(string.Join(" ", words.Skip(1).Take(words.Length - 3)), go => UICamera.Drag(go, delta));
+				break;
+			case "key":
+				KeyCode key;
+				if (!Enum.TryParse(rest, true, out key)) { Console.WriteLine("no key " + rest); break; }
+				Host.SetKey(key, true);
+				Host.Step();
+				Host.SetKey(key, false);
+				break;
+			case "wait": Host.Wait(Number(rest)); break;
+			case "show": Show(); break;
+			case "quit": return;
+			case "": break;
+			default: Console.WriteLine("commands: click PATH, press PATH, drag PATH DX DY, release PATH, key NAME, wait SECONDS, show, quit"); break;
+			}
+			Host.Step(3);
+		}
+	}
+
+	static float Number(string s)
+	{
+		return float.Parse(s, CultureInfo.InvariantCulture);
+	}
+
+	static List<GameObject> Screens()
+	{
+		List<GameObject> screens = new List<GameObject> { ScreenManager.Instance.GetPersistentScreen("BackgroundUI"), ScreenManager.Instance.GetPersistentScreen("StatusBar") };
+		screens.AddRange(ScreenManager.Instance.GetPopupStack().Reverse().Select(p => p.root));
+		return screens.Where(go => go != null).ToList();
+	}
+
+	static void Touch(string path, Action<GameObject> touch)
+	{
+		foreach (GameObject screen in Enumerable.Reverse(Screens()))
+		{
+			GameObject go = Find(screen, path.Split('/'));
+			if (go != null)
+			{
+				touch(go);
+				return;
+			}
+		}
+		Console.WriteLine("no object " + path);
+	}
+
+	static GameObject Find(GameObject go, string[] names)
+	{
+		foreach (string name in names)
+		{
+			Transform t = go.transform;
+			go = null;
+			for (int i = 0; i < t.childCount && go == null; i++)
+			{
+				if (t.GetChild(i).gameObject.name == name)
+				{
+					go = t.GetChild(i).gameObject;
+				}
+			}
+			if (go == null)
+			{
+				return null;
+			}
+		}
+		return go;
+	}
+
+	static void Show()
+	{
+		foreach (GameObject screen in Screens())
+		{
+			Print(screen, "");
+		}
+	}
+
+	static void Print(GameObject go, string indent)
+	{
+		if (!go.activeSelf)
+		{
+			return;
+		}
+		string text = indent + go.name;
+		foreach (UIWidget w in go.GetComponents<UIWidget>())
+		{
+			UILabel label = w as UILabel;
+			UISprite sprite = w as UISprite;
+			text += label != null ? " \"" + label.text + "\"" : sprite != null ? " sprite=" + sprite.spriteName : " " + w.GetType().Name;
+			Color c = w.color;
+			text += string.Format(CultureInfo.InvariantCulture, " rgba({0:0.##},{1:0.##},{2:0.##},{3:0.##})", c.r, c.g, c.b, c.a);
+		}
+		Console.WriteLine(text);
+		for (int i = 0; i < go.transform.childCount; i++)
+		{
+			Print(go.transform.GetChild(i).gameObject, indent + "  ");
+		}
 	}
 }

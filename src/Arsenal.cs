@@ -1,0 +1,7 @@
+public static class Arsenal
+{
+	public static int GetWeaponIndex(string weaponName)
+	{
+		throw new System.NotImplementedException();
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CameraController : MonoBehaviour
+{
+	public bool IntroRunning;
+}

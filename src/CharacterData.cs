@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CharacterData : MonoBehaviour
+{
+	public SmoothMoves.TextureAtlas FaceAtlas;
+}

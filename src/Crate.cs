@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Crate : MonoBehaviour
+{
+	public enum Type
+	{
+		Standard
+	}
+}

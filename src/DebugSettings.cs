@@ -1,0 +1,4 @@
+public static class DebugSettings
+{
+	public static bool JoystickLeft;
+}

@@ -1,0 +1,5 @@
+public class EmoteUiItem : GridItem
+{
+	public string emoteName;
+	public bool isEmpty;
+}

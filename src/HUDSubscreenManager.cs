@@ -1,0 +1,7 @@
+public class HUDSubscreenManager
+{
+	public enum Subscreen
+	{
+		BoostInventory
+	}
+}

@@ -1,0 +1,8 @@
+public class InventoryItem
+{
+	public enum Category
+	{
+		Weapon,
+		Boost
+	}
+}

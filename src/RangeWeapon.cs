@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class RangeWeapon : MonoBehaviour
+{
+	public bool delayEndOfGame;
+
+	public bool WillDelayEndOfGame()
+	{
+		return delayEndOfGame;
+	}
+}

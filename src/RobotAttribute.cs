@@ -1,0 +1,10 @@
+public class RobotAttribute
+{
+	public enum RobotAttributeType
+	{
+		Health,
+		Damage,
+		Armor,
+		Speed
+	}
+}

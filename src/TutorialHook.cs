@@ -1,0 +1,7 @@
+public class TutorialHook
+{
+	public class Parameters
+	{
+		public string tutorialId;
+	}
+}
