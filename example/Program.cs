@@ -19,7 +19,11 @@ class Program
 		{
 			Host.Step();
 		}
-		if (ScreenManager.Instance.OpenPopup(args[0], true, true, false, true) == null)
+		if (args[0] == "GameHUD")
+		{
+			ScreenManager.Instance.AddPersistentScreen(args[0]);
+		}
+		else if (ScreenManager.Instance.OpenPopup(args[0], true, true, false, true) == null)
 		{
 			return;
 		}
@@ -46,11 +50,24 @@ class Program
 				Host.Step();
 				Host.SetKey(key, false);
 				break;
+			case "type":
+				string text = string.Join(" ", words.Skip(2));
+				Touch(words.Length > 1 ? words[1] : "", go => { UIInput input = go.GetComponent<UIInput>(); if (input == null) { Console.WriteLine("no input " + go.name); return; } input.text = text; input.Submit(); });
+				break;
+			case "axis":
+				if (words.Length < 3) { Console.WriteLine("axis NAME VALUE"); break; }
+				Host.SetAxis(words[1], Number(words[2]));
+				break;
+			case "button":
+				Host.SetButton(rest, true);
+				Host.Step();
+				Host.SetButton(rest, false);
+				break;
 			case "wait": Host.Wait(Number(rest)); break;
 			case "show": Show(); break;
 			case "quit": return;
 			case "": break;
-			default: Console.WriteLine("commands: click PATH, press PATH, drag PATH DX DY, release PATH, key NAME, wait SECONDS, show, quit"); break;
+			default: Console.WriteLine("commands: click PATH, type PATH TEXT, press PATH, drag PATH DX DY, release PATH, key NAME, axis NAME VALUE, button NAME, wait SECONDS, show, quit"); break;
 			}
 			Host.Step(3);
 		}
@@ -63,7 +80,7 @@ class Program
 
 	static List<GameObject> Screens()
 	{
-		List<GameObject> screens = new List<GameObject> { ScreenManager.Instance.GetPersistentScreen("BackgroundUI"), ScreenManager.Instance.GetPersistentScreen("StatusBar") };
+		List<GameObject> screens = new List<GameObject> { ScreenManager.Instance.GetPersistentScreen("BackgroundUI"), ScreenManager.Instance.GetPersistentScreen("StatusBar"), ScreenManager.Instance.GetPersistentScreen("GameHUD") };
 		screens.AddRange(ScreenManager.Instance.GetPopupStack().Reverse().Select(p => p.root));
 		return screens.Where(go => go != null).ToList();
 	}
@@ -118,7 +135,7 @@ class Program
 			return;
 		}
 		string text = indent + go.name;
-		foreach (UIWidget w in go.GetComponents<UIWidget>())
+		foreach (UIWidget w in go.GetComponents<UIWidget>().Where(w => w.enabled))
 		{
 			UILabel label = w as UILabel;
 			UISprite sprite = w as UISprite;

@@ -28,11 +28,27 @@ public class CacGridItem : GridItem
 
 	public static void ClearItems()
 	{
+		foreach (CacGridItem item in items.Values)
+		{
+			if (item)
+			{
+				item.Unload();
+			}
+		}
 		items.Clear();
 	}
 
 	public void UpdateArt()
 	{
-		throw new System.NotImplementedException();
+		bool equipped = CharacterManager.Instance.LocalPlayer.recipe.GetPart(_metaData.category) == _metaData.hash;
+		EB.UIUtils.SetLabelContents(gameObject, "Name", _metaData.friendlyName);
+		NGUITools.SetActive(EB.Util.GetObjectExactMatch(gameObject, "Highlight"), isHighlighted);
+		NGUITools.SetActive(EB.Util.GetObjectExactMatch(gameObject, "Equipped"), equipped);
+		NGUITools.SetActive(EB.Util.GetObjectExactMatch(gameObject, "Locked"), !_metaData.IsOwned && _metaData.IsLocked);
+	}
+
+	void OnDestroy()
+	{
+		Unload();
 	}
 }

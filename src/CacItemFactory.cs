@@ -4,30 +4,57 @@ using UnityEngine;
 public class CacItemFactory : GridItemFactory
 {
 	public CharacterDB.Category cacCategory;
-	private List<CharacterDB.MetaData> metadataCache = new List<CharacterDB.MetaData>();
+	public float cellWidth = 110f;
+	public float cellHeight = 110f;
+	private List<CharacterDB.MetaData> metadataCache;
 
 	public void RefreshMetadataCache(bool owned)
 	{
-		throw new System.NotImplementedException();
+		metadataCache = CharacterDB.GetCategory(cacCategory).FindAll(m => m.IsOwned == owned);
 	}
 
 	public override int GetNumItems()
 	{
-		return metadataCache.Count;
+		return metadataCache == null ? 0 : metadataCache.Count;
 	}
 
 	public override int GetDefaultIndex()
 	{
-		throw new System.NotImplementedException();
+		int equipped = CharacterManager.Instance.LocalPlayer.recipe.GetPart(cacCategory);
+		return Mathf.Max(0, metadataCache.FindIndex(m => m.hash == equipped));
 	}
 
 	public override GameObject CreateItem(int index)
 	{
-		throw new System.NotImplementedException();
+		CharacterDB.MetaData meta = metadataCache[index];
+		GameObject item = NGUITools.AddChild(targetGrid, itemPrefab);
+		item.name = meta.name;
+		CacGridItem gridItem = item.GetComponent<CacGridItem>();
+		gridItem.metaData = meta;
+		gridItem.texturePath = "cac_ui_parts/" + meta.cacTexturePath;
+		gridItem.UpdateArt();
+		return item;
+	}
+
+	protected override void Init()
+	{
+		if (metadataCache == null)
+		{
+			RefreshMetadataCache(true);
+		}
+		base.Init();
+		if (GetNumItems() == 0)
+		{
+			OnInit();
+		}
 	}
 
 	public override void OnInit()
 	{
+		for (int i = 0; i < createdItems.Count; i++)
+		{
+			createdItems[i].transform.localPosition = new Vector3(i / gridItemsVertical * cellWidth, -(i % gridItemsVertical) * cellHeight, 0f);
+		}
 		gameObject.SendMessageUpwards("OnCacItemsReady", cacCategory);
 	}
 }

@@ -1,8 +1,11 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class ChallengeManager : MonoBehaviour
 {
 	public static ChallengeManager Instance { get; private set; }
+
+	public List<string> completed = new List<string>();
 
 	void Awake()
 	{
@@ -11,6 +14,10 @@ public class ChallengeManager : MonoBehaviour
 
 	public void Complete(string challengeName, bool completed)
 	{
-		throw new System.NotImplementedException();
+		this.completed.Remove(challengeName);
+		if (completed)
+		{
+			this.completed.Add(challengeName);
+		}
 	}
 }

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Text.Json;
+using UnityEngine;
 
 public static class CharacterDB
 {
@@ -20,6 +22,8 @@ public static class CharacterDB
 		public int numUpgradeStars;
 		public Category category;
 		public bool IsLocked;
+		public int cost;
+		public float[] attributes;
 
 		public bool IsOwned
 		{
@@ -44,9 +48,30 @@ public static class CharacterDB
 		}
 	}
 
+	class Data
+	{
+		public Dictionary<Category, List<MetaData>> parts;
+	}
+
+	static List<MetaData> _parts;
+
 	private static List<MetaData> Parts
 	{
-		get { throw new System.NotImplementedException(); }
+		get
+		{
+			if (_parts == null)
+			{
+				_parts = new List<MetaData>();
+				TextAsset file = Resources.Load<TextAsset>("Data/Items");
+				Data data = JsonSerializer.Deserialize<Data>(file.text, new JsonSerializerOptions { IncludeFields = true });
+				foreach (KeyValuePair<Category, List<MetaData>> pair in data.parts)
+				{
+					pair.Value.ForEach(m => m.category = pair.Key);
+					_parts.AddRange(pair.Value);
+				}
+			}
+			return _parts;
+		}
 	}
 
 	public static List<MetaData> GetCategory(Category category)
@@ -61,6 +86,6 @@ public static class CharacterDB
 
 	public static MetaData GetDefaultPart(int category)
 	{
-		throw new System.NotImplementedException();
+		return Parts.Find(m => (int)m.category == category);
 	}
 }

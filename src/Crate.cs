@@ -6,4 +6,7 @@ public class Crate : MonoBehaviour
 	{
 		Standard
 	}
+
+	public Type type;
+	public string tutorialId;
 }

@@ -11,6 +11,16 @@ public class CrateManager : MonoBehaviour
 
 	public void SequenceSpawnCrate(GameObject prefab, Crate.Type type, string spawnPoint, string tutorialId, Vector3 tutorialArrowOffset)
 	{
-		throw new System.NotImplementedException();
+		Transform point = transform.Find(spawnPoint);
+		if (point == null)
+		{
+			EB.Debug.LogError("CrateManager > no spawn point " + spawnPoint);
+			return;
+		}
+		GameObject go = (GameObject)Instantiate(prefab, point.position, point.rotation);
+		Crate crate = go.GetComponent<Crate>() ?? go.AddComponent<Crate>();
+		crate.type = type;
+		crate.tutorialId = tutorialId;
+		LevelData.AddTutorialArrow(go, tutorialId, tutorialArrowOffset);
 	}
 }

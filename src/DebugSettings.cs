@@ -1,4 +1,4 @@
 public static class DebugSettings
 {
-	public static bool JoystickLeft;
+	public static bool JoystickLeft = true;
 }

@@ -3,13 +3,42 @@ using UnityEngine;
 
 public class GachaAttract : MonoBehaviour
 {
+	public float cycleTime = 3f;
+
+	List<string> _items = new List<string>();
+	bool _cycling;
+	int _index;
+	float _next;
+
 	public void SetData(List<string> attractItemNames)
 	{
-		throw new System.NotImplementedException();
+		_items = attractItemNames ?? new List<string>();
+		_index = 0;
+		Show();
 	}
 
 	public void EnableCycling(bool enable)
 	{
-		throw new System.NotImplementedException();
+		if (enable != _cycling)
+		{
+			_cycling = enable;
+			_next = Time.time + cycleTime;
+		}
+	}
+
+	void Update()
+	{
+		if (_cycling && _items.Count > 1 && Time.time >= _next)
+		{
+			_index = (_index + 1) % _items.Count;
+			_next = Time.time + cycleTime;
+			Show();
+		}
+	}
+
+	void Show()
+	{
+		UISprite sprite = GetComponent<UISprite>();
+		sprite.spriteName = _items.Count > 0 ? _items[_index] : string.Empty;
 	}
 }

@@ -134,7 +134,7 @@ public class GachaManager : MonoBehaviour
             GachaRewardInfo rewardInfo = GachaManager.Instance.GetRewardInfo(this.rewardType);
             EB.Debug.Log("GachaResult > rewardType: '{0}' rewardCount: '{1}'",this.rewardType,this.rewardCount);
             this.rewardTexturePath = rewardInfo.texturePath;
-            this.rewardName = rewardInfo.friendlyName;
+            this.rewardName = EB.Localizer.GetString(rewardInfo.friendlyName);
             this.rewardCategory = rewardInfo.category;
             // A quantity of 0 or 1 uses the single format. Only counts of 2 or more show the
             // number.

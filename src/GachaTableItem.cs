@@ -237,9 +237,9 @@ public class GachaTableItem : MonoBehaviour
             advertTab.SetActive(true);
             if (advertTabLine1 != null)
             {
-                advertTabLine1.text = line1;
+                advertTabLine1.text = Localizer.GetString(line1);
                 // Line2 is assigned whenever Line1 exists.
-                advertTabLine2.text = line2;
+                advertTabLine2.text = Localizer.GetString(line2);
             }
 
             // Apply the new color directly, without animating
@@ -398,7 +398,7 @@ public class GachaTableItem : MonoBehaviour
             hardCurrencyBtn = Util.GetObjectExactMatch(activeLayout, "ButtonHard");
             if (hardCurrencyBtn != null)
             {
-                hardCurrencyBtn.SetActive(!IsFree);
+                hardCurrencyBtn.SetActive(!IsFree && CanPayHard);
                 UILabel buttonLabel = Util.FindComponent<UILabel>(hardCurrencyBtn);
                 if (buttonLabel != null)
                 {
@@ -418,6 +418,7 @@ public class GachaTableItem : MonoBehaviour
             softCurrencyBtn = Util.GetObjectExactMatch(activeLayout, "ButtonSoft");
             if (softCurrencyBtn != null)
             {
+                softCurrencyBtn.SetActive(!IsFree && CanPaySoft);
                 UILabel buttonLabel = Util.FindComponent<UILabel>(softCurrencyBtn);
                 if (buttonLabel != null)
                 {

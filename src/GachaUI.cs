@@ -330,7 +330,7 @@ public class GachaUI : MonoBehaviour
 			gti.SetData(table, spinCount);
 			
 			
-			if(!gti.IsLocked)
+			if(table != null && !gti.IsLocked)
 			{
 				// Tabs are tied to slot positions 1 and 3, not to table content, and are skipped
 				// on locked tables.

@@ -6,7 +6,8 @@ public static class GameAttributes
 	{
 		Championship,
 		Mode,
-		GameMode
+		GameMode,
+		Tutorial
 	}
 
 	public enum ChampionshipType
@@ -34,7 +35,9 @@ public static class GameAttributes
 
 	public static int GetValue(AttributeType type)
 	{
-		return System.Convert.ToInt32(Current[type.ToString()]);
+		EB.Sparx.Hub hub = EB.Sparx.Hub.Instance;
+		Hashtable table = hub != null && hub.GameManager.Game != null ? hub.GameManager.Game.Params.Attributes : Current;
+		return System.Convert.ToInt32(table[type.ToString()]);
 	}
 
 	public static ChampionshipType GetChampionshipMode(int id)
@@ -54,11 +57,16 @@ public static class GameAttributes
 
 	public static int GetTeamCount()
 	{
-		throw new System.NotImplementedException();
+		if (GetGameMode(GetValue(AttributeType.GameMode)) == GameModeType.TeamDeathMatch)
+		{
+			return 2;
+		}
+		LevelData level = LevelData.Instance;
+		return level != null ? level.aiPlayers.Count + (level.GetPlayer() != null ? 1 : 0) : 0;
 	}
 
 	public static bool IsTutorialGameMode()
 	{
-		throw new System.NotImplementedException();
+		return GetValue(AttributeType.Tutorial) != 0;
 	}
 }

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Text.Json;
+using UnityEngine;
 
 public static class InventoryDB
 {
@@ -9,8 +11,20 @@ public static class InventoryDB
 		public string uiTexturePath;
 	}
 
+	class Data
+	{
+		public List<MetaData> weapons;
+		public List<MetaData> boosts;
+	}
+
+	static Data _data;
+
 	public static List<MetaData> GetCategoryList(InventoryItem.Category category)
 	{
-		throw new System.NotImplementedException();
+		if (_data == null)
+		{
+			_data = JsonSerializer.Deserialize<Data>(Resources.Load<TextAsset>("Data/Items").text, new JsonSerializerOptions { IncludeFields = true });
+		}
+		return category == InventoryItem.Category.Weapon ? _data.weapons : _data.boosts;
 	}
 }

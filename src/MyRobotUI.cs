@@ -528,8 +528,8 @@ public class MyRobotUI : MonoBehaviour
 			float lastValue = value;		
 			// The equipped hash is read from the recipe for the factory's current category, so the
 			// comparison is only meaningful for a preview in that same category.
-			lastValue -= (int)PartManager.Instance.GetUpgradedPartAttributeValue(curPartHash, attrib);
-			lastValue += (int)PartManager.Instance.GetUpgradedPartAttributeValue(compareToHash, attrib);
+			lastValue -= PartManager.Instance.GetUpgradedPartAttributeValue(curPartHash, attrib);
+			lastValue += PartManager.Instance.GetUpgradedPartAttributeValue(compareToHash, attrib);
 			
 			GameObject newAttribObj = EB.Util.GetObjectExactMatch(attribPanel, "Attribute" + curIndex);
 			newAttribObj.SetActive(true);

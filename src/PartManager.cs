@@ -4,6 +4,8 @@ public class PartManager : MonoBehaviour
 {
 	public static PartManager Instance { get; private set; }
 
+	public float upgradeStep = 0.1f;
+
 	void Awake()
 	{
 		Instance = this;
@@ -11,6 +13,12 @@ public class PartManager : MonoBehaviour
 
 	public float GetUpgradedPartAttributeValue(int partHash, RobotAttribute.RobotAttributeType attribute)
 	{
-		throw new System.NotImplementedException();
+		CharacterDB.MetaData part = CharacterDB.GetMetaData(partHash);
+		int i = (int)attribute;
+		if (part == null || part.attributes == null || i >= part.attributes.Length)
+		{
+			return 0f;
+		}
+		return part.attributes[i] * (1f + upgradeStep * Profile.Instance.GetPartUpgradeProgress(partHash));
 	}
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using SmoothMoves;
 
 public class Player : MonoBehaviour
 {
@@ -8,9 +9,17 @@ public class Player : MonoBehaviour
 	}
 
 	public Move CurrentMove = new Move();
+	public uint id;
+	public string idleClip = "bot_idle_mick-E";
 	public float HealthPercent = 100f;
 	public bool activeBoost;
 	public int weaponIndex;
+
+	void Update()
+	{
+		PlayerControlByGUI control = GetComponent<PlayerControlByGUI>();
+		CurrentMove.Moving = control != null && control.Moving;
+	}
 
 	public bool HasAnActiveBoost()
 	{
@@ -24,11 +33,15 @@ public class Player : MonoBehaviour
 
 	public void PlayIdle()
 	{
-		throw new System.NotImplementedException();
+		PlayAnim(idleClip, PlayMode.StopSameLayer, false);
 	}
 
 	public void PlayAnim(string animName, PlayMode mode, bool fromSequence)
 	{
-		throw new System.NotImplementedException();
+		BoneAnimation anim = GetComponentInChildren<BoneAnimation>();
+		if (anim != null)
+		{
+			anim.Play(animName, mode);
+		}
 	}
 }

@@ -2,76 +2,110 @@ using UnityEngine;
 
 public class PlayerControlByGUI : MonoBehaviour
 {
+	public float reloadTime = 1f;
 	public bool CanAim = true;
 	public bool CanMove = true;
-	public bool aiming;
-	public Vector3 aimDir;
-	public int shots;
-	public bool moving;
-	public bool moveRight;
-	public Vector2 moveDir;
-	public int jumps;
-	public int drops;
-	public bool dropRight;
 
-	public bool PostActivationAiming
+	public bool PostActivationAiming { get; private set; }
+	public bool Aiming { get; private set; }
+	public Vector3 AimDir { get; private set; }
+	public int Shots { get; private set; }
+	public bool Moving { get; private set; }
+	public bool MoveRight { get; private set; }
+	public Vector2 MoveDir { get; private set; }
+	public int Jumps { get; private set; }
+	public int Drops { get; private set; }
+	public bool DropRight { get; private set; }
+
+	float _reload;
+
+	void Update()
 	{
-		get { return aiming; }
+		if (_reload > 0f && (_reload -= Time.deltaTime) <= 0f)
+		{
+			CanAim = true;
+			PostActivationAiming = false;
+		}
 	}
 
 	public void InputStartAim()
 	{
-		aiming = true;
+		if (CanAim)
+		{
+			Aiming = PostActivationAiming = true;
+		}
 	}
 
 	public void InputAim(Vector3 dir)
 	{
-		aimDir = dir;
+		if (Aiming)
+		{
+			AimDir = dir;
+		}
 	}
 
 	public void InputEndAim()
 	{
-		if (aiming)
+		if (Aiming)
 		{
-			shots++;
+			Aiming = false;
+			Shots++;
+			CanAim = false;
+			_reload = reloadTime;
+			Player player = GetComponent<Player>();
+			if (player != null)
+			{
+				EB.Sequence.Component.Activate(gameObject, player.id, typeof(SequenceEvent_PlayerFired));
+			}
 		}
-		aiming = false;
 	}
 
 	public void InputCancelAim()
 	{
-		aiming = false;
+		if (Aiming)
+		{
+			Aiming = PostActivationAiming = false;
+		}
 	}
 
 	public void InputStartMove()
 	{
-		moving = true;
+		Moving = CanMove;
 	}
 
 	public void InputEndMove()
 	{
-		moving = false;
+		Moving = false;
 	}
 
 	public void InputMove(bool right)
 	{
-		moving = true;
-		moveRight = right;
+		if (CanMove)
+		{
+			Moving = true;
+			MoveRight = right;
+		}
 	}
 
 	public void InputMoveDir(Vector2 dir)
 	{
-		moveDir = dir;
+		MoveDir = CanMove ? dir : Vector2.zero;
 	}
 
 	public void InputJump()
 	{
-		jumps++;
+		if (CanMove)
+		{
+			Jumps++;
+		}
 	}
 
 	public void InputDrop(bool right)
 	{
-		drops++;
-		dropRight = right;
+		if (CanMove)
+		{
+			Drops++;
+			DropRight = right;
+		}
 	}
 }

@@ -76,12 +76,18 @@ public class Profile : MonoBehaviour, ISaveLoadInterface
 
 	public float GetRobotAttributeValue(RobotAttribute.RobotAttributeType attribute)
 	{
-		throw new System.NotImplementedException();
+		float value = 0f;
+		foreach (int part in CharacterManager.Instance.LocalPlayer.recipe.parts)
+		{
+			value += PartManager.Instance.GetUpgradedPartAttributeValue(part, attribute);
+		}
+		return value;
 	}
 
 	public int GetPartUpgradeProgress(int partHash)
 	{
-		throw new System.NotImplementedException();
+		CharacterDB.MetaData part = CharacterDB.GetMetaData(partHash);
+		return part == null ? 0 : Hub.Instance.InventoryManager.GetCount(part.name + "_upgrade");
 	}
 
 	public void Save()

@@ -8,4 +8,20 @@ public class RangeWeapon : MonoBehaviour
 	{
 		return delayEndOfGame;
 	}
+
+	void OnEnable()
+	{
+		if (ProjectileIndicatorManager.Instance != null)
+		{
+			ProjectileIndicatorManager.Instance.RegisterProjectile(this);
+		}
+	}
+
+	void OnDisable()
+	{
+		if (ProjectileIndicatorManager.Instance != null)
+		{
+			ProjectileIndicatorManager.Instance.UnregisterProjectile(this);
+		}
+	}
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class Scoring : MonoBehaviour
@@ -9,6 +10,7 @@ public class Scoring : MonoBehaviour
 	public static Scoring Instance { get; private set; }
 
 	public ScoringMode scoringMode;
+	readonly Dictionary<int, float> _teamScores = new Dictionary<int, float>();
 
 	void Awake()
 	{
@@ -20,8 +22,15 @@ public class Scoring : MonoBehaviour
 		scoringMode = (ScoringMode)mode;
 	}
 
+	public void AddScore(uint playerId, int team, float points)
+	{
+		_teamScores[team] = GetScoreByTeam(team) + points;
+		EB.Sequence.Component.Activate(gameObject, playerId, typeof(SequenceEvent_PlayerScored));
+	}
+
 	public float GetScoreByTeam(int team)
 	{
-		throw new System.NotImplementedException();
+		float score;
+		return _teamScores.TryGetValue(team, out score) ? score : 0f;
 	}
 }

@@ -24,7 +24,7 @@ public class Setup : MonoBehaviour
 		gameObject.AddComponent<TexturePoolManager>();
 		gameObject.AddComponent<CharacterManager>();
 		gameObject.AddComponent<PartManager>();
-		gameObject.AddComponent<EBGamepad>();
+		gameObject.AddComponent<EBGamepadDevice>();
 		gameObject.AddComponent<VelbetraGamepad>();
 		ScreenManager.Instance.AddPersistentScreen("StatusBar");
 		ScreenManager.Instance.AddPersistentScreen("BackgroundUI");

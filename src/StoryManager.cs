@@ -4,6 +4,9 @@ public class StoryManager : MonoBehaviour
 {
 	public static StoryManager Instance { get; private set; }
 
+	public float outroDuration = 5f;
+	float _endTime;
+
 	public bool isStoryPlaying { get; private set; }
 
 	void Awake()
@@ -11,8 +14,18 @@ public class StoryManager : MonoBehaviour
 		Instance = this;
 	}
 
+	void Update()
+	{
+		if (isStoryPlaying && Time.time >= _endTime)
+		{
+			isStoryPlaying = false;
+		}
+	}
+
 	public void OutroStory()
 	{
-		throw new System.NotImplementedException();
+		EB.Debug.Log("StoryManager > outro story");
+		_endTime = Time.time + outroDuration;
+		isStoryPlaying = true;
 	}
 }

@@ -29,21 +29,68 @@ public class TableHelperUI : MonoBehaviour
 
 	public void CenterOnCurrentItem()
 	{
-		throw new System.NotImplementedException();
+		MoveTo(Current());
 	}
 
 	public void Refresh()
 	{
-		throw new System.NotImplementedException();
+		MoveTo(0);
 	}
 
 	public void OnScrollLeft()
 	{
-		throw new System.NotImplementedException();
+		MoveTo(Current() - delta);
 	}
 
 	public void OnScrollRight()
 	{
-		throw new System.NotImplementedException();
+		MoveTo(Current() + delta);
+	}
+
+	UIPanel Panel()
+	{
+		items.RemoveAll(i => i == null);
+		return items.Count == 0 || delta <= 0 || maxVisibleItems <= 0 ? null : items[0].transform.parent.GetComponent<UIPanel>();
+	}
+
+	float ViewLeft(UIPanel panel)
+	{
+		Vector4 clip = panel.clipRange;
+		return clip.x - clip.z / 2 + clip.z * delta / maxVisibleItems / 2;
+	}
+
+	int Current()
+	{
+		UIPanel panel = Panel();
+		int best = 0;
+		for (int i = 0; panel != null && i < items.Count; i += delta)
+		{
+			if (Mathf.Abs(items[i].transform.localPosition.x - ViewLeft(panel)) < Mathf.Abs(items[best].transform.localPosition.x - ViewLeft(panel)))
+			{
+				best = i;
+			}
+		}
+		return best;
+	}
+
+	void MoveTo(int index)
+	{
+		UIPanel panel = Panel();
+		if (panel == null)
+		{
+			return;
+		}
+		int last = Mathf.Max(0, (items.Count - maxVisibleItems + delta - 1) / delta * delta);
+		index = Mathf.Clamp(index, 0, last);
+		float shift = items[index].transform.localPosition.x - ViewLeft(panel);
+		panel.transform.localPosition -= new Vector3(shift, 0f, 0f);
+		Vector4 clip = panel.clipRange;
+		clip.x += shift;
+		panel.clipRange = clip;
+		UIScrollBar bar = EB.Util.FindComponent<UIScrollBar>(gameObject);
+		if (bar != null)
+		{
+			bar.scrollValue = last == 0 ? 0f : (float)index / last;
+		}
 	}
 }

@@ -11,11 +11,19 @@ public class UITutorialArrow : MonoBehaviour
 
 	public void ShowArrow()
 	{
-		throw new System.NotImplementedException();
+		SetShown(true);
 	}
 
 	public void HideArrow()
 	{
-		throw new System.NotImplementedException();
+		SetShown(false);
+	}
+
+	void SetShown(bool shown)
+	{
+		for (int i = 0; i < transform.childCount; ++i)
+		{
+			transform.GetChild(i).gameObject.SetActive(shown);
+		}
 	}
 }

@@ -13,4 +13,15 @@ public abstract class HostTest : System.IDisposable
 	{
 		Host.Reset();
 	}
+
+	protected static Setup StartGame()
+	{
+		Setup setup = new GameObject("Setup").AddComponent<Setup>();
+		for (int i = 0; i < 100 && !setup._gameStarted; i++)
+		{
+			Host.Step();
+		}
+		Host.Step(5);
+		return setup;
+	}
 }

@@ -26,7 +26,7 @@ public class ReplicationView : MonoBehaviour
 
 	public void RPC(string method, RPCMode mode, params object[] args)
 	{
-		if (mode != RPCMode.All) return;
+		if (mode != RPCMode.All && mode != RPCMode.AllBuffered) return;
 		args = args ?? new object[0];
 		foreach (var c in GetComponents<MonoBehaviour>())
 		{

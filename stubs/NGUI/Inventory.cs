@@ -12,6 +12,7 @@ public class InvBaseItem
 	public int minItemLevel = 1;
 	public int maxItemLevel = 50;
 	public string iconName;
+	public GameObject attachment;
 }
 
 public class InvGameItem
@@ -70,6 +71,9 @@ public class InvEquipment : MonoBehaviour
 		if (slot == InvBaseItem.Slot.None || (item != null && item.baseItem != null && item.baseItem.slot != slot)) return item;
 		InvGameItem prev = mItems[(int)slot];
 		mItems[(int)slot] = item;
+		foreach (MonoBehaviour m in GetComponentsInChildren<MonoBehaviour>())
+			if (m.GetType().Name == "InvAttachmentPoint" && Equals(m.GetType().GetField("slot").GetValue(m), slot))
+				m.GetType().GetMethod("Attach").Invoke(m, new object[] { item != null && item.baseItem != null ? item.baseItem.attachment : null });
 		return prev;
 	}
 

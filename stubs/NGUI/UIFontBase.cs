@@ -24,6 +24,8 @@ public abstract class UIFontBase : MonoBehaviour
 
 	public void MarkAsDirty()
 	{
+		foreach (UILabel l in FindObjectsOfType(typeof(UILabel)))
+			if (l.font != null && l.font.References(this)) l.changed = true;
 	}
 }
 

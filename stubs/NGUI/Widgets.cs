@@ -32,6 +32,7 @@ public class UILabel : UIWidget
 	public string text = "";
 	public UIFontBase font;
 	public int lineWidth;
+	public bool changed;
 }
 
 public class UITexture : UIWidget

@@ -43,6 +43,11 @@ namespace UnityEngine
 		public Vector2 GetTextureScale(string prop) { Vector2 v; return scales.TryGetValue(prop, out v) ? v : new Vector2(1, 1); }
 	}
 
+	public class TextAsset : Object
+	{
+		public string text;
+	}
+
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }

@@ -40,6 +40,7 @@ namespace UnityEngine
 		{
 			Object a;
 			string file = Path.Combine(Host.ResourcesRoot, path + ".json");
+			if (type == typeof(TextAsset)) return File.Exists(file) ? new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) } : null;
 			if (!cache.TryGetValue(path, out a) && File.Exists(file)) a = Read(path, file);
 			if (a != null)
 			{

@@ -16,7 +16,8 @@ namespace EB.Sparx
 		public readonly Dictionary<string, int> Inventory = new Dictionary<string, int>();
 		public readonly Dictionary<string, Hashtable> Saves = new Dictionary<string, Hashtable>();
 		public readonly Dictionary<string, Game> Games = new Dictionary<string, Game>();
-		readonly ArrayList _tables, _attract;
+		public readonly ArrayList Tables;
+		readonly ArrayList _attract;
 		readonly HashSet<string> _nonces = new HashSet<string>();
 		readonly Random _random = new Random(0);
 
@@ -28,7 +29,7 @@ namespace EB.Sparx
 			SetBalance(Dot.Integer("soft", wallet, 0), Dot.Integer("hard", wallet, 0));
 			foreach (DictionaryEntry e in Dot.Object("inventory", data, new Hashtable())) Inventory[(string)e.Key] = Convert.ToInt32(e.Value);
 			foreach (DictionaryEntry e in Dot.Object("saves", data, new Hashtable())) Saves[(string)e.Key] = (Hashtable)e.Value;
-			_tables = Dot.Array("tables", data, new ArrayList());
+			Tables = Dot.Array("tables", data, new ArrayList());
 			_attract = Dot.Array("attract", data, new ArrayList());
 		}
 
@@ -73,7 +74,7 @@ namespace EB.Sparx
 			{
 				case "GET /gacha/getTables":
 					var tables = new ArrayList();
-					foreach (Hashtable t in _tables)
+					foreach (Hashtable t in Tables)
 					{
 						var copy = (Hashtable)t.Clone();
 						copy.Remove("rewards");
@@ -100,6 +101,17 @@ namespace EB.Sparx
 					var reward = r.url == "/gacha/tutorialPick" ? Reward((Hashtable)Dot.Array("rewards", picked, null)[0]) : Pick(picked);
 					Grant((string)reward["type"], Convert.ToInt32(reward["quantity"]));
 					return reward;
+				case "POST /parts/buy":
+				case "POST /parts/upgrade":
+					var part = Dot.String("part", r.data, "");
+					bool buy = r.url == "/parts/buy";
+					if (part.Length == 0 || GetCount(part) > 0 == buy) throw new InvalidOperationException(buy ? "part already owned" : "part not owned");
+					int paid = Dot.Integer("softPaid", r.data, 0);
+					if (paid < 0 || paid > SoftBalance) throw new InvalidOperationException("not enough soft currency");
+					SoftBalance -= paid;
+					var item = buy ? part : part + "_upgrade";
+					Grant(item, 1);
+					return new Hashtable { { "type", item }, { "quantity", GetCount(item) } };
 			}
 			throw new InvalidOperationException("unknown request " + r.method + " " + r.url);
 		}
@@ -107,7 +119,7 @@ namespace EB.Sparx
 		Hashtable Table(Request r)
 		{
 			int id = Dot.Integer("gachaTableID", r.data, -1);
-			foreach (Hashtable t in _tables)
+			foreach (Hashtable t in Tables)
 			{
 				if (Dot.Integer("tableID", t, -2) == id) return t;
 			}

@@ -59,12 +59,14 @@ namespace EB.Sparx
 			Hub.Instance.GameManager.LeaveGame();
 			LocalUser = null;
 			LoginState = LoginState.Offline;
+			Hub.Instance.SaveLoadManager.LoadAll();
 		}
 	}
 
 	public class SaveLoadManager
 	{
 		readonly List<ISaveLoadInterface> _registered = new List<ISaveLoadInterface>();
+		bool _loaded;
 
 		static Id UserId
 		{
@@ -83,11 +85,12 @@ namespace EB.Sparx
 		public void Register(ISaveLoadInterface s)
 		{
 			if (!_registered.Contains(s)) _registered.Add(s);
-			Load(s);
+			if (_loaded) Load(s);
 		}
 
 		internal void LoadAll()
 		{
+			_loaded = true;
 			foreach (var s in _registered.ToArray()) Load(s);
 		}
 

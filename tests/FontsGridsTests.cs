@@ -1,0 +1,281 @@
+using System.Collections.Generic;
+using EB;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class FontsGridsTests : HostTest
+{
+	public class Heard : MonoBehaviour
+	{
+		public List<object> got = new List<object>();
+		void OnItemSelected(GameObject item) { got.Add(item); }
+		void OnEmoteItemsReady(EmoteItemFactory factory) { got.Add(factory); }
+		void Ping(GameObject sender) { got.Add(sender); }
+	}
+
+	public class WrappedEmotes : EmoteItemFactory
+	{
+		public override int GetDefaultIndex() { return 2; }
+	}
+
+	static void Begin()
+	{
+		StartGame();
+		Host.Errors.Clear();
+	}
+
+	static UnityFont EnglishFont()
+	{
+		UnityFont uf = Resources.Load<UnityFont>("Fonts/English");
+		foreach (char c in "ab")
+			uf.font.glyphs[c] = new CharacterInfo { index = c, size = 32, vert = new Rect(0, 0, 16, -32), uv = new Rect(0.1f, 0.2f, 0.3f, 0.4f), flipped = c == 'b' };
+		return uf;
+	}
+
+	static string Names(Transform t)
+	{
+		string s = "";
+		for (int i = 0; i < t.childCount; i++) s += t.GetChild(i).name + ";";
+		return s;
+	}
+
+	[Fact]
+	public void UnityFontMeasuresPrintsAndRebuildMarksItsLabelsDirty()
+	{
+		Begin();
+		UnityFont uf = EnglishFont();
+		Assert.Equal(new Vector2(1.5625f, 2.125f), uf.CalculatePrintedSize("[FF0000]ab[-] a\nab", true, SymbolStyle.None));
+
+		BetterList<Vector3> verts = new BetterList<Vector3>();
+		BetterList<Vector2> uvs = new BetterList<Vector2>();
+		BetterList<Color> cols = new BetterList<Color>();
+		uf.Print("[FF0000]a[-]b", Color.white, verts, uvs, cols, true, SymbolStyle.None, Alignment.Left, 0, false);
+		Assert.Equal(new[] { new Vector3(0.5f, 0, 0), new Vector3(0.5f, -1, 0), new Vector3(0, -1, 0), new Vector3(0, 0, 0) }, verts.ToArray()[..4]);
+		Assert.Equal(new[] { new Vector2(0.4f, 0.6f), new Vector2(0.4f, 0.2f), new Vector2(0.1f, 0.2f), new Vector2(0.1f, 0.6f) }, uvs.ToArray()[..4]);
+		Assert.Equal(new[] { new Vector2(0.4f, 0.6f), new Vector2(0.1f, 0.6f), new Vector2(0.1f, 0.2f), new Vector2(0.4f, 0.2f) }, uvs.ToArray()[4..]);
+		Assert.Equal(new Color(1, 0, 0, 1), cols[3]);
+		Assert.Equal(Color.white, cols[4]);
+
+		GameObject go = new GameObject("Label");
+		UILabel mine = go.AddComponent<UILabel>(), other = new GameObject("Other").AddComponent<UILabel>();
+		mine.font = uf;
+		other.font = Resources.Load<UnityFont>("Fonts/Russian");
+		uf.font.characters.Add('c');
+		Assert.Equal(0.5f, uf.CalculatePrintedSize("ac", false, SymbolStyle.None).x);
+		Assert.True(mine.changed);
+		Assert.False(other.changed);
+		Assert.Equal(1f, uf.CalculatePrintedSize("ac", false, SymbolStyle.None).x);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void UnityFontAlignsEachLineWithinTheLineWidth()
+	{
+		Begin();
+		UnityFont uf = EnglishFont();
+		BetterList<Vector3> verts = new BetterList<Vector3>();
+		uf.Print("a\naa", Color.white, verts, new BetterList<Vector2>(), new BetterList<Color>(), false, SymbolStyle.None, Alignment.Right, 64, false);
+		Assert.Equal(2f, verts[0].x);
+		Assert.Equal(new Vector3(1f, -1.0625f, 0), verts[7]);
+		verts.Clear();
+		uf.Print("a\naaaaa", Color.white, verts, new BetterList<Vector2>(), new BetterList<Color>(), false, SymbolStyle.None, Alignment.Center, 64, false);
+		Assert.Equal(0.75f + 0.5f, verts[0].x);
+		Assert.Equal(0f, verts[6].x);
+	}
+
+	[Fact]
+	public void UnityFontWrapsWordsSplitsLongWordsAndTruncatesTheLastLine()
+	{
+		Begin();
+		UnityFont uf = EnglishFont();
+		Assert.Equal("aaa\nbbb\naaa", uf.WrapText("aaa bbb aaa", 2f, 0, false, SymbolStyle.None));
+		Assert.Equal("aaaa\naa", uf.WrapText("aaaaaa", 2f, 0, false, SymbolStyle.None));
+		Assert.Equal("[FF0000]aaaa[-]\na", uf.WrapText("[FF0000]aaaa[-]a", 2f, 0, true, SymbolStyle.None));
+		Assert.Equal("aaa\nbbb ", uf.WrapText("aaa bbb aaa", 2f, 2, false, SymbolStyle.None));
+		Assert.Equal("aaaa", uf.WrapText("aaaaaa", 2f, 1, false, SymbolStyle.None));
+		Assert.Equal("a\nb", uf.WrapText("a\nb\na", 2f, 2, false, SymbolStyle.None));
+		Assert.Equal("ab", uf.WrapText("ab\nb", 2f, 1, false, SymbolStyle.None));
+		Assert.Equal("aaa bbb", uf.WrapText("aaa bbb", 0.01f, 0, false, SymbolStyle.None));
+	}
+
+	[Fact]
+	public void FontSelectorFollowsTheLanguageWithEnglishFallback()
+	{
+		Begin();
+		try
+		{
+			UILabel label = new GameObject("Label").AddComponent<UILabel>();
+			label.font = Resources.Load<UIFontBase>("Fonts/GameFont");
+			UnityFont english = EnglishFont();
+			Localizer.Current = Language.French;
+			Assert.True(label.font.References(english));
+			Assert.Equal(32, label.font.size);
+			Assert.Equal("aaaa\naa", label.font.WrapText("aaaaaa", 2f, 0, false, SymbolStyle.None));
+			Assert.Equal(english.CalculatePrintedSize("ab", false, SymbolStyle.None), label.font.CalculatePrintedSize("ab", false, SymbolStyle.None));
+			Assert.Same(english.material, label.font.material);
+
+			Localizer.Current = Language.Russian;
+			Assert.Equal(24, label.font.size);
+			Assert.True(label.font.References(Resources.Load<UnityFont>("Fonts/Russian")));
+			Assert.Empty(Host.Errors);
+		}
+		finally
+		{
+			Localizer.Current = Language.English;
+		}
+	}
+
+	[Fact]
+	public void FontSelectorKeepsThePreviousFontAndAnswersNeutrallyWithoutOne()
+	{
+		Begin();
+		try
+		{
+			Localizer.Current = Language.English;
+			EBFontSelector sel = new GameObject("Font").AddComponent<EBFontSelector>();
+			sel.Fonts = new[] { new EBFontSelector.FontOption { language = Language.Russian, fontPath = "Fonts/Russian" } };
+			BetterList<Vector3> verts = new BetterList<Vector3>();
+			sel.Print("ab", Color.white, verts, new BetterList<Vector2>(), new BetterList<Color>(), false, SymbolStyle.None, Alignment.Left, 0, false);
+			Assert.Equal(0, verts.size);
+			Assert.Equal(Vector2.zero, sel.CalculatePrintedSize("ab", false, SymbolStyle.None));
+			Assert.Equal("ab", sel.WrapText("ab", 1f, 0, false, SymbolStyle.None));
+			Assert.Equal("", sel.GetEndOfLineThatFits("ab", 1f, false, SymbolStyle.None));
+			Assert.Null(sel.material);
+			Assert.Equal(1f, sel.pixelSize);
+			Assert.Equal(1, sel.size);
+
+			Localizer.Current = Language.Russian;
+			Assert.Equal(24, sel.size);
+			Localizer.Current = Language.German;
+			Assert.Equal(24, sel.size);
+		}
+		finally
+		{
+			Localizer.Current = Language.English;
+		}
+	}
+
+	[Fact]
+	public void EmoteGridBuildsItemsFadesTexturesAndReportsClicks()
+	{
+		Begin();
+		new GameObject("EmoteManager").AddComponent<EmoteManager>().Emotes = new[] { "Wave", "Dance", "Laugh" };
+		GameObject root = new GameObject("EmoteUI");
+		Heard heard = root.AddComponent<Heard>();
+		GameObject view = NGUITools.AddChild(root, (GameObject)Resources.Load("EmoteGrid"));
+		Host.Step();
+		Transform grid = view.transform.Find("Grid");
+		EmoteItemFactory factory = view.GetComponent<EmoteItemFactory>();
+		Assert.Equal("[0]EmoteItem Wave;[1]EmoteItem Dance;[2]EmoteItem Laugh;", Names(grid));
+		Assert.Equal(new object[] { factory }, heard.got);
+		Assert.Equal("Dance", grid.GetChild(1).GetComponent<EmoteUiItem>().emoteName);
+		Assert.Null(grid.GetChild(0).GetComponent<UIPanel>());
+
+		UITexture icon = grid.GetChild(0).Find("Icon").GetComponent<UITexture>();
+		Assert.NotNull(icon.mainTexture);
+		Assert.Same(icon.mainTexture, grid.GetChild(2).Find("Icon").GetComponent<UITexture>().mainTexture);
+		Assert.Equal(0f, icon.alpha);
+		Host.Wait(0.4f);
+		Assert.Equal(1f, icon.alpha);
+
+		heard.got.Clear();
+		UICamera.Click(grid.GetChild(1).gameObject);
+		Assert.Equal(new object[] { grid.GetChild(1).gameObject }, heard.got);
+		heard.got.Clear();
+		UICamera.Press(grid.GetChild(2).gameObject, true);
+		UICamera.Drag(grid.GetChild(2).gameObject, new Vector2(-40, 0));
+		UICamera.Press(grid.GetChild(2).gameObject, false);
+		Assert.Empty(heard.got);
+		Assert.Equal(-40f, view.transform.localPosition.x);
+
+		GameObject old = grid.GetChild(0).gameObject;
+		EmoteUiItem first = old.GetComponent<EmoteUiItem>();
+		first.Unload();
+		Assert.Null(icon.mainTexture);
+		Assert.False(first.hasTextureAssigned);
+		first.Load();
+		Assert.Same(grid.GetChild(1).Find("Icon").GetComponent<UITexture>().mainTexture, icon.mainTexture);
+
+		factory.Reset();
+		Host.Step();
+		Assert.Equal(3, grid.childCount);
+		Assert.True(old == null);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void GridStartsAtTheDefaultIndexWrapsAndFlagsIndicesPastTheEmotesEmpty()
+	{
+		Begin();
+		new GameObject("EmoteManager").AddComponent<EmoteManager>().Emotes = new[] { "Wave", "Dance", "Laugh" };
+		GameObject go = new GameObject("Grid");
+		WrappedEmotes factory = go.AddComponent<WrappedEmotes>();
+		factory.itemPrefab = (GameObject)Resources.Load("EmoteItem");
+		factory.targetGrid = go;
+		Host.Step();
+		Assert.Equal("[2]EmoteItem Laugh;[0]EmoteItem Wave;[1]EmoteItem Dance;", Names(go.transform));
+		GameObject extra = factory.CreateItem(3);
+		Assert.Equal("[3]EmoteItem (empty)", extra.name);
+		Assert.True(extra.GetComponent<EmoteUiItem>().isEmpty);
+	}
+
+	[Fact]
+	public void InventoryExampleEquipsSwapsSlotsAndShowsTheAttachment()
+	{
+		Begin();
+		Transform inv = ((GameObject)Object.Instantiate(Resources.Load("InvExample"))).transform;
+		Host.Step(2);
+		InvEquipment eq = inv.Find("Character").GetComponent<InvEquipment>();
+		InvGameItem sword = eq.GetItem(InvBaseItem.Slot.Weapon);
+		Assert.Equal("Sword", sword.baseItem.name);
+		Assert.Equal("Shield", eq.GetItem(InvBaseItem.Slot.Shield).baseItem.name);
+		Assert.InRange(sword.itemLevel, 1, 50);
+		Assert.Null(inv.Find("Character").GetComponent<EquipItems>());
+		Transform hand = inv.Find("Character/Hand");
+		Assert.Equal("InvSword(Clone)", hand.GetChild(0).name);
+		Assert.Equal(sword.name, inv.Find("WeaponSlot/Label").GetComponent<UILabel>().text);
+		Assert.Equal("Sword", inv.Find("WeaponSlot/Icon").GetComponent<UISprite>().spriteName);
+
+		UICamera.Click(inv.Find("WeaponSlot").gameObject);
+		UICamera.Click(inv.Find("Bag/Slot0").gameObject);
+		Host.Step();
+		Assert.Null(eq.GetItem(InvBaseItem.Slot.Weapon));
+		Assert.Same(sword, inv.Find("Bag").GetComponent<UIItemStorage>().GetItem(0));
+		Assert.Equal(0, hand.childCount);
+		Assert.Equal("", inv.Find("WeaponSlot/Label").GetComponent<UILabel>().text);
+
+		UICamera.Click(inv.Find("Bag/Slot0").gameObject);
+		UICamera.Click(inv.Find("WeaponSlot").gameObject);
+		Assert.Same(sword, eq.GetItem(InvBaseItem.Slot.Weapon));
+		Assert.Null(inv.Find("Bag").GetComponent<UIItemStorage>().GetItem(0));
+		Assert.Equal(1, hand.childCount);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void RandomItemButtonEquipsThroughCallbackAndMissingReceiverLogs()
+	{
+		Begin();
+		Transform inv = ((GameObject)Object.Instantiate(Resources.Load("InvExample"))).transform;
+		Host.Step(2);
+		InvEquipment eq = inv.Find("Character").GetComponent<InvEquipment>();
+		InvGameItem weapon = eq.GetItem(InvBaseItem.Slot.Weapon), shield = eq.GetItem(InvBaseItem.Slot.Shield);
+		UICamera.Click(inv.Find("CallbackButton").gameObject);
+		bool w = eq.GetItem(InvBaseItem.Slot.Weapon) != weapon, s = eq.GetItem(InvBaseItem.Slot.Shield) != shield;
+		Assert.True(w ^ s);
+		InvGameItem item = w ? eq.GetItem(InvBaseItem.Slot.Weapon) : eq.GetItem(InvBaseItem.Slot.Shield);
+		Assert.Same(inv.GetComponent<InvDatabase>().items[item.baseItemID], item.baseItem);
+		Assert.Empty(Host.Errors);
+
+		UICallback cb = inv.Find("CallbackButton").GetComponent<UICallback>();
+		Heard heard = cb.gameObject.AddComponent<Heard>();
+		cb.Target = null;
+		cb.Method = "Ping";
+		UICamera.Click(cb.gameObject);
+		Assert.Equal(new object[] { cb.gameObject }, heard.got);
+		cb.Method = "Missing";
+		UICamera.Click(cb.gameObject);
+		Assert.Single(Host.Errors);
+	}
+}

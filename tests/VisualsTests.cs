@@ -1,0 +1,384 @@
+using System;
+using UnityEngine;
+using SmoothMoves;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class VisualsTests : HostTest
+{
+	static GameObject Prefab(string path)
+	{
+		return (GameObject)Object.Instantiate(Resources.Load(path));
+	}
+
+	static void Begin()
+	{
+		StartGame();
+		Host.Errors.Clear();
+	}
+
+	static GameObject Sleeping(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		return go;
+	}
+
+	static int Tile(Material m)
+	{
+		Vector2 o = m.GetTextureOffset("_MainTex");
+		return Mathf.RoundToInt(o.x / 0.25f) + 4 * Mathf.RoundToInt(o.y / 0.5f);
+	}
+
+	[Fact]
+	public void UVAnimatorStepsSharedTilesAndWraps()
+	{
+		Begin();
+		Material shared = new Material(Shader.Find("Unlit/Transparent"));
+		GameObject go = Sleeping("Lava");
+		go.AddComponent<Renderer>().sharedMaterial = shared;
+		UVAnimator anim = go.AddComponent<UVAnimator>();
+		anim.NumTilesU = 4;
+		anim.NumTilesV = 2;
+		anim.SpeedU = 2;
+		go.SetActive(true);
+
+		Host.Step(1f / 60f);
+		Assert.Equal(new Vector2(0.25f, 0.5f), shared.GetTextureScale("_MainTex"));
+		int tile = Tile(shared);
+		for (int i = 0; i < 8; i++)
+		{
+			Host.Step(0.5f);
+			tile = (tile + 1) % 8;
+			Assert.Equal(tile, Tile(shared));
+		}
+		Assert.Same(shared, go.renderer.sharedMaterial);
+
+		GameObject bare = new GameObject("Bare");
+		UVAnimator lone = bare.AddComponent<UVAnimator>();
+		Host.Step();
+		Assert.False(lone.enabled);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void UVScrollerScrollsItsOwnMaterialAndWrapsEveryCycle()
+	{
+		Begin();
+		Material shared = new Material(Shader.Find("Unlit/Texture")) { name = "Clouds" };
+		GameObject go = Sleeping("Clouds");
+		go.AddComponent<Renderer>().sharedMaterial = shared;
+		UVScroller scroller = go.AddComponent<UVScroller>();
+		scroller.ScrollX = true;
+		scroller.ScrollY = false;
+		go.SetActive(true);
+
+		Host.Step();
+		Material own = go.renderer.material;
+		Assert.NotSame(shared, own);
+		float x = own.mainTextureOffset.x;
+		Host.Step(2.5f);
+		Assert.Equal((x + 0.25f) % 1f, own.mainTextureOffset.x, 3);
+		Assert.Equal(0f, own.mainTextureOffset.y);
+		Host.Step(7.5f);
+		Assert.Equal(x, own.mainTextureOffset.x, 3);
+		Assert.Equal(Vector2.zero, shared.mainTextureOffset);
+	}
+
+	[Fact]
+	public void ShurikenDestroysItsObjectOnceChildParticlesDie()
+	{
+		Begin();
+		GameObject fx = Sleeping("Explosion");
+		fx.AddComponent<CFX_AutoDestructShuriken>();
+		GameObject sparks = new GameObject("Sparks");
+		sparks.transform.parent = fx.transform;
+		ParticleSystem child = sparks.AddComponent<ParticleSystem>();
+		child.particleCount = 9;
+		fx.SetActive(true);
+
+		Host.Step(3);
+		Assert.True(fx != null);
+		child.particleCount = 0;
+		Host.Step();
+		Assert.True(fx == null);
+		Assert.True(sparks == null);
+	}
+
+	[Fact]
+	public void LightWaitsOffThenFadesAndDestroysItself()
+	{
+		Begin();
+		GameObject go = Sleeping("Flash");
+		go.AddComponent<Light>().intensity = 2;
+		CFX_LightIntensityFade fade = go.AddComponent<CFX_LightIntensityFade>();
+		fade.delay = 0.5f;
+		fade.duration = 2;
+		fade.autodestruct = true;
+		go.SetActive(true);
+
+		Host.Step(0.25f);
+		Assert.False(go.light.enabled);
+		Host.Step(0.25f);
+		Assert.True(go.light.enabled);
+		Assert.Equal(2f, go.light.intensity);
+		Host.Step(0.25f);
+		Host.Step(0.25f);
+		Host.Step(0.25f);
+		Assert.Equal(1.5f, go.light.intensity, 4);
+		for (int i = 0; i < 5; i++) Host.Step(0.25f);
+		Assert.Equal(0.25f, go.light.intensity, 4);
+		Assert.True(go != null);
+		Host.Step(0.25f);
+		Assert.True(go == null);
+	}
+
+	[Fact]
+	public void LightWithoutAutodestructStays()
+	{
+		Begin();
+		GameObject go = new GameObject("Lamp", typeof(Light), typeof(CFX_LightIntensityFade));
+		Host.Wait(2);
+		Assert.True(go != null);
+		Assert.InRange(go.light.intensity, 0f, 0.05f);
+	}
+
+	[Fact]
+	public void RewardsPilePopsInLowestFirstAfterDroppingSpritesBelowZero()
+	{
+		Begin();
+		GameObject go = Prefab("RewardsPile");
+		RewardsPile pile = go.GetComponent<RewardsPile>();
+		Assert.All(go.GetComponentsInChildren<UISprite>(), s => Assert.False(s.enabled));
+
+		pile.SetPosition(3);
+		pile.SetPosition(-1);
+		Assert.Equal(Vector3.zero, go.transform.localPosition);
+		pile.SetPosition(1);
+		Host.Step();
+		Assert.Equal(40f, go.transform.localPosition.y);
+		Assert.Null(go.transform.Find("Coin D"));
+
+		pile.StartPoppingIn();
+		string order = "";
+		for (int i = 0; i < 8; i++)
+		{
+			Host.Step(0.06f);
+			foreach (UISprite s in go.GetComponentsInChildren<UISprite>())
+				if (s.enabled && !order.Contains(s.name.Substring(5))) order += s.name.Substring(5);
+			order += ".";
+		}
+		Assert.Equal("B..C..A....", order);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void StaticPanelLetsWidgetsUpdateFor15Frames()
+	{
+		Begin();
+		GameObject go = Sleeping("Panel");
+		UIPanel panel = go.AddComponent<UIPanel>();
+		panel.widgetsAreStatic = true;
+		StaticPanelController spc = go.AddComponent<StaticPanelController>();
+		go.SetActive(true);
+		Assert.False(spc.enabled);
+
+		spc.ToggleStaticWidgets();
+		Assert.False(panel.widgetsAreStatic);
+		Host.Step(14);
+		Assert.False(panel.widgetsAreStatic);
+		Host.Step();
+		Assert.True(panel.widgetsAreStatic);
+		Assert.False(spc.enabled);
+	}
+
+	[Fact]
+	public void ResizeForTextStretchesArtToRightPivotedLabelOnce()
+	{
+		Begin();
+		GameObject go = Prefab("ResizeForText");
+		UILabel label = go.transform.Find("Label").GetComponent<UILabel>();
+		Font font = new Font();
+		font.characters.UnionWith("Helo Wrd");
+		font.RequestCharactersInTexture("Hello World", 32);
+		((UnityFont)label.font).font = font;
+		label.text = "Hello";
+
+		Host.Step();
+		Assert.Equal(30f, go.transform.Find("ArtStretch").localScale.x);
+		Assert.Equal(40f, go.transform.Find("ArtStretch").localScale.y);
+		Assert.Equal(50f, go.transform.Find("ArtLeft").localPosition.x);
+
+		label.text = "Hello World";
+		Host.Step();
+		Assert.Equal(50f, go.transform.Find("ArtLeft").localPosition.x);
+		go.GetComponent<ResizeForText>().Resize();
+		Assert.Equal(-2f, go.transform.Find("ArtLeft").localPosition.x);
+
+		label.pivot = UIWidget.Pivot.Left;
+		label.text = "Hi";
+		go.GetComponent<ResizeForText>().Resize();
+		Assert.Equal(-2f, go.transform.Find("ArtLeft").localPosition.x);
+	}
+
+	[Fact]
+	public void ProjectileOffScreenGetsEdgeMarker()
+	{
+		Begin();
+		new GameObject("MainCamera", typeof(Camera)).tag = "MainCamera";
+		GameObject ui = new GameObject("UI Root", typeof(Camera), typeof(UICamera));
+		ui.GetComponent<Camera>().orthographicSize = 1;
+		ui.transform.position = new Vector3(100, 0, 0);
+		new GameObject("Indicators").AddComponent<ProjectileIndicatorManager>();
+		RangeWeapon rocket = new GameObject("Rocket").AddComponent<RangeWeapon>();
+		rocket.transform.position = new Vector3(3, 2, 0);
+
+		Host.Step();
+		Assert.Empty(Graphics.calls);
+		rocket.transform.position = new Vector3(20, 1, 0);
+		Host.Step();
+		Graphics.DrawCall call = Assert.Single(Graphics.calls);
+		Assert.Equal(5000, call.material.renderQueue);
+		Assert.Equal(2000, Resources.Load<Material>("Materials/offscreenIndicatorMaterial").renderQueue);
+		Assert.Same(ui.GetComponent<Camera>(), call.camera);
+		Assert.Equal(LayerMask.NameToLayer("GUI"), call.layer);
+		Assert.Equal(new Vector3(-1, -0.5f, 0), call.mesh.vertices[0]);
+		AssertMarker(call, 101.5f, 0.2f, 0);
+
+		rocket.transform.position = new Vector3(-20, 1, 0);
+		Host.Step();
+		AssertMarker(Graphics.calls[0], 98.5f, 0.2f, 180);
+		rocket.transform.position = new Vector3(-20, 9, 0);
+		Host.Step();
+		AssertMarker(Graphics.calls[0], 98.5f, 1, 135);
+		rocket.transform.position = new Vector3(20, 9, 0);
+		Host.Step();
+		AssertMarker(Graphics.calls[0], 101.5f, 1, 45);
+		rocket.transform.position = new Vector3(2, 9, 0);
+		Host.Step();
+		AssertMarker(Graphics.calls[0], 100.4f, 1, 90);
+
+		Object.Destroy(rocket.gameObject);
+		Host.Step(2);
+		Assert.Empty(Graphics.calls);
+		Assert.Empty(Host.Errors);
+	}
+
+	static void AssertMarker(Graphics.DrawCall call, float x, float y, float angle)
+	{
+		Matrix4x4 m = call.matrix;
+		Assert.Equal(x, m.m03, 3);
+		Assert.Equal(y, m.m13, 3);
+		Assert.Equal(-5f, m.m23, 3);
+		Assert.Equal(0.15f, (float)Math.Sqrt(m.m00 * m.m00 + m.m10 * m.m10), 4);
+		Assert.Equal(angle, (Math.Atan2(m.m10, m.m00) * 180 / Math.PI + 360) % 360, 2);
+	}
+
+	[Fact]
+	public void DelayEndOfGameAndCleanUp()
+	{
+		Begin();
+		new GameObject("MainCamera", typeof(Camera)).tag = "MainCamera";
+		ProjectileIndicatorManager pim = new GameObject("Indicators").AddComponent<ProjectileIndicatorManager>();
+		new GameObject("Shell").AddComponent<RangeWeapon>();
+		RangeWeapon bomb = new GameObject("Bomb").AddComponent<RangeWeapon>();
+		bomb.transform.position = new Vector3(0, 50, 0);
+		Assert.False(pim.DelayEndOfGame());
+		bomb.delayEndOfGame = true;
+		Assert.True(pim.DelayEndOfGame());
+		bomb.gameObject.SetActive(false);
+		Assert.False(pim.DelayEndOfGame());
+		bomb.gameObject.SetActive(true);
+		Host.Step();
+		Assert.Single(Graphics.calls);
+
+		pim.CleanUp();
+		Host.Step();
+		Assert.Empty(Graphics.calls);
+		Assert.False(pim.DelayEndOfGame());
+	}
+
+	[Fact]
+	public void ResultsCardShowsPlayerAndKeepsFirstAnimPlaying()
+	{
+		Begin();
+		GameObject go = Prefab("ResultsPlayerUiItem");
+		ResultsPlayerUiItem card = go.GetComponent<ResultsPlayerUiItem>();
+		Func<string, GameObject> find = n => go.transform.Find(n).gameObject;
+		Assert.Equal(70f, find("frame").transform.localScale.y);
+		Assert.False(find("PlayerKills").activeSelf);
+
+		card.playerName = "Robo";
+		card.playerScore = "1200";
+		card.playerKills = "3";
+		card.showBothKillsAndPoints = true;
+		Assert.Equal("Robo", find("PlayerName").GetComponent<UILabel>().text);
+		Assert.Equal("1200", find("PlayerScore").GetComponent<UILabel>().text);
+		Assert.Equal("3", find("PlayerKills").GetComponent<UILabel>().text);
+		Assert.Equal(new Vector3(220, 132, 1), find("frame").transform.localScale);
+		Assert.True(find("PlayerKillsTitle").activeSelf);
+
+		card.showScoring = false;
+		foreach (string n in new[] { "frame", "PlayerKills", "PlayerKillsTitle", "PlayerScore", "PlayerScoreTitle" })
+			Assert.False(find(n).activeSelf);
+		Assert.True(find("PlayerName").activeSelf);
+
+		BoneAnimation bones = go.GetComponentInChildren<BoneAnimation>();
+		card.OnPlayerReady(new[] { "Idle", "Cheer" });
+		Assert.True(bones.IsPlaying("Idle"));
+		bones.Stop();
+		Host.Step();
+		Assert.True(bones.IsPlaying("Idle"));
+		card.OnPlayerReady(new[] { "Dance" });
+		Host.Step();
+		Assert.True(bones.IsPlaying("Idle"));
+		card.isPresent = false;
+		Assert.False(go.activeSelf);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ReassignMissingTextureFillsOnlyEmptySlots()
+	{
+		Begin();
+		Texture fallback = new Texture2D(4, 4), own = new Texture2D(8, 8);
+		GameObject empty = Sleeping("Empty"), full = Sleeping("Full");
+		foreach (GameObject go in new[] { empty, full })
+		{
+			go.AddComponent<UITexture>();
+			go.AddComponent<ReassignMissingTexture>().texture = fallback;
+		}
+		full.GetComponent<UITexture>().mainTexture = own;
+		empty.SetActive(true);
+		full.SetActive(true);
+		Assert.Same(fallback, empty.GetComponent<UITexture>().mainTexture);
+		Assert.Same(own, full.GetComponent<UITexture>().mainTexture);
+	}
+
+	[Fact]
+	public void GarbageCollectorCollectsEveryFrameFreqFramesOnceGameStarted()
+	{
+		Setup setup = new GameObject("Setup").AddComponent<Setup>();
+		Component gc = new GameObject("GC").AddComponent(Type.GetType("GarbageCollector, Game"));
+		Action<int> freq = f => gc.GetType().GetField("frameFreq").SetValue(gc, f);
+		freq(1);
+		int steps = 0;
+		for (; steps < 100 && !setup._gameStarted; steps++)
+		{
+			int n = GC.CollectionCount(2);
+			Host.Step();
+			Assert.True(setup._gameStarted || GC.CollectionCount(2) == n);
+		}
+		Assert.InRange(steps, 2, 99);
+
+		freq(4);
+		string frames = "";
+		for (int i = 0; i < 12; i++)
+		{
+			int n = GC.CollectionCount(2);
+			Host.Step();
+			if (GC.CollectionCount(2) > n) frames += Time.frameCount % 4;
+		}
+		Assert.Equal("000", frames);
+	}
+}
