@@ -83,6 +83,7 @@ public class ScreenManager : MonoBehaviour
 		_popups.RemoveAt(index);
 		if (info.root != null)
 		{
+			info.root.SetActive(false);
 			Destroy(info.root);
 		}
 		if (index == _popups.Count && index > 0 && _popups[index - 1].root != null)

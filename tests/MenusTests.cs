@@ -68,7 +68,7 @@ public class MenusTests : HostTest
 	}
 
 	[Fact]
-	public void MyStuffPartsSignsInFirstWhenOffline()
+	public void MyStuffPartsSignsInFirstThenOpensTheOwnedParts()
 	{
 		StartGame();
 		Hub.Instance.LoginManager.Logout();
@@ -78,6 +78,12 @@ public class MenusTests : HostTest
 		Host.Step(3);
 		Assert.Equal(HubState.Online, Hub.Instance.State);
 		Assert.Equal("MyStuffUI", Stack());
+
+		UICamera.Click(Find(myStuff, "PartsButton"));
+		Host.Wait(0.5f);
+		Assert.Equal("MyStuffUI,MyRobotUI", Stack());
+		Assert.True(ScreenManager.Instance.FindPopup("MyRobotUI").GetComponent<MyRobotUI>().showOwned);
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
