@@ -47,6 +47,14 @@ public class EBUI_TransitionManager : MonoBehaviour
 				transition.lerps.Add(lerp);
 			}
 		}
+		if (transition.lerps.Count == 0)
+		{
+			if (done != null)
+			{
+				done();
+			}
+			return;
+		}
 		_running.Add(transition);
 	}
 

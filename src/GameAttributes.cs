@@ -36,7 +36,7 @@ public static class GameAttributes
 	public static int GetValue(AttributeType type)
 	{
 		EB.Sparx.Hub hub = EB.Sparx.Hub.Instance;
-		Hashtable table = hub != null && hub.GameManager.Game != null ? hub.GameManager.Game.Params.Attributes : Current;
+		Hashtable table = (hub != null && hub.GameManager.Game != null ? hub.GameManager.Game.Params.Attributes : null) ?? Current;
 		return System.Convert.ToInt32(table[type.ToString()]);
 	}
 

@@ -5,11 +5,9 @@ public class HomeUI : MonoBehaviour
 	public enum PageType
 	{
 		Help,
-		Terms,
-		Privacy,
 	}
 
-	static readonly string[] _pages = { "http://help.example.com/", "http://example.com/terms", "http://example.com/privacy" };
+	static readonly string[] _pages = { "http://help.example.com/" };
 
 	public static void OpenWebPage(PageType page, bool inGame)
 	{

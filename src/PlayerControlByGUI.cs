@@ -15,7 +15,6 @@ public class PlayerControlByGUI : MonoBehaviour
 	public Vector2 MoveDir { get; private set; }
 	public int Jumps { get; private set; }
 	public int Drops { get; private set; }
-	public bool DropRight { get; private set; }
 
 	float _reload;
 
@@ -105,7 +104,6 @@ public class PlayerControlByGUI : MonoBehaviour
 		if (CanMove)
 		{
 			Drops++;
-			DropRight = right;
 		}
 	}
 }

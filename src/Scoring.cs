@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 public class Scoring : MonoBehaviour
@@ -10,7 +9,7 @@ public class Scoring : MonoBehaviour
 	public static Scoring Instance { get; private set; }
 
 	public ScoringMode scoringMode;
-	readonly Dictionary<int, float> _teamScores = new Dictionary<int, float>();
+	public float[] teamScores = new float[0];
 
 	void Awake()
 	{
@@ -22,15 +21,8 @@ public class Scoring : MonoBehaviour
 		scoringMode = (ScoringMode)mode;
 	}
 
-	public void AddScore(uint playerId, int team, float points)
-	{
-		_teamScores[team] = GetScoreByTeam(team) + points;
-		EB.Sequence.Component.Activate(gameObject, playerId, typeof(SequenceEvent_PlayerScored));
-	}
-
 	public float GetScoreByTeam(int team)
 	{
-		float score;
-		return _teamScores.TryGetValue(team, out score) ? score : 0f;
+		return team < teamScores.Length ? teamScores[team] : 0f;
 	}
 }

@@ -190,10 +190,11 @@ public class ScreenManager : MonoBehaviour
 		{
 			return;
 		}
+		GameObject below = _popups.Count > 1 ? _popups[_popups.Count - 2].root : null;
 		top.SendMessage("OnClose", null, SendMessageOptions.DontRequireReceiver);
-		if (_popups.Count > 1 && _popups[_popups.Count - 2].root != null)
+		if (below != null)
 		{
-			_popups[_popups.Count - 2].root.SendMessage("OnChildScreenOSBackButtonPressed", null, SendMessageOptions.DontRequireReceiver);
+			below.SendMessage("OnChildScreenOSBackButtonPressed", null, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

@@ -126,6 +126,19 @@ public class UpgradeUI : MonoBehaviour
 		EB.Sequence.Component.Activate(gameObject, new SequenceEvent_OnUpgradeComplete.PartEventInfo((int)_part.category, _progress), typeof(SequenceEvent_OnUpgradeComplete));
 	}
 
+	void RunTutorial(bool run)
+	{
+		UITutorialArrow arrow = EB.Util.FindComponent<UITutorialArrow>(gameObject);
+		if (run)
+		{
+			arrow.ShowArrow();
+		}
+		else
+		{
+			arrow.HideArrow();
+		}
+	}
+
 	void OnClose(GameObject caller)
 	{
 		if (!_busy)

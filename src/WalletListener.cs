@@ -12,11 +12,12 @@ public class WalletListener : MonoBehaviour
 
 	public void Debit(int cost, string telemetryTag, EB.Action<bool> done)
 	{
-		EB.Coroutines.NextFrame(delegate()
+		Request request = Hub.Instance.ApiEndPoint.Post("/wallet/debit");
+		request.AddData("cost", cost);
+		Hub.Instance.ApiEndPoint.Service(request, delegate(Response response)
 		{
-			bool debited = GameServer.Instance.SpendHard(cost);
-			Telemetry.Event("wallet/debit/" + telemetryTag, debited ? cost : 0, null);
-			done(debited);
+			Telemetry.Event("wallet/debit/" + telemetryTag, response.sucessful ? cost : 0, null);
+			done(response.sucessful);
 		});
 	}
 }

@@ -14,11 +14,6 @@ public class FontsGridsTests : HostTest
 		void Ping(GameObject sender) { got.Add(sender); }
 	}
 
-	public class WrappedEmotes : EmoteItemFactory
-	{
-		public override int GetDefaultIndex() { return 2; }
-	}
-
 	static void Begin()
 	{
 		StartGame();
@@ -29,7 +24,7 @@ public class FontsGridsTests : HostTest
 	{
 		UnityFont uf = Resources.Load<UnityFont>("Fonts/English");
 		foreach (char c in "ab")
-			uf.font.glyphs[c] = new CharacterInfo { index = c, size = 32, vert = new Rect(0, 0, 16, -32), uv = new Rect(0.1f, 0.2f, 0.3f, 0.4f), flipped = c == 'b' };
+			uf.font.glyphs[c] = new CharacterInfo { size = 32, vert = new Rect(0, 0, 16, -32), uv = new Rect(0.1f, 0.2f, 0.3f, 0.4f), flipped = c == 'b' };
 		return uf;
 	}
 
@@ -103,57 +98,42 @@ public class FontsGridsTests : HostTest
 	public void FontSelectorFollowsTheLanguageWithEnglishFallback()
 	{
 		Begin();
-		try
-		{
-			UILabel label = new GameObject("Label").AddComponent<UILabel>();
-			label.font = Resources.Load<UIFontBase>("Fonts/GameFont");
-			UnityFont english = EnglishFont();
-			Localizer.Current = Language.French;
-			Assert.True(label.font.References(english));
-			Assert.Equal(32, label.font.size);
-			Assert.Equal("aaaa\naa", label.font.WrapText("aaaaaa", 2f, 0, false, SymbolStyle.None));
-			Assert.Equal(english.CalculatePrintedSize("ab", false, SymbolStyle.None), label.font.CalculatePrintedSize("ab", false, SymbolStyle.None));
-			Assert.Same(english.material, label.font.material);
+		UILabel label = new GameObject("Label").AddComponent<UILabel>();
+		label.font = Resources.Load<UIFontBase>("Fonts/GameFont");
+		UnityFont english = EnglishFont();
+		Localizer.Current = Language.French;
+		Assert.True(label.font.References(english));
+		Assert.Equal(32, label.font.size);
+		Assert.Equal("aaaa\naa", label.font.WrapText("aaaaaa", 2f, 0, false, SymbolStyle.None));
+		Assert.Equal(english.CalculatePrintedSize("ab", false, SymbolStyle.None), label.font.CalculatePrintedSize("ab", false, SymbolStyle.None));
+		Assert.Same(english.material, label.font.material);
 
-			Localizer.Current = Language.Russian;
-			Assert.Equal(24, label.font.size);
-			Assert.True(label.font.References(Resources.Load<UnityFont>("Fonts/Russian")));
-			Assert.Empty(Host.Errors);
-		}
-		finally
-		{
-			Localizer.Current = Language.English;
-		}
+		Localizer.Current = Language.Russian;
+		Assert.Equal(24, label.font.size);
+		Assert.True(label.font.References(Resources.Load<UnityFont>("Fonts/Russian")));
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
 	public void FontSelectorKeepsThePreviousFontAndAnswersNeutrallyWithoutOne()
 	{
 		Begin();
-		try
-		{
-			Localizer.Current = Language.English;
-			EBFontSelector sel = new GameObject("Font").AddComponent<EBFontSelector>();
-			sel.Fonts = new[] { new EBFontSelector.FontOption { language = Language.Russian, fontPath = "Fonts/Russian" } };
-			BetterList<Vector3> verts = new BetterList<Vector3>();
-			sel.Print("ab", Color.white, verts, new BetterList<Vector2>(), new BetterList<Color>(), false, SymbolStyle.None, Alignment.Left, 0, false);
-			Assert.Equal(0, verts.size);
-			Assert.Equal(Vector2.zero, sel.CalculatePrintedSize("ab", false, SymbolStyle.None));
-			Assert.Equal("ab", sel.WrapText("ab", 1f, 0, false, SymbolStyle.None));
-			Assert.Equal("", sel.GetEndOfLineThatFits("ab", 1f, false, SymbolStyle.None));
-			Assert.Null(sel.material);
-			Assert.Equal(1f, sel.pixelSize);
-			Assert.Equal(1, sel.size);
+		EBFontSelector sel = new GameObject("Font").AddComponent<EBFontSelector>();
+		sel.Fonts = new[] { new EBFontSelector.FontOption { language = Language.Russian, fontPath = "Fonts/Russian" } };
+		BetterList<Vector3> verts = new BetterList<Vector3>();
+		sel.Print("ab", Color.white, verts, new BetterList<Vector2>(), new BetterList<Color>(), false, SymbolStyle.None, Alignment.Left, 0, false);
+		Assert.Equal(0, verts.size);
+		Assert.Equal(Vector2.zero, sel.CalculatePrintedSize("ab", false, SymbolStyle.None));
+		Assert.Equal("ab", sel.WrapText("ab", 1f, 0, false, SymbolStyle.None));
+		Assert.Equal("", sel.GetEndOfLineThatFits("ab", 1f, false, SymbolStyle.None));
+		Assert.Null(sel.material);
+		Assert.Equal(1f, sel.pixelSize);
+		Assert.Equal(1, sel.size);
 
-			Localizer.Current = Language.Russian;
-			Assert.Equal(24, sel.size);
-			Localizer.Current = Language.German;
-			Assert.Equal(24, sel.size);
-		}
-		finally
-		{
-			Localizer.Current = Language.English;
-		}
+		Localizer.Current = Language.Russian;
+		Assert.Equal(24, sel.size);
+		Localizer.Current = Language.German;
+		Assert.Equal(24, sel.size);
 	}
 
 	[Fact]
@@ -201,23 +181,27 @@ public class FontsGridsTests : HostTest
 		Host.Step();
 		Assert.Equal(3, grid.childCount);
 		Assert.True(old == null);
+		GameObject extra = factory.CreateItem(3);
+		Assert.Equal("[3]EmoteItem (empty)", extra.name);
+		Assert.True(extra.GetComponent<EmoteUiItem>().isEmpty);
 		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
-	public void GridStartsAtTheDefaultIndexWrapsAndFlagsIndicesPastTheEmotesEmpty()
+	public void PartsGridStartsAtTheEquippedPartAndWraps()
 	{
 		Begin();
-		new GameObject("EmoteManager").AddComponent<EmoteManager>().Emotes = new[] { "Wave", "Dance", "Laugh" };
-		GameObject go = new GameObject("Grid");
-		WrappedEmotes factory = go.AddComponent<WrappedEmotes>();
-		factory.itemPrefab = (GameObject)Resources.Load("EmoteItem");
-		factory.targetGrid = go;
-		Host.Step();
-		Assert.Equal("[2]EmoteItem Laugh;[0]EmoteItem Wave;[1]EmoteItem Dance;", Names(go.transform));
-		GameObject extra = factory.CreateItem(3);
-		Assert.Equal("[3]EmoteItem (empty)", extra.name);
-		Assert.True(extra.GetComponent<EmoteUiItem>().isEmpty);
+		EB.Sparx.Hub.Instance.InventoryManager.AddItem("lancebot_head_1", 1);
+		EB.Sparx.Hub.Instance.InventoryManager.AddItem("steambot_head_1", 1);
+		Transform ui = ScreenManager.Instance.OpenPopup("MyRobotUI", false, false, false, true).transform;
+		Transform grid = ui.Find("MainPanelTransition/RobotPartsPanel/Grid");
+		foreach (string path in new[] { "MainPanelTransition/RobotPartsPanel/Grid/lancebot_head_1", "MainPanelTransition/CacItem/EquipButton", "ToggleOwnedButton", "ToggleOwnedButton" })
+		{
+			Host.Step(15);
+			UICamera.Click(ui.Find(path).gameObject);
+		}
+		Host.Step(15);
+		Assert.Equal("lancebot_head_1;steambot_head_1;cholotron_head_1;", Names(grid));
 	}
 
 	[Fact]

@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 using Xunit;
 
@@ -6,11 +5,6 @@ public class HudTests : HostTest
 {
 	GameObject hud;
 	PlayerControlByGUI control;
-
-	public HudTests()
-	{
-		GameAttributes.Current = new Hashtable();
-	}
 
 	void Play(params string[] alternates)
 	{
@@ -197,7 +191,6 @@ public class HudTests : HostTest
 		Assert.Equal(2, control.Jumps);
 
 		Host.Reset();
-		GameAttributes.Current = new Hashtable();
 		Play("ButtonMove", "ButtonMoveJump");
 		Host.Wait(1);
 		GameObject move = Obj("AltControls/ButtonMove");

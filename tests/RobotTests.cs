@@ -212,7 +212,7 @@ public class RobotTests : HostTest
 	}
 
 	[Fact]
-	public void J16_UpgradeButtonOnTheCardOpensTheUpgradePopup()
+	public void J16_UpgradeButtonOnTheCardOpensTheUpgradePopupWhichAnswersItsTutorial()
 	{
 		GameObject ui = Open();
 		Click(ui, Grid + "/cholotron_head_1");
@@ -222,6 +222,13 @@ public class RobotTests : HostTest
 		Assert.Equal("Cholotron Head", Text(up, "Name"));
 		Assert.Equal("Tier 0", Text(up, "Wheel"));
 		Assert.Same(ui, up.GetComponent<UpgradeUI>().parentScreen);
+
+		var tutorial = new SequenceAction_RunScreenTutorial { screenName = "UpgradeUI" };
+		tutorial.Process();
+		Assert.True(Find(up, "UpgradeButton/TutorialArrow/Arrow").activeSelf);
+		tutorial.run = false;
+		tutorial.Process();
+		Assert.False(Find(up, "UpgradeButton/TutorialArrow/Arrow").activeSelf);
 		Assert.Empty(Host.Errors);
 	}
 

@@ -5,7 +5,7 @@ using SmoothMoves;
 using UnityEngine;
 using Xunit;
 
-public class SequenceTests : HostTest, System.IDisposable
+public class SequenceTests : HostTest
 {
 	class Hits : Action
 	{
@@ -18,29 +18,12 @@ public class SequenceTests : HostTest, System.IDisposable
 		}
 	}
 
-	class TutorialScreen : MonoBehaviour
-	{
-		public object run;
-
-		void RunTutorial(bool run)
-		{
-			this.run = run;
-		}
-	}
-
 	Sequence seq;
 	GameObject level;
-
-	public new void Dispose()
-	{
-		GameAttributes.Current = new Hashtable();
-		base.Dispose();
-	}
 
 	void Start(string name = "challenge_1")
 	{
 		StartGame();
-		GameAttributes.Current = new Hashtable();
 		level = new GameObject("Level");
 		level.AddComponent<LevelData>();
 		level.AddComponent<Scoring>();
@@ -184,20 +167,20 @@ public class SequenceTests : HostTest, System.IDisposable
 	}
 
 	[Fact]
-	public void RunScreenTutorial_SendsRunToTheNamedPopup()
+	public void RunScreenTutorial_ShowsTheNamedPopupsTutorial()
 	{
 		Start();
-		ScreenManager.Instance.OpenPopup("BlockingUI", false, false, false, false);
+		ScreenManager.Instance.OpenPopup("UpgradeUI", false, false, false, false);
 		Host.Step(2);
-		TutorialScreen screen = ScreenManager.Instance.FindPopup("BlockingUI").AddComponent<TutorialScreen>();
-		var run = Add(new SequenceAction_RunScreenTutorial { run = false, screenName = "BlockingUI" });
+		var run = Add(new SequenceAction_RunScreenTutorial { screenName = "UpgradeUI" });
 		seq.Link(Add(new SequenceEvent_OnPurchaseComplete()), "Out", run, "Process");
 		Hits finished = On(run, "Finished");
 
 		Fire<SequenceEvent_OnPurchaseComplete>();
 
-		Assert.Equal((object)false, screen.run);
+		Assert.True(ScreenManager.Instance.FindPopup("UpgradeUI").transform.Find("UpgradeButton/TutorialArrow/Arrow").gameObject.activeSelf);
 		Assert.Equal(1, finished.n);
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
@@ -255,7 +238,7 @@ public class SequenceTests : HostTest, System.IDisposable
 	}
 
 	[Fact]
-	public void ModeAndChampionship_TakeTheirBranch()
+	public void ModeAndChampionship_TakeTheirBranch_FromTheGamesAttributesElseTheLocalOnes()
 	{
 		Start();
 		var mode = Add(new SequenceCondition_Mode());
@@ -268,9 +251,13 @@ public class SequenceTests : HostTest, System.IDisposable
 		Fire<SequenceEvent_TeamCheckFailed>();
 		Attr(GameAttributes.AttributeType.Mode, GameAttributes.ModeType.kCampaign);
 		Attr(GameAttributes.AttributeType.Championship, GameAttributes.ChampionshipType.kOn);
+		var games = EB.Sparx.Hub.Instance.GameManager;
+		games.CreateOrJoinPrivateGame("local", new EB.Sparx.GameManager.CreateGameParams { MaxPlayers = 2 });
+		Fire<SequenceEvent_TeamCheckFailed>();
+		games.CreateOrJoinPrivateGame("sp", new EB.Sparx.GameManager.CreateGameParams { MaxPlayers = 2, Attributes = new Hashtable { { "Mode", 0 } } });
 		Fire<SequenceEvent_TeamCheckFailed>();
 
-		Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { sp.n, mp.n, isChamp.n, isNot.n });
+		Assert.Equal(new[] { 2, 1, 1, 2 }, new[] { sp.n, mp.n, isChamp.n, isNot.n });
 	}
 
 	[Fact]
@@ -283,12 +270,12 @@ public class SequenceTests : HostTest, System.IDisposable
 		seq.Link(Add(new SequenceEvent_PlayerScored()), "Out", check);
 		Hits met = On(check, "ThresholdMet");
 
-		Scoring.Instance.AddScore(1u, 0, 4f);
-		Scoring.Instance.AddScore(2u, 1, 9f);
+		Scoring.Instance.teamScores = new[] { 4f, 9f };
+		Fire<SequenceEvent_PlayerScored>(1u);
 		Assert.Equal(0, met.n);
-		Scoring.Instance.AddScore(1u, 0, 6f);
-		Scoring.Instance.AddScore(2u, 1, 1f);
-		Assert.Equal(2, met.n);
+		Scoring.Instance.teamScores = new[] { 10f, 10f };
+		Fire<SequenceEvent_PlayerScored>(2u);
+		Assert.Equal(1, met.n);
 	}
 
 	[Fact]
@@ -366,7 +353,7 @@ public class SequenceTests : HostTest, System.IDisposable
 
 		Fire<SequenceEvent_BeginTurn>(1u);
 		Fire<SequenceEvent_PlayerFiredNoEndTurn>(2u);
-		Scoring.Instance.AddScore(4u, 0, 1f);
+		Fire<SequenceEvent_PlayerScored>(4u);
 		Fire<SequenceEvent_DamageTaken>(3u);
 		Fire<SequenceEvent_DamageTaken>();
 		Fire<SequenceEvent_PlayerFired>(5u);

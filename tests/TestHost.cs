@@ -4,6 +4,11 @@ using UnityEngine;
 
 public abstract class HostTest : System.IDisposable
 {
+	static HostTest()
+	{
+		Host.OnReset += () => GameAttributes.Current = new System.Collections.Hashtable();
+	}
+
 	protected HostTest()
 	{
 		Host.Reset();

@@ -262,7 +262,17 @@ public class VaultTests : HostTest
 		GameObject ui = OpenVault();
 		StatusBarUI bar = ScreenManager.Instance.GetPersistentScreen("StatusBar").GetComponent<StatusBarUI>();
 
-		Spin(ui, 0, "SingleButtonLayout/ButtonFree");
+		Transform token = Tile(ui, 0, "SingleButtonLayout/TokenContainer").transform;
+		float least = 1f;
+		UICamera.Click(Tile(ui, 0, "SingleButtonLayout/ButtonFree"));
+		UICamera.Click(At(ui, "ButtonSpin"));
+		for (int i = 0; i < 90; i++)
+		{
+			Host.Step();
+			least = System.Math.Min(least, token.localScale.x);
+		}
+		Assert.Equal(0f, least);
+		Assert.Equal(Vector3.one, token.localScale);
 		Assert.Equal("Steambot Head", Text(At(ui, "Spinner/Window/RewardName")));
 		Assert.Equal("steambot_head_1", At(ui, "Spinner/Window/RewardTexture").GetComponent<UITexture>().mainTexture.name);
 		Assert.Equal(1, Hub.Instance.InventoryManager.GetCount("steambot_head_1"));

@@ -359,9 +359,8 @@ public class VisualsTests : HostTest
 	public void GarbageCollectorCollectsEveryFrameFreqFramesOnceGameStarted()
 	{
 		Setup setup = new GameObject("Setup").AddComponent<Setup>();
-		Component gc = new GameObject("GC").AddComponent(Type.GetType("GarbageCollector, Game"));
-		Action<int> freq = f => gc.GetType().GetField("frameFreq").SetValue(gc, f);
-		freq(1);
+		GarbageCollector gc = new GameObject("GC").AddComponent<GarbageCollector>();
+		gc.frameFreq = 1;
 		int steps = 0;
 		for (; steps < 100 && !setup._gameStarted; steps++)
 		{
@@ -371,7 +370,7 @@ public class VisualsTests : HostTest
 		}
 		Assert.InRange(steps, 2, 99);
 
-		freq(4);
+		gc.frameFreq = 4;
 		string frames = "";
 		for (int i = 0; i < 12; i++)
 		{

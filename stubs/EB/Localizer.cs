@@ -9,6 +9,11 @@ namespace EB
 		static Language _current = Language.English;
 		static Dictionary<string, string> _strings;
 
+		static Localizer()
+		{
+			UnityEngine.Host.OnReset += () => Current = Language.English;
+		}
+
 		public static Language Current
 		{
 			get { return _current; }

@@ -60,10 +60,7 @@ public class InvEquipment : MonoBehaviour
 
 	public InvGameItem Equip(InvGameItem item)
 	{
-		if (item == null) return null;
-		if (item.baseItem != null) return Replace(item.baseItem.slot, item);
-		Debug.LogWarning("Can't resolve the item ID of " + item.baseItemID);
-		return item;
+		return Replace(item.baseItem.slot, item);
 	}
 
 	public InvGameItem Replace(InvBaseItem.Slot slot, InvGameItem item)
@@ -114,18 +111,7 @@ public abstract class UIItemSlot : MonoBehaviour
 
 	void OnClick()
 	{
-		if (mDraggedItem != null) OnDrop(null);
-		else if (observedItem != null) mDraggedItem = Replace(null);
-	}
-
-	void OnDrag(Vector2 delta)
-	{
-		if (mDraggedItem == null && observedItem != null) mDraggedItem = Replace(null);
-	}
-
-	void OnDrop(GameObject go)
-	{
-		mDraggedItem = Replace(mDraggedItem);
+		if (mDraggedItem != null || observedItem != null) mDraggedItem = Replace(mDraggedItem);
 	}
 
 	void Update()

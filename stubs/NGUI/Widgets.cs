@@ -7,7 +7,6 @@ public class UIWidget : MonoBehaviour
 
 	public Color color = Color.white;
 	public Pivot pivot = Pivot.Center;
-	public int depth;
 
 	public float alpha
 	{

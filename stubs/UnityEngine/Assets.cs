@@ -69,10 +69,8 @@ namespace UnityEngine
 
 	public struct CharacterInfo
 	{
-		public int index, size;
+		public int size;
 		public Rect uv, vert;
-		public float width;
-		public FontStyle style;
 		public bool flipped;
 	}
 
@@ -93,7 +91,7 @@ namespace UnityEngine
 				if (!glyphs.ContainsKey(c) && characters.Contains(c))
 				{
 					float w = size * 0.5f;
-					glyphs[c] = new CharacterInfo { index = c, size = size, style = style, width = w, vert = new Rect(0, 0, w, -size), uv = new Rect(0, 0, 0, 0) };
+					glyphs[c] = new CharacterInfo { size = size, vert = new Rect(0, 0, w, -size), uv = new Rect(0, 0, 0, 0) };
 					added = true;
 				}
 			if (added && textureRebuildCallback != null) textureRebuildCallback();
@@ -102,7 +100,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5;
 		public float aspect { get { return Screen.width / (float)Screen.height; } }
 
@@ -175,6 +172,6 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center, size = Vector3.one;
+		public Vector3 size = Vector3.one;
 	}
 }

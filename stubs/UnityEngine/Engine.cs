@@ -32,10 +32,8 @@ namespace UnityEngine
 
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0; }
 		public static bool GetButton(string name) { return buttons.Get(name); }
-		public static bool GetButtonDown(string name) { return buttons.Down(name); }
 		public static bool GetButtonUp(string name) { return buttons.Up(name); }
 		public static bool GetKey(KeyCode k) { return keys.Get(k); }
-		public static bool GetKeyDown(KeyCode k) { return keys.Down(k); }
 		public static bool GetKeyUp(KeyCode k) { return keys.Up(k); }
 		public static bool GetMouseButton(int b) { return mouse.Get(b); }
 	}
@@ -111,10 +109,7 @@ namespace UnityEngine
 		internal bool done;
 		internal Coroutine() { }
 	}
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get { return true; } }
-	}
+	public class AsyncOperation : YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction
 	{
 		internal float seconds;
@@ -124,31 +119,20 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1;
+		public Type m_Type0;
 		public RequireComponent(Type type) { m_Type0 = type; }
-		public RequireComponent(Type type, Type type2) { m_Type0 = type; m_Type1 = type2; }
 	}
 	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 	public sealed class ExecuteInEditMode : Attribute { }
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum RPCMode { Server = 0, Others = 1, All = 2, OthersBuffered = 5, AllBuffered = 6 }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5, WindowsEditor = 7,
-		IPhonePlayer = 8, PS3 = 9, XBOX360 = 10, Android = 11, LinuxPlayer = 13, FlashPlayer = 15, WP8Player = 21
-	}
+	public enum RPCMode { Others = 1, All = 2, AllBuffered = 6 }
+	public enum FontStyle { Normal }
+	public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8 }
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Delete = 127,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-		Mouse0 = 323, Mouse1, Mouse2,
-		JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4, JoystickButton5, JoystickButton6, JoystickButton7
+		None = 0, Escape = 27, A = 97, B = 98, I = 105, K = 107, L = 108, O = 111, P = 112, X = 120, Y = 121,
+		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
 	}
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
 		internal bool destroyed;
 
 		public virtual string name { get { return objName; } set { objName = value; } }
-		public int GetInstanceID() { return id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 		public override bool Equals(object o) { return o == null ? this == null : o is Object && this == (Object)o; }
 		public override int GetHashCode() { return id; }
@@ -27,7 +26,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return o != null; }
 
 		public static void Destroy(Object o) { if (o != null) Host.pendingDestroy.Add(o); }
-		public static void DestroyImmediate(Object o) { if (o != null) Host.DoDestroy(o); }
 
 		public static Object Instantiate(Object original) { return Cloner.Clone(original); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)

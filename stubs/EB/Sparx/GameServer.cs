@@ -37,13 +37,6 @@ namespace EB.Sparx
 
 		public void SetBalance(int soft, int hard) { SoftBalance = soft; HardBalance = hard; }
 
-		public bool SpendHard(int amount)
-		{
-			if (amount < 0 || amount > HardBalance) return false;
-			HardBalance -= amount;
-			return true;
-		}
-
 		public int GetCount(string id)
 		{
 			int n;
@@ -101,6 +94,11 @@ namespace EB.Sparx
 					var reward = r.url == "/gacha/tutorialPick" ? Reward((Hashtable)Dot.Array("rewards", picked, null)[0]) : Pick(picked);
 					Grant((string)reward["type"], Convert.ToInt32(reward["quantity"]));
 					return reward;
+				case "POST /wallet/debit":
+					int cost = Dot.Integer("cost", r.data, -1);
+					if (cost < 0 || cost > HardBalance) throw new InvalidOperationException("not enough hard currency");
+					HardBalance -= cost;
+					return new Hashtable { { "hard", HardBalance } };
 				case "POST /parts/buy":
 				case "POST /parts/upgrade":
 					var part = Dot.String("part", r.data, "");
