@@ -32,7 +32,7 @@ public class GachaTableItem : MonoBehaviour
     public GachaManager.GachaTable table { get; private set; } // Only exists when table item data available
     /// <summary>
     /// Free draws take precedence. The free button shows only when the count is above 0, and the
-    /// hard button is hidden in that case.
+    /// cost buttons are hidden in that case.
     /// </summary>
     public bool IsFree { get { return (int)numFreeSpins > 0; } }
     /// <summary>
