@@ -7,10 +7,8 @@ public class HomeUI : MonoBehaviour
 		Help,
 	}
 
-	static readonly string[] _pages = { "http://help.example.com/" };
-
 	public static void OpenWebPage(PageType page, bool inGame)
 	{
-		EB.Debug.Log("HomeUI > OpenWebPage " + _pages[(int)page] + (inGame ? " (in game)" : ""));
+		EB.Debug.Log("HomeUI > OpenWebPage " + page + (inGame ? " (in game)" : ""));
 	}
 }

@@ -75,7 +75,7 @@ public class LevelData : MonoBehaviour
 			GameObject arrow = new GameObject("TutorialArrow");
 			arrow.transform.parent = target.transform;
 			arrow.transform.localPosition = offset;
-			arrow.AddComponent<UITutorialArrow>().ReregisterArrow(tutorialId);
+			arrow.AddComponent<UITutorialArrow>();
 		}
 	}
 }

@@ -2,11 +2,8 @@ using UnityEngine;
 
 public class UITutorialArrow : MonoBehaviour
 {
-	public string arrowId;
-
 	public void ReregisterArrow(string id)
 	{
-		arrowId = id;
 	}
 
 	public void ShowArrow()

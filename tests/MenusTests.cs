@@ -118,7 +118,7 @@ public class MenusTests : HostTest
 		Console.SetOut(log);
 		Click(options, "HelpButton");
 		Console.SetOut(console);
-		Assert.Contains("OpenWebPage http://help.example.com/", log.ToString());
+		Assert.Contains("OpenWebPage Help", log.ToString());
 
 		Click(options, "WatchButton");
 		Assert.Equal("OptionsUI,IntroSequenceUI", Stack());

@@ -325,7 +325,7 @@ public class VaultTests : HostTest
 		StartGame();
 		GameObject ui = OpenVault();
 		Profile.Instance.MarkTutorialDone("mp");
-		GameServer.Instance.SetTimestamp("2");
+		GameServer.Instance.Timestamp = "2";
 		ServerTable(1)["name"] = new Hashtable { { "en", "Fresh Vault" } };
 		UICamera.Click(Tile(ui, 1, "SingleButtonLayout/ButtonSoft"));
 		UICamera.Click(At(ui, "ButtonSpin"));
@@ -348,7 +348,7 @@ public class VaultTests : HostTest
 	{
 		StartGame();
 		GameObject ui = OpenVault();
-		GameServer.Instance.SetTimestamp("2");
+		GameServer.Instance.Timestamp = "2";
 		Spin(ui, 1, "SingleButtonLayout/ButtonSoft");
 		Assert.Equal(4750, Profile.Instance.SoftCurrency);
 		Assert.Null(ScreenManager.Instance.FindPopup("BlockingUI"));

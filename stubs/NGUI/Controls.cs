@@ -14,7 +14,6 @@ public class UIInput : MonoBehaviour
 	public delegate void OnSubmit(string inputString);
 
 	public UILabel label;
-	public int maxChars;
 	public OnSubmit onSubmit;
 	string mText = "";
 
@@ -24,7 +23,6 @@ public class UIInput : MonoBehaviour
 		set
 		{
 			mText = value ?? "";
-			if (maxChars > 0 && mText.Length > maxChars) mText = mText.Substring(0, maxChars);
 			if (label != null) label.text = mText;
 		}
 	}

@@ -3,9 +3,6 @@ using UnityEngine;
 
 public class UIPanel : MonoBehaviour
 {
-	public enum Clipping { None, HardClip, AlphaClip, SoftClip }
-
-	public Clipping clipping;
 	public Vector4 clipRange;
 	public bool widgetsAreStatic;
 }

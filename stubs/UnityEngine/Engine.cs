@@ -22,7 +22,6 @@ namespace UnityEngine
 			internal void Frame() { was = now; now = new Dictionary<K, bool>(want); }
 			static bool At(Dictionary<K, bool> d, K k) { bool b; return d.TryGetValue(k, out b) && b; }
 			internal bool Get(K k) { return At(now, k); }
-			internal bool Down(K k) { return At(now, k) && !At(was, k); }
 			internal bool Up(K k) { return !At(now, k) && At(was, k); }
 		}
 		internal static Pad<string> buttons = new Pad<string>();

@@ -22,7 +22,6 @@ namespace UnityEngine
 
 		public static string ResourcesRoot = AppContext.BaseDirectory + "Resources";
 		public static readonly List<string> Errors = new List<string>();
-		public static event Action OnFrame;
 		public static event Action OnReset;
 
 		public static void SetAxis(string name, float value) { Input.axes[name] = value; }
@@ -49,7 +48,6 @@ namespace UnityEngine
 			foreach (Component c in Scripts())
 				if (c.started && c.Live) Messages.Call(c, "Update");
 			StepRoutines();
-			if (OnFrame != null) OnFrame();
 			foreach (Component c in Scripts())
 				if (c.started && c.Live) Messages.Call(c, "LateUpdate");
 			while (pendingDestroy.Count > 0)

@@ -33,8 +33,6 @@ namespace EB.Sparx
 			_attract = Dot.Array("attract", data, new ArrayList());
 		}
 
-		public void SetTimestamp(string timestamp) { Timestamp = timestamp; }
-
 		public void SetBalance(int soft, int hard) { SoftBalance = soft; HardBalance = hard; }
 
 		public int GetCount(string id)
