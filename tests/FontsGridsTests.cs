@@ -84,8 +84,9 @@ public class FontsGridsTests : HostTest
 	{
 		Begin();
 		UnityFont uf = EnglishFont();
-		Assert.Equal("aaa\nbbb\naaa", uf.WrapText("aaa bbb aaa", 2f, 0, false, SymbolStyle.None));
-		Assert.Equal("aaaa\naa", uf.WrapText("aaaaaa", 2f, 0, false, SymbolStyle.None));
+		foreach (char c in "[-]") uf.font.glyphs[c] = uf.font.glyphs['a'];
+		Assert.Equal("aaa\nbbb\naaa", uf.WrapText("aaa  bbb aaa", 2f, 0, false, SymbolStyle.None));
+		Assert.Equal("aaaa\naaaa\na", uf.WrapText("aaaaaaaaa", 2f, 0, false, SymbolStyle.None));
 		Assert.Equal("[FF0000]aaaa[-]\na", uf.WrapText("[FF0000]aaaa[-]a", 2f, 0, true, SymbolStyle.None));
 		Assert.Equal("aaa\nbbb ", uf.WrapText("aaa bbb aaa", 2f, 2, false, SymbolStyle.None));
 		Assert.Equal("aaaa", uf.WrapText("aaaaaa", 2f, 1, false, SymbolStyle.None));
@@ -104,8 +105,13 @@ public class FontsGridsTests : HostTest
 		Localizer.Current = Language.French;
 		Assert.True(label.font.References(english));
 		Assert.Equal(32, label.font.size);
-		Assert.Equal("aaaa\naa", label.font.WrapText("aaaaaa", 2f, 0, false, SymbolStyle.None));
-		Assert.Equal(english.CalculatePrintedSize("ab", false, SymbolStyle.None), label.font.CalculatePrintedSize("ab", false, SymbolStyle.None));
+		System.Func<UIFontBase, string> answers = f =>
+		{
+			BetterList<Vector3> v = new BetterList<Vector3>();
+			f.Print("ab", Color.white, v, new BetterList<Vector2>(), new BetterList<Color>(), false, SymbolStyle.None, Alignment.Left, 0, false);
+			return f.WrapText("aaa bbb aaa", 2f, 1, false, SymbolStyle.None) + f.CalculatePrintedSize("ab", false, SymbolStyle.None) + string.Join(",", v.ToArray());
+		};
+		Assert.Equal(answers(english), answers(label.font));
 		Assert.Same(english.material, label.font.material);
 
 		Localizer.Current = Language.Russian;
@@ -178,11 +184,12 @@ public class FontsGridsTests : HostTest
 		Assert.Same(grid.GetChild(1).Find("Icon").GetComponent<UITexture>().mainTexture, icon.mainTexture);
 
 		factory.Reset();
-		Host.Step();
 		Assert.Equal(3, grid.childCount);
+		Host.Step();
 		Assert.True(old == null);
 		GameObject extra = factory.CreateItem(3);
 		Assert.Equal("[3]EmoteItem (empty)", extra.name);
+		Assert.Equal(0f, extra.transform.Find("Icon").GetComponent<UITexture>().alpha);
 		Assert.True(extra.GetComponent<EmoteUiItem>().isEmpty);
 		Assert.Empty(Host.Errors);
 	}
@@ -209,7 +216,14 @@ public class FontsGridsTests : HostTest
 	{
 		Begin();
 		Transform inv = ((GameObject)Object.Instantiate(Resources.Load("InvExample"))).transform;
+		inv.Find("Character").GetComponent<EquipItems>().itemIDs = new[] { 65537, 9, 65538 };
+		inv.Find("Bag/Slot0").GetComponent<UIStorageSlot>().slot = 2;
+		System.IO.TextWriter console = System.Console.Out;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetOut(log);
 		Host.Step(2);
+		System.Console.SetOut(console);
+		Assert.Contains("[warning] Can't resolve the item ID of 9", log.ToString());
 		InvEquipment eq = inv.Find("Character").GetComponent<InvEquipment>();
 		InvGameItem sword = eq.GetItem(InvBaseItem.Slot.Weapon);
 		Assert.Equal("Sword", sword.baseItem.name);
@@ -225,14 +239,14 @@ public class FontsGridsTests : HostTest
 		UICamera.Click(inv.Find("Bag/Slot0").gameObject);
 		Host.Step();
 		Assert.Null(eq.GetItem(InvBaseItem.Slot.Weapon));
-		Assert.Same(sword, inv.Find("Bag").GetComponent<UIItemStorage>().GetItem(0));
+		Assert.Same(sword, inv.Find("Bag").GetComponent<UIItemStorage>().GetItem(2));
 		Assert.Equal(0, hand.childCount);
 		Assert.Equal("", inv.Find("WeaponSlot/Label").GetComponent<UILabel>().text);
 
 		UICamera.Click(inv.Find("Bag/Slot0").gameObject);
 		UICamera.Click(inv.Find("WeaponSlot").gameObject);
 		Assert.Same(sword, eq.GetItem(InvBaseItem.Slot.Weapon));
-		Assert.Null(inv.Find("Bag").GetComponent<UIItemStorage>().GetItem(0));
+		Assert.Null(inv.Find("Bag").GetComponent<UIItemStorage>().GetItem(2));
 		Assert.Equal(1, hand.childCount);
 		Assert.Empty(Host.Errors);
 	}
@@ -245,11 +259,15 @@ public class FontsGridsTests : HostTest
 		Host.Step(2);
 		InvEquipment eq = inv.Find("Character").GetComponent<InvEquipment>();
 		InvGameItem weapon = eq.GetItem(InvBaseItem.Slot.Weapon), shield = eq.GetItem(InvBaseItem.Slot.Shield);
+		GameObject held = inv.Find("Character/Hand").GetChild(0).gameObject;
 		UICamera.Click(inv.Find("CallbackButton").gameObject);
-		bool w = eq.GetItem(InvBaseItem.Slot.Weapon) != weapon, s = eq.GetItem(InvBaseItem.Slot.Shield) != shield;
-		Assert.True(w ^ s);
-		InvGameItem item = w ? eq.GetItem(InvBaseItem.Slot.Weapon) : eq.GetItem(InvBaseItem.Slot.Shield);
-		Assert.Same(inv.GetComponent<InvDatabase>().items[item.baseItemID], item.baseItem);
+		Assert.True(eq.GetItem(InvBaseItem.Slot.Weapon) != weapon ^ eq.GetItem(InvBaseItem.Slot.Shield) != shield);
+		for (int i = 0; i < 50 && (eq.GetItem(InvBaseItem.Slot.Weapon) == weapon || eq.GetItem(InvBaseItem.Slot.Shield) == shield); i++)
+			UICamera.Click(inv.Find("CallbackButton").gameObject);
+		foreach (InvGameItem item in new[] { eq.GetItem(InvBaseItem.Slot.Weapon), eq.GetItem(InvBaseItem.Slot.Shield) })
+			Assert.Same(inv.GetComponent<InvDatabase>().items[item.baseItemID], item.baseItem);
+		Host.Step();
+		Assert.Same(held, inv.Find("Character/Hand").GetChild(0).gameObject);
 		Assert.Empty(Host.Errors);
 
 		UICallback cb = inv.Find("CallbackButton").GetComponent<UICallback>();

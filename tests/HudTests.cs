@@ -97,8 +97,9 @@ public class HudTests : HostTest
 		GameObject stick = Obj("Controls/Aim/Stick/ButtonAim");
 		Assert.False(Obj("Controls/Aim/Stick/ButtonAim/EquipWeaponLabel").activeSelf);
 		UICamera.Press(stick, true);
-		Drag(stick, 80, 0);
+		Drag(stick, 150, 0);
 		Assert.True(control.Aiming);
+		Near(100, 0, stick.transform.localPosition);
 		control.CanAim = false;
 		Host.Step();
 		Assert.False(control.Aiming);
@@ -110,6 +111,9 @@ public class HudTests : HostTest
 		GameAttributes.Current["Tutorial"] = 0;
 		Host.Step();
 		Assert.True(Obj("Controls/Aim/Stick/ButtonAim/EquipWeaponLabel").activeSelf);
+		stick.GetComponent<ButtonAim>().ShouldShowEquipWeaponLabel = false;
+		Host.Step();
+		Assert.False(Obj("Controls/Aim/Stick/ButtonAim/EquipWeaponLabel").activeSelf);
 	}
 
 	[Theory]
@@ -121,17 +125,24 @@ public class HudTests : HostTest
 		GameObject stick = Obj(group + "/Stick/Joystick");
 
 		UICamera.Press(stick, true);
-		Drag(stick, 60, 0);
+		Drag(stick, 60, 30);
 		Assert.True(control.Moving);
 		Assert.True(control.MoveRight);
-		Near(60, 0, control.MoveDir);
-		Near(60, 0, Obj(group + "/Stick/Joystick/ButtonJoystick").transform.localPosition);
+		Near(60, 30, control.MoveDir);
+		Near(60, 30, Obj(group + "/Stick/Joystick/ButtonJoystick").transform.localPosition);
 		Assert.Equal(drops == 0, Obj(group + "/Stick/Joystick/hud_joystick_disk").activeSelf);
-		Drag(stick, -120, 80);
+		Drag(stick, -60, 10);
+		Assert.Equal(0, control.Jumps);
+		Drag(stick, -60, 40);
 		Assert.False(control.MoveRight);
 		Assert.Equal(1, control.Jumps);
-		Drag(stick, 60, -160);
+		Drag(stick, 60, -60);
 		Assert.Equal(1, control.Jumps);
+		Drag(stick, 10, 70);
+		Assert.False(control.MoveRight);
+		Assert.Equal(2, control.Jumps);
+		Drag(stick, -10, -170);
+		Assert.Equal(2, control.Jumps);
 		Assert.Equal(drops, control.Drops);
 		Near(0, -80, control.MoveDir);
 		UICamera.Press(stick, false);
@@ -186,6 +197,7 @@ public class HudTests : HostTest
 		Play();
 		GameObject jump = Obj("Controls/ButtonJump");
 		UICamera.Press(jump, true);
+		Assert.Equal(1, control.Jumps);
 		UICamera.Press(jump, false);
 		UICamera.Click(jump);
 		Assert.Equal(2, control.Jumps);
@@ -206,11 +218,13 @@ public class HudTests : HostTest
 		UICamera.Press(moveJump, true);
 		Host.Step();
 		Assert.False(control.Moving);
-		Drag(moveJump, -60, 0);
+		Drag(moveJump, -60, 30);
 		Assert.True(control.Moving);
 		Assert.False(control.MoveRight);
-		Drag(moveJump, 60, 80);
+		Drag(moveJump, 70, 50);
 		Assert.Equal(1, control.Jumps);
+		Drag(moveJump, 50, -70);
+		Assert.True(control.MoveRight);
 		UICamera.Press(moveJump, false);
 		Host.Step();
 		Assert.False(control.Moving);
@@ -227,6 +241,12 @@ public class HudTests : HostTest
 		UICamera.Click(button);
 		Assert.False(inventory.activeSelf);
 		Host.Wait(1);
+		Host.SetAxis("LEFT_THUMBSTICK_X", 1);
+		Host.Step(2);
+		UICamera.Click(button);
+		Assert.False(inventory.activeSelf);
+		Host.SetAxis("LEFT_THUMBSTICK_X", 0);
+		Host.Step(2);
 		UICamera.Click(button);
 		Assert.True(inventory.activeSelf);
 		Host.SetButton("BUTTON_Y", true);
@@ -273,6 +293,10 @@ public class HudTests : HostTest
 		Host.Step();
 		Assert.False(pad.ButtonPressed(EBGamepad.EB_GAMEPAD_BUTTON.LEFT_TRIGGER));
 		Assert.Equal(0.15f, pad.ButtonValue(EBGamepad.EB_GAMEPAD_BUTTON.LEFT_TRIGGER));
+		Host.SetAxis("LEFT_TRIGGER", -0.5f);
+		Assert.True(pad.ButtonPressed(EBGamepad.EB_GAMEPAD_BUTTON.LEFT_TRIGGER));
+		Host.SetAxis("LEFT_TRIGGER", 0.3f);
+		Assert.True(pad.ButtonPressed(EBGamepad.EB_GAMEPAD_BUTTON.LEFT_TRIGGER));
 		Assert.True(VelbetraGamepad.Instance.JumpPressed());
 		Host.SetButton("BUTTON_A", false);
 		Host.Step();
@@ -281,9 +305,12 @@ public class HudTests : HostTest
 		Application.platform = RuntimePlatform.OSXEditor;
 		Host.SetAxis("LEFT_THUMBSTICK_X_OSX", 0.5f);
 		Host.SetButton("DPAD_Y_DOWN_OSX", true);
+		Host.SetButton("DPAD_X_LEFT_OSX", true);
+		Host.SetButton("BUTTON_A_OSX", true);
 		Host.Step();
 		Assert.Equal(new Vector2(0.5f, 0), VelbetraGamepad.Instance.GetMovement());
-		Assert.Equal(new Vector2(0, -1), VelbetraGamepad.Instance.GetCameraPan());
+		Assert.Equal(new Vector2(-1, -1), VelbetraGamepad.Instance.GetCameraPan());
+		Assert.True(VelbetraGamepad.Instance.JumpPressed());
 
 		pad.ToggleKeyboardGamepadType(true);
 		Host.SetKey(KeyCode.LeftArrow, true);

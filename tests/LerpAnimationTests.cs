@@ -7,7 +7,7 @@ public class LerpAnimationTests : HostTest
 	{
 		LerpAnimation lerp = new GameObject("mover").AddComponent<LerpAnimation>();
 		lerp.timeToBeginAnimation = 0.5f;
-		lerp.animationDuration = 1.0f;
+		lerp.animationDuration = 2.0f;
 		lerp.startPoint = new Vector3(0, 0, 0);
 		lerp.endPoint = new Vector3(10, 0, 0);
 		int completed = 0, started = 0;
@@ -20,9 +20,9 @@ public class LerpAnimationTests : HostTest
 		Assert.Equal(LerpAnimation.State.WaitingToMove, lerp.GetAnimationState());
 		Host.Step(0.2f);
 		Assert.Equal(1, started);
-		Host.Step(0.5f);
+		Host.Step(1f);
 		Assert.Equal(5f, lerp.transform.localPosition.x, 3);
-		Host.Step(0.6f);
+		Host.Step(1.1f);
 		Assert.Equal(new Vector3(10, 0, 0), lerp.transform.localPosition);
 		Host.Step(1f);
 		Assert.Equal(1, completed);
@@ -65,9 +65,9 @@ public class LerpAnimationTests : HostTest
 		lerp.BeginAnimation();
 
 		Host.Step(0.25f);
-		Host.Step(0.25f);
-		Assert.Equal(2f, lerp.transform.localScale.x, 3);
-		Host.Step(0.3f);
+		Host.Step(0.125f);
+		Assert.Equal(1.5f, lerp.transform.localScale.x, 3);
+		Host.Step(0.4f);
 		Assert.Equal(new Vector3(3, 3, 3), lerp.transform.localScale);
 		Assert.Equal(1, completed);
 	}
@@ -98,5 +98,6 @@ public class LerpAnimationTests : HostTest
 		Assert.Equal(new Color(0, 0, 1, 1), sprite.color);
 		Host.Step(0.5f);
 		Assert.Equal(new Color(0, 0, 1, 1), sprite.color);
+		Assert.Empty(Host.Errors);
 	}
 }

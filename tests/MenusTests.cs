@@ -211,7 +211,9 @@ public class MenusTests : HostTest
 		Click(ui, "Background");
 		Assert.Equal("PrivateGameUI", Stack());
 
-		Type(ui, "A-b");
+		Type(ui, "-7");
+		Assert.Equal("7", Find(ui, "Input_Name").GetComponent<UIInput>().text);
+		Assert.True(play.GetComponent<Collider>().enabled);
 		Click(ui, "Background");
 		GameObject dialog = ScreenManager.Instance.FindPopup("ConfirmationDialogUI");
 		Assert.Equal("The game name must be at least 3 characters long.", Text(dialog, "LabelBody"));
@@ -231,10 +233,12 @@ public class MenusTests : HostTest
 	public void GetMoreEnergyFirstRefillIsFree()
 	{
 		StartGame();
+		GameServer.Instance.Saves["profile"] = new Hashtable { { "energy", 0L } };
+		Hub.Instance.SaveLoadManager.Register(Profile.Instance);
 		GameObject ui = Open("GetMoreEnergyUI");
 		Assert.Equal("OnFreeRefill", ActiveState(ui));
 		Assert.Equal("Free", Text(Find(ui, "OnFreeRefill"), "Label"));
-		Assert.Equal("5", Text(ui, "LabelTickets"));
+		Assert.Equal("0", Text(ui, "LabelTickets"));
 		Assert.True(Find(ui, "MultiplayerButton").activeSelf);
 		Assert.True(Find(ui, "Display").GetComponentInChildren<SmoothMoves.BoneAnimation>().IsPlaying("bot_idle_mick-E"));
 		Assert.Equal(new[] { 101, 201, 301 }, Find(ui, "Display").GetComponent<CacDisplay>().Recipe.parts);
@@ -243,6 +247,7 @@ public class MenusTests : HostTest
 		Assert.Equal("GetMoreEnergyUI,BlockingUI", Stack());
 		Host.Step(5);
 		Assert.Equal("EnergyFullUI", Stack());
+		Assert.Equal(5, Profile.Instance.Energy);
 		Assert.Equal(100, GameServer.Instance.HardBalance);
 		Assert.True(Profile.Instance.HasRefilledEnergyBefore);
 		Assert.Equal(true, GameServer.Instance.Saves["profile"]["refilledEnergy"]);

@@ -42,9 +42,9 @@ public class RobotTests : HostTest
 		return Enumerable.Range(0, go.transform.childCount).Select(i => go.transform.GetChild(i).name).ToArray();
 	}
 
-	static bool Spawned(string name)
+	static int Spawned(string name)
 	{
-		return Object.FindObjectsOfType(typeof(Transform)).Any(t => t.name == name + "(Clone)");
+		return Object.FindObjectsOfType(typeof(Transform)).Count(t => t.name == name + "(Clone)");
 	}
 
 	static string Attr(int i, string label)
@@ -83,8 +83,8 @@ public class RobotTests : HostTest
 		Assert.Equal(new[] { "cholotron_head_1", "cholotron_torso_1", "cholotron_legs_1" }, Names(Display()));
 		Assert.False(Find(ui, Card + "BuyButton").activeSelf);
 		Assert.False(Find(ui, Panel + "RobotPartsPanel/ArrowButtonRight").activeSelf);
-		Assert.True(Spawned("sequence_tutorial_parts_myrobotintro"));
-		Assert.False(Spawned("sequence_tutorial_myrobot"));
+		Assert.Equal(1, Spawned("sequence_tutorial_parts_myrobotintro"));
+		Assert.Equal(0, Spawned("sequence_tutorial_myrobot"));
 		Assert.False(ScreenManager.Instance.GetPersistentScreen("BackgroundUI").transform.Find("Cliff").gameObject.activeSelf);
 		Assert.Empty(Host.Errors);
 	}
@@ -99,6 +99,8 @@ public class RobotTests : HostTest
 		Assert.True(Find(ui, Panel + "CheckboxContainer/CheckboxCategoryTab1/Selected").activeSelf);
 		Assert.False(Find(ui, Panel + "CheckboxContainer/CheckboxCategoryTab0/Selected").activeSelf);
 		Assert.Equal(CharacterDB.Category.kTorso, EB.Util.FindComponent<CacItemFactory>(ui).cacCategory);
+		Click(ui, Panel + "CheckboxContainer/CheckboxCategoryTab2/Button");
+		Assert.Equal(new[] { "cholotron_legs_1" }, Names(Find(ui, Grid)));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -236,6 +238,7 @@ public class RobotTests : HostTest
 	public void J17_UpgradeScreenListsEquippedPartsUpgradesAndGoesBack()
 	{
 		GameObject ui = Open();
+		var closed = VaultTests.Listen(new SequenceEvent_OnScreenClosed { ScreenId = "MyRobotUpgradeUI" });
 		float y = Find(ui, Panel + "RobotPartsPanel").transform.localPosition.y;
 		Click(ui, "UpgradeScreenButton");
 		GameObject screen = ScreenManager.Instance.FindPopup("MyRobotUpgradeUI");
@@ -253,6 +256,7 @@ public class RobotTests : HostTest
 		Click(screen, "BackButton");
 
 		Assert.Null(ScreenManager.Instance.FindPopup("MyRobotUpgradeUI"));
+		Assert.Equal(1, closed.hits);
 		Assert.True(Find(ui, "ToggleOwnedButton").activeSelf);
 		Assert.Equal(y, Find(ui, Panel + "RobotPartsPanel").transform.localPosition.y);
 		Assert.Equal("+146", Text(ui, Attr(0, "LabelAttributeValue")));
@@ -349,7 +353,9 @@ public class RobotTests : HostTest
 
 		ui.SendMessage("OnFETutorialUpgrade");
 		Host.Step();
-		Assert.NotNull(ScreenManager.Instance.FindPopup("MyRobotUpgradeUI"));
+		Click(ScreenManager.Instance.FindPopup("MyRobotUpgradeUI"), "BackButton");
+		Assert.Null(ScreenManager.Instance.FindPopup("MyRobotUpgradeUI"));
+		Assert.True(Find(ui, "ToggleOwnedButton").activeSelf);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -361,9 +367,10 @@ public class RobotTests : HostTest
 		Hub.Instance.InventoryManager.UseItem("cholotron_head_1", 1);
 		GameObject ui = ScreenManager.Instance.OpenPopup("MyRobotUI", false, false, false, true);
 		Host.Step(15);
-		Assert.True(Spawned("sequence_tutorial_myrobot"));
+		Assert.Equal(1, Spawned("sequence_tutorial_myrobot"));
 		Click(ui, "ToggleOwnedButton");
-		Assert.True(Spawned("sequence_tutorial_parts"));
+		Assert.Equal(1, Spawned("sequence_tutorial_myrobot"));
+		Assert.Equal(1, Spawned("sequence_tutorial_parts"));
 		Assert.False(Profile.Instance.IsTutorialDone("sequence_tutorial_parts"));
 
 		Hub.Instance.InventoryManager.AddItem("samuroid_head_1", 1);

@@ -82,7 +82,7 @@ public class SequenceTests : HostTest
 		var anim = Add(new SequenceAction_PlayerPlayAnim { animName = "bot_taunt" });
 		var select = Add(new SequenceAction_SelectPlayerWeapon { weaponName = weapon });
 		var ai = Add(new SequenceAction_SpawnAI { spawnPoint = "SpawnA", tutorialId = "tut_ai", tutorialArrowOffset = Vector3.up, _healthPercent = 40f });
-		var crate = Add(new SequenceAction_SpawnCrate { cratePrefab = cratePrefab, spawnPoint = "SpawnA", tutorialId = "tut_crate" });
+		var crate = Add(new SequenceAction_SpawnCrate { cratePrefab = cratePrefab, crateType = 1, spawnPoint = "SpawnA", tutorialId = "tut_crate" });
 		var start = Add(new SequenceEvent_OnPurchaseComplete());
 		seq.Link(start, "Out", anim, "Process");
 		seq.Link(anim, "Finished", select, "Process");
@@ -102,6 +102,7 @@ public class SequenceTests : HostTest
 		Assert.Equal(new Vector3(5, 2, 0), spawned.GetComponentInChildren<UITutorialArrow>().transform.position);
 		Crate c = (Crate)Object.FindObjectsOfType(typeof(Crate))[0];
 		Assert.Equal("tut_crate", c.tutorialId);
+		Assert.Equal((Crate.Type)1, c.type);
 		Assert.Equal(new Vector3(5, 1, 0), c.transform.position);
 		Assert.Equal(1, done.n);
 		Assert.Empty(Host.Errors);
@@ -230,11 +231,9 @@ public class SequenceTests : HostTest
 		seq.Link(unset, "AI", neither, "Hit");
 
 		Fire<SequenceEvent_PlayerDied>(2u);
+		Assert.Equal(new[] { 1, 0 }, new[] { ai.n, human.n });
 		Fire<SequenceEvent_PlayerDied>(0u);
-
-		Assert.Equal(1, ai.n);
-		Assert.Equal(1, human.n);
-		Assert.Equal(0, neither.n);
+		Assert.Equal(new[] { 1, 1, 0 }, new[] { ai.n, human.n, neither.n });
 	}
 
 	[Fact]
@@ -273,7 +272,7 @@ public class SequenceTests : HostTest
 		Scoring.Instance.teamScores = new[] { 4f, 9f };
 		Fire<SequenceEvent_PlayerScored>(1u);
 		Assert.Equal(0, met.n);
-		Scoring.Instance.teamScores = new[] { 10f, 10f };
+		Scoring.Instance.teamScores = new[] { 4f, 10f };
 		Fire<SequenceEvent_PlayerScored>(2u);
 		Assert.Equal(1, met.n);
 	}
@@ -310,19 +309,18 @@ public class SequenceTests : HostTest
 		Start();
 		Profile.Instance.MarkTutorialDone("tut_done");
 		var ev = Add(new SequenceEvent_TeamCheckFailed());
-		Hits yes = Add(new Hits()), no = Add(new Hits());
+		var hits = new System.Collections.Generic.List<Hits>();
 		foreach (string name in new[] { "tut_done", "tut_new", "" })
 		{
 			var check = Add(new SequenceCondition_TutorialComplete { tutorialName = name });
 			seq.Link(ev, "Out", check);
-			seq.Link(check, "Yes", yes, "Hit");
-			seq.Link(check, "No", no, "Hit");
+			hits.Add(On(check, "Yes"));
+			hits.Add(On(check, "No"));
 		}
 
 		Fire<SequenceEvent_TeamCheckFailed>();
 
-		Assert.Equal(1, yes.n);
-		Assert.Equal(1, no.n);
+		Assert.Equal(new[] { 1, 0, 0, 1, 0, 0 }, hits.ConvertAll(h => h.n));
 		Assert.Single(Host.Errors);
 	}
 
@@ -391,12 +389,13 @@ public class SequenceTests : HostTest
 			Fire<SequenceEvent_CrateDestroyed>(target);
 			Fire<SequenceEvent_PlayerDiedTutorial>(target);
 			Fire<SequenceEvent_CampaignStartedEvent>(target);
+			Assert.Equal(6, hits.n);
 		}
 		Fire<SequenceEvent_HoFBracket>(1);
+		Assert.Equal(0, bracket.n);
 		Fire<SequenceEvent_HoFBracket>(2);
 
 		Assert.Equal(2, any.n);
-		Assert.Equal(6, hits.n);
 		Assert.Equal(1, bracket.n);
 	}
 
@@ -422,6 +421,7 @@ public class SequenceTests : HostTest
 		Hits byVarHits = On(byVar, "Out");
 
 		Fire<SequenceEvent_OnScreenOpened>("MyStuffUI");
+		Assert.Equal(new[] { 1, 0 }, new[] { byId.n, byVarHits.n });
 		Fire<SequenceEvent_OnScreenOpened>("GachaUI");
 		Fire<SequenceEvent_OnScreenOpened>(7);
 		Fire<SequenceEvent_OnScreenClosed>("MyStuffUI");

@@ -5,13 +5,13 @@ using UnityEngine;
 
 public class VaultTests : HostTest
 {
-	class Probe : EB.Sequence.Runtime.Action
+	internal class Probe : EB.Sequence.Runtime.Action
 	{
 		public int hits;
 		public void Hit() { hits++; }
 	}
 
-	static Probe Listen(EB.Sequence.Runtime.Event evt)
+	internal static Probe Listen(EB.Sequence.Runtime.Event evt)
 	{
 		var seq = new EB.Sequence.Runtime.Sequence("probe");
 		Probe probe = seq.Add(new Probe());
@@ -198,6 +198,7 @@ public class VaultTests : HostTest
 		Probe opened = Listen(new SequenceEvent_OnScreenOpened { ScreenId = "GachaUI" });
 		GameObject ui = OpenVault();
 		Assert.Equal(4, At(ui, "GachaTableHolder").transform.childCount);
+		Assert.Equal(366f, Tile(ui, 3, "").transform.localPosition.y);
 		Assert.True(Tile(ui, 0, "SingleButtonLayout/ButtonFree").activeInHierarchy);
 		Assert.False(Tile(ui, 0, "SingleButtonLayout/ButtonHard").activeSelf);
 		Assert.Equal("1", Text(Tile(ui, 0, "Shared/Count")));
@@ -223,14 +224,19 @@ public class VaultTests : HostTest
 	}
 
 	[Fact]
-	public void FewerServerTablesLeaveInactiveTiles()
+	public void TileLayoutsOfMissingLevelEqualAndFreeTables()
 	{
 		StartGame();
 		GameServer.Instance.Tables.Remove(ServerTable(3));
+		ServerTable(2)["lvl"] = 1L;
+		GachaManager.AddFreeSpin(2);
 		GachaManager.Instance.Initialize();
 		GameObject ui = OpenVault();
 		Assert.True(Tile(ui, 3, "InactiveLayout").activeSelf);
 		Assert.False(Tile(ui, 3, "LockedLayout").activeSelf);
+		Assert.False(Tile(ui, 2, "LockedLayout").activeSelf);
+		Assert.True(Tile(ui, 2, "SingleButtonLayout").activeSelf);
+		Assert.False(Tile(ui, 2, "DualButtonLayout").activeSelf);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -288,8 +294,9 @@ public class VaultTests : HostTest
 		Assert.Equal(4750, Profile.Instance.SoftCurrency);
 		Assert.Equal(4750, GameServer.Instance.SoftBalance);
 
+		GameServer.Instance.SetBalance(GameServer.Instance.SoftBalance, 10);
 		Spin(ui, 2, "DualButtonLayout/ButtonHard");
-		Assert.Equal(90, Profile.Instance.HardCurrency);
+		Assert.Equal(0, Profile.Instance.HardCurrency);
 		Assert.Equal(1, Hub.Instance.InventoryManager.GetCount("donbot_head_1"));
 		Assert.Equal(3, done.hits);
 		Assert.Equal("GachaUI", TopPopup());
@@ -358,7 +365,10 @@ public class VaultTests : HostTest
 	public void J9_BackRunsTheOutroMarksTheTutorialAndCloses()
 	{
 		StartGame();
-		GameObject ui = OpenVault();
+		GameObject ui = ScreenManager.Instance.OpenPopup("GachaUI", true, true, false, true);
+		UICamera.Click(At(ui, "BackButton"));
+		Host.Wait(1f);
+		Assert.Equal("GachaUI", TopPopup());
 		Assert.False(Profile.Instance.IsTutorialDone("vault"));
 		UICamera.Click(At(ui, "BackButton"));
 		Host.Wait(1f);

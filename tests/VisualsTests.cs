@@ -53,6 +53,11 @@ public class VisualsTests : HostTest
 			Assert.Equal(tile, Tile(shared));
 		}
 		Assert.Same(shared, go.renderer.sharedMaterial);
+		anim.SpeedU = 0;
+		anim.bRandomize = true;
+		int frames = 0;
+		do Host.Step(); while (Tile(shared) == 0 && ++frames < 99);
+		Assert.NotEqual(99, frames);
 
 		GameObject bare = new GameObject("Bare");
 		UVAnimator lone = bare.AddComponent<UVAnimator>();
