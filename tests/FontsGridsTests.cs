@@ -14,12 +14,6 @@ public class FontsGridsTests : HostTest
 		void Ping(GameObject sender) { got.Add(sender); }
 	}
 
-	static void Begin()
-	{
-		StartGame();
-		Host.Errors.Clear();
-	}
-
 	static UnityFont EnglishFont()
 	{
 		UnityFont uf = Resources.Load<UnityFont>("Fonts/English");
@@ -38,7 +32,7 @@ public class FontsGridsTests : HostTest
 	[Fact]
 	public void UnityFontMeasuresPrintsAndRebuildMarksItsLabelsDirty()
 	{
-		Begin();
+		StartGame();
 		UnityFont uf = EnglishFont();
 		Assert.Equal(new Vector2(1.5625f, 2.125f), uf.CalculatePrintedSize("[FF0000]ab[-] a\nab", true, SymbolStyle.None));
 
@@ -67,7 +61,7 @@ public class FontsGridsTests : HostTest
 	[Fact]
 	public void UnityFontAlignsEachLineWithinTheLineWidth()
 	{
-		Begin();
+		StartGame();
 		UnityFont uf = EnglishFont();
 		BetterList<Vector3> verts = new BetterList<Vector3>();
 		uf.Print("a\naa", Color.white, verts, new BetterList<Vector2>(), new BetterList<Color>(), false, SymbolStyle.None, Alignment.Right, 64, false);
@@ -82,7 +76,7 @@ public class FontsGridsTests : HostTest
 	[Fact]
 	public void UnityFontWrapsWordsSplitsLongWordsAndTruncatesTheLastLine()
 	{
-		Begin();
+		StartGame();
 		UnityFont uf = EnglishFont();
 		foreach (char c in "[-]") uf.font.glyphs[c] = uf.font.glyphs['a'];
 		Assert.Equal("aaa\nbbb\naaa", uf.WrapText("aaa  bbb aaa", 2f, 0, false, SymbolStyle.None));
@@ -98,7 +92,7 @@ public class FontsGridsTests : HostTest
 	[Fact]
 	public void FontSelectorFollowsTheLanguageWithEnglishFallback()
 	{
-		Begin();
+		StartGame();
 		UILabel label = new GameObject("Label").AddComponent<UILabel>();
 		label.font = Resources.Load<UIFontBase>("Fonts/GameFont");
 		UnityFont english = EnglishFont();
@@ -123,7 +117,7 @@ public class FontsGridsTests : HostTest
 	[Fact]
 	public void FontSelectorKeepsThePreviousFontAndAnswersNeutrallyWithoutOne()
 	{
-		Begin();
+		StartGame();
 		EBFontSelector sel = new GameObject("Font").AddComponent<EBFontSelector>();
 		sel.Fonts = new[] { new EBFontSelector.FontOption { language = Language.Russian, fontPath = "Fonts/Russian" } };
 		BetterList<Vector3> verts = new BetterList<Vector3>();
@@ -145,7 +139,7 @@ public class FontsGridsTests : HostTest
 	[Fact]
 	public void EmoteGridBuildsItemsFadesTexturesAndReportsClicks()
 	{
-		Begin();
+		StartGame();
 		new GameObject("EmoteManager").AddComponent<EmoteManager>().Emotes = new[] { "Wave", "Dance", "Laugh" };
 		GameObject root = new GameObject("EmoteUI");
 		Heard heard = root.AddComponent<Heard>();
@@ -197,7 +191,7 @@ public class FontsGridsTests : HostTest
 	[Fact]
 	public void PartsGridStartsAtTheEquippedPartAndWraps()
 	{
-		Begin();
+		StartGame();
 		EB.Sparx.Hub.Instance.InventoryManager.AddItem("lancebot_head_1", 1);
 		EB.Sparx.Hub.Instance.InventoryManager.AddItem("steambot_head_1", 1);
 		Transform ui = ScreenManager.Instance.OpenPopup("MyRobotUI", false, false, false, true).transform;
@@ -214,7 +208,7 @@ public class FontsGridsTests : HostTest
 	[Fact]
 	public void InventoryExampleEquipsSwapsSlotsAndShowsTheAttachment()
 	{
-		Begin();
+		StartGame();
 		Transform inv = ((GameObject)Object.Instantiate(Resources.Load("InvExample"))).transform;
 		inv.Find("Character").GetComponent<EquipItems>().itemIDs = new[] { 65537, 9, 65538 };
 		inv.Find("Bag/Slot0").GetComponent<UIStorageSlot>().slot = 2;
@@ -254,7 +248,7 @@ public class FontsGridsTests : HostTest
 	[Fact]
 	public void RandomItemButtonEquipsThroughCallbackAndMissingReceiverLogs()
 	{
-		Begin();
+		StartGame();
 		Transform inv = ((GameObject)Object.Instantiate(Resources.Load("InvExample"))).transform;
 		Host.Step(2);
 		InvEquipment eq = inv.Find("Character").GetComponent<InvEquipment>();

@@ -20,21 +20,15 @@ public class RobotTests : HostTest
 		return ui;
 	}
 
-	static GameObject Find(GameObject root, string path)
-	{
-		Transform t = root.transform.Find(path);
-		return t != null ? t.gameObject : null;
-	}
-
 	static void Click(GameObject root, string path)
 	{
-		UICamera.Click(Find(root, path));
+		UICamera.Click(At(root, path));
 		Host.Step(15);
 	}
 
 	static string Text(GameObject root, string path)
 	{
-		return Find(root, path).GetComponent<UILabel>().text;
+		return At(root, path).GetComponent<UILabel>().text;
 	}
 
 	static string[] Names(GameObject go)
@@ -59,7 +53,7 @@ public class RobotTests : HostTest
 
 	static float[] Clip(GameObject root, string path)
 	{
-		Vector4 c = Find(root, path).GetComponent<UIPanel>().clipRange;
+		Vector4 c = At(root, path).GetComponent<UIPanel>().clipRange;
 		return new[] { c.x, c.y, c.z, c.w }.Select(f => (float)System.Math.Round(f, 3)).ToArray();
 	}
 
@@ -69,20 +63,20 @@ public class RobotTests : HostTest
 		GameObject ui = Open();
 
 		Assert.Equal(3, EB.Util.FindAllComponents<TabButtonScript>(ui).Length);
-		Assert.Equal(new[] { "cholotron_head_1" }, Names(Find(ui, Grid)));
-		Assert.True(Find(ui, Grid + "/cholotron_head_1/Equipped").activeSelf);
+		Assert.Equal(new[] { "cholotron_head_1" }, Names(At(ui, Grid)));
+		Assert.True(At(ui, Grid + "/cholotron_head_1/Equipped").activeSelf);
 		Assert.Equal(new[] { "Health", "+140", "Damage", "+20", "Armor", "+40", "Speed", "+30" },
 			Enumerable.Range(0, 4).SelectMany(i => new[] { Text(ui, Attr(i, "LabelAttributeName")), Text(ui, Attr(i, "LabelAttributeValue")) }));
-		Assert.False(Find(ui, Panel + "AttributesPanel/Attribute4").activeSelf);
-		Assert.False(Find(ui, Attr(0, "SpriteArrowTintable")).activeSelf);
-		Assert.Equal("attrib_health", Find(ui, Attr(0, "SpriteAttributes")).GetComponent<UISprite>().spriteName);
-		Assert.Equal(Tuning.Instance.ColorTint_Owned, Find(ui, Panel + "BackgroundTinted").GetComponent<UISprite>().color);
-		Assert.Equal(Tuning.Instance.ColorTint_Owned, Find(ui, Panel + "CheckboxContainer/CheckboxCategoryTab1/Unselected/Background").GetComponent<UISprite>().color);
-		Assert.Equal(Tuning.Instance.ColorTint_Store, Find(ui, "ToggleOwnedButton/Background").GetComponent<UISprite>().color);
+		Assert.False(At(ui, Panel + "AttributesPanel/Attribute4").activeSelf);
+		Assert.False(At(ui, Attr(0, "SpriteArrowTintable")).activeSelf);
+		Assert.Equal("attrib_health", At(ui, Attr(0, "SpriteAttributes")).GetComponent<UISprite>().spriteName);
+		Assert.Equal(Tuning.Instance.ColorTint_Owned, At(ui, Panel + "BackgroundTinted").GetComponent<UISprite>().color);
+		Assert.Equal(Tuning.Instance.ColorTint_Owned, At(ui, Panel + "CheckboxContainer/CheckboxCategoryTab1/Unselected/Background").GetComponent<UISprite>().color);
+		Assert.Equal(Tuning.Instance.ColorTint_Store, At(ui, "ToggleOwnedButton/Background").GetComponent<UISprite>().color);
 		Assert.Equal("Store", Text(ui, "ToggleOwnedButton/Label"));
 		Assert.Equal(new[] { "cholotron_head_1", "cholotron_torso_1", "cholotron_legs_1" }, Names(Display()));
-		Assert.False(Find(ui, Card + "BuyButton").activeSelf);
-		Assert.False(Find(ui, Panel + "RobotPartsPanel/ArrowButtonRight").activeSelf);
+		Assert.False(At(ui, Card + "BuyButton").activeSelf);
+		Assert.False(At(ui, Panel + "RobotPartsPanel/ArrowButtonRight").activeSelf);
 		Assert.Equal(1, Spawned("sequence_tutorial_parts_myrobotintro"));
 		Assert.Equal(0, Spawned("sequence_tutorial_myrobot"));
 		Assert.False(ScreenManager.Instance.GetPersistentScreen("BackgroundUI").transform.Find("Cliff").gameObject.activeSelf);
@@ -95,12 +89,12 @@ public class RobotTests : HostTest
 		GameObject ui = Open();
 		Click(ui, Panel + "CheckboxContainer/CheckboxCategoryTab1/Button");
 
-		Assert.Equal(new[] { "cholotron_torso_1" }, Names(Find(ui, Grid)));
-		Assert.True(Find(ui, Panel + "CheckboxContainer/CheckboxCategoryTab1/Selected").activeSelf);
-		Assert.False(Find(ui, Panel + "CheckboxContainer/CheckboxCategoryTab0/Selected").activeSelf);
+		Assert.Equal(new[] { "cholotron_torso_1" }, Names(At(ui, Grid)));
+		Assert.True(At(ui, Panel + "CheckboxContainer/CheckboxCategoryTab1/Selected").activeSelf);
+		Assert.False(At(ui, Panel + "CheckboxContainer/CheckboxCategoryTab0/Selected").activeSelf);
 		Assert.Equal(CharacterDB.Category.kTorso, EB.Util.FindComponent<CacItemFactory>(ui).cacCategory);
 		Click(ui, Panel + "CheckboxContainer/CheckboxCategoryTab2/Button");
-		Assert.Equal(new[] { "cholotron_legs_1" }, Names(Find(ui, Grid)));
+		Assert.Equal(new[] { "cholotron_legs_1" }, Names(At(ui, Grid)));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -111,11 +105,11 @@ public class RobotTests : HostTest
 		Click(ui, "ToggleOwnedButton");
 
 		Assert.False(ui.GetComponent<MyRobotUI>().showOwned);
-		Assert.Equal(new[] { "lancebot_head_1", "steambot_head_1", "donbot_head_1", "bettybot_head_1", "cholotron_head_2", "lancebot_head_2", "samuroid_head_1" }, Names(Find(ui, Grid)));
-		Assert.True(Find(ui, Grid + "/samuroid_head_1/Locked").activeSelf);
+		Assert.Equal(new[] { "lancebot_head_1", "steambot_head_1", "donbot_head_1", "bettybot_head_1", "cholotron_head_2", "lancebot_head_2", "samuroid_head_1" }, Names(At(ui, Grid)));
+		Assert.True(At(ui, Grid + "/samuroid_head_1/Locked").activeSelf);
 		Assert.Equal("Owned", Text(ui, "ToggleOwnedButton/Label"));
-		Assert.Equal(Tuning.Instance.ColorTint_Store, Find(ui, Panel + "BackgroundTinted").GetComponent<UISprite>().color);
-		Assert.True(Find(ui, Panel + "RobotPartsPanel/ArrowButtonRight").activeSelf);
+		Assert.Equal(Tuning.Instance.ColorTint_Store, At(ui, Panel + "BackgroundTinted").GetComponent<UISprite>().color);
+		Assert.True(At(ui, Panel + "RobotPartsPanel/ArrowButtonRight").activeSelf);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -126,19 +120,19 @@ public class RobotTests : HostTest
 		Click(ui, "ToggleOwnedButton");
 		Click(ui, Grid + "/lancebot_head_1");
 
-		Assert.True(Find(ui, Grid + "/lancebot_head_1/Highlight").activeSelf);
+		Assert.True(At(ui, Grid + "/lancebot_head_1/Highlight").activeSelf);
 		Assert.Equal("Lancebot Head", Text(ui, Card + "Name"));
 		Assert.Equal("800", Text(ui, Card + "Cost"));
-		Assert.True(Find(ui, Card + "BuyButton").activeSelf);
-		Assert.False(Find(ui, Card + "EquipButton").activeSelf);
+		Assert.True(At(ui, Card + "BuyButton").activeSelf);
+		Assert.False(At(ui, Card + "EquipButton").activeSelf);
 		Assert.Equal(new[] { "lancebot_head_1", "cholotron_torso_1", "cholotron_legs_1" }, Names(Display()));
 		Assert.Equal(101, CharacterManager.Instance.LocalPlayer.recipe.parts[0]);
 		Assert.Equal(new[] { "+140", "+130", "+20", "+25", "+40", "+35", "+30", "+30" },
 			Enumerable.Range(0, 4).SelectMany(i => new[] { Text(ui, Attr(i, "LabelAttributeValue")), Text(ui, Attr(i, "LabelChangedAttributeValue")) }));
 		MyRobotUI screen = ui.GetComponent<MyRobotUI>();
 		Assert.Equal(new[] { screen.statTintDecrease, screen.statTintIncrease, screen.statTintDecrease, screen.statTintNoChange },
-			Enumerable.Range(0, 4).Select(i => Find(ui, Attr(i, "SpriteArrowTintable")).GetComponent<UISprite>().color));
-		Assert.Equal(new[] { 180f, 0f, 180f, 270f }, Enumerable.Range(0, 4).Select(i => (float)System.Math.Round(Find(ui, Attr(i, "SpriteArrowOutline")).transform.localEulerAngles.z)));
+			Enumerable.Range(0, 4).Select(i => At(ui, Attr(i, "SpriteArrowTintable")).GetComponent<UISprite>().color));
+		Assert.Equal(new[] { 180f, 0f, 180f, 270f }, Enumerable.Range(0, 4).Select(i => (float)System.Math.Round(At(ui, Attr(i, "SpriteArrowOutline")).transform.localEulerAngles.z)));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -151,7 +145,7 @@ public class RobotTests : HostTest
 
 		Assert.Equal("Samuroid Head", Text(ui, Card + "Name"));
 		Assert.Equal("cholotron_head_1", Names(Display())[0]);
-		Assert.False(Find(ui, Card + "BuyButton").GetComponent<BoxCollider>().enabled);
+		Assert.False(At(ui, Card + "BuyButton").GetComponent<BoxCollider>().enabled);
 		Assert.Equal("", Text(ui, Attr(0, "LabelChangedAttributeValue")));
 	}
 
@@ -164,9 +158,9 @@ public class RobotTests : HostTest
 
 		Assert.Equal(102, CharacterManager.Instance.LocalPlayer.recipe.parts[0]);
 		Assert.Equal(102L, GameServer.Instance.Saves["character"]["parts"] is System.Collections.ArrayList a ? a[0] : null);
-		Assert.True(Find(ui, Grid + "/lancebot_head_1/Equipped").activeSelf);
-		Assert.False(Find(ui, Grid + "/cholotron_head_1/Equipped").activeSelf);
-		Assert.False(Find(ui, Card + "EquipButton").activeSelf);
+		Assert.True(At(ui, Grid + "/lancebot_head_1/Equipped").activeSelf);
+		Assert.False(At(ui, Grid + "/cholotron_head_1/Equipped").activeSelf);
+		Assert.False(At(ui, Card + "EquipButton").activeSelf);
 		Assert.Equal("+130", Text(ui, Attr(0, "LabelAttributeValue")));
 		Assert.Equal("", Text(ui, Attr(0, "LabelChangedAttributeValue")));
 		Assert.Equal("lancebot_head_1", Names(Display())[0]);
@@ -192,7 +186,7 @@ public class RobotTests : HostTest
 		Assert.Equal(4200, Profile.Instance.SoftCurrency);
 		Assert.Equal(4200, GameServer.Instance.SoftBalance);
 		Assert.True(Profile.Instance.IsTutorialDone("part_bought"));
-		Assert.DoesNotContain("lancebot_head_1", Names(Find(ui, Grid)));
+		Assert.DoesNotContain("lancebot_head_1", Names(At(ui, Grid)));
 		Assert.Equal("", Text(ui, Card + "Name"));
 		Assert.Empty(Host.Errors);
 	}
@@ -227,10 +221,10 @@ public class RobotTests : HostTest
 
 		var tutorial = new SequenceAction_RunScreenTutorial { screenName = "UpgradeUI" };
 		tutorial.Process();
-		Assert.True(Find(up, "UpgradeButton/TutorialArrow/Arrow").activeSelf);
+		Assert.True(At(up, "UpgradeButton/TutorialArrow/Arrow").activeSelf);
 		tutorial.run = false;
 		tutorial.Process();
-		Assert.False(Find(up, "UpgradeButton/TutorialArrow/Arrow").activeSelf);
+		Assert.False(At(up, "UpgradeButton/TutorialArrow/Arrow").activeSelf);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -239,12 +233,12 @@ public class RobotTests : HostTest
 	{
 		GameObject ui = Open();
 		var closed = VaultTests.Listen(new SequenceEvent_OnScreenClosed { ScreenId = "MyRobotUpgradeUI" });
-		float y = Find(ui, Panel + "RobotPartsPanel").transform.localPosition.y;
+		float y = At(ui, Panel + "RobotPartsPanel").transform.localPosition.y;
 		Click(ui, "UpgradeScreenButton");
 		GameObject screen = ScreenManager.Instance.FindPopup("MyRobotUpgradeUI");
 		Assert.Equal(new[] { "Cholotron Head", "Cholotron Torso", "Cholotron Legs" }, Enumerable.Range(0, 3).Select(i => Text(screen, "CacItem" + i + "/Name")));
-		Assert.False(Find(ui, "ToggleOwnedButton").activeSelf);
-		Assert.Equal(y + 1000, Find(ui, Panel + "RobotPartsPanel").transform.localPosition.y);
+		Assert.False(At(ui, "ToggleOwnedButton").activeSelf);
+		Assert.Equal(y + 1000, At(ui, Panel + "RobotPartsPanel").transform.localPosition.y);
 
 		Click(screen, "CacItem1/UpgradeButton");
 		GameObject up = ScreenManager.Instance.FindPopup("UpgradeUI");
@@ -257,8 +251,8 @@ public class RobotTests : HostTest
 
 		Assert.Null(ScreenManager.Instance.FindPopup("MyRobotUpgradeUI"));
 		Assert.Equal(1, closed.hits);
-		Assert.True(Find(ui, "ToggleOwnedButton").activeSelf);
-		Assert.Equal(y, Find(ui, Panel + "RobotPartsPanel").transform.localPosition.y);
+		Assert.True(At(ui, "ToggleOwnedButton").activeSelf);
+		Assert.Equal(y, At(ui, Panel + "RobotPartsPanel").transform.localPosition.y);
 		Assert.Equal("+146", Text(ui, Attr(0, "LabelAttributeValue")));
 		Assert.Empty(Host.Errors);
 	}
@@ -267,16 +261,16 @@ public class RobotTests : HostTest
 	public void J18_MyStatsOpensWithItsParentAndComesBack()
 	{
 		GameObject ui = Open();
-		Find(ui, "MyStatsButton").SetActive(true);
+		At(ui, "MyStatsButton").SetActive(true);
 		Click(ui, "MyStatsButton");
 		GameObject stats = ScreenManager.Instance.FindPopup("MyRobotStatsUI");
 		Assert.Equal("+140", Text(stats, "Attribute0/LabelAttributeValue"));
 		Assert.Equal("+30", Text(stats, "Attribute3/LabelAttributeValue"));
-		Assert.False(Find(ui, Panel + "CheckboxContainer").activeSelf);
+		Assert.False(At(ui, Panel + "CheckboxContainer").activeSelf);
 
 		Click(stats, "BackButton");
 		Assert.Null(ScreenManager.Instance.FindPopup("MyRobotStatsUI"));
-		Assert.True(Find(ui, Panel + "CheckboxContainer").activeSelf);
+		Assert.True(At(ui, Panel + "CheckboxContainer").activeSelf);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -285,7 +279,7 @@ public class RobotTests : HostTest
 	{
 		GameObject ui = Open();
 		Click(ui, "ToggleOwnedButton");
-		GameObject grid = Find(ui, Grid);
+		GameObject grid = At(ui, Grid);
 		UIPanel panel = grid.GetComponent<UIPanel>();
 		float x = grid.transform.localPosition.x;
 
@@ -298,13 +292,13 @@ public class RobotTests : HostTest
 		Click(ui, Panel + "RobotPartsPanel/ArrowButtonLeft");
 		Assert.Equal(x, grid.transform.localPosition.x);
 
-		GameObject item = Find(ui, Grid + "/donbot_head_1");
+		GameObject item = At(ui, Grid + "/donbot_head_1");
 		UICamera.Press(item, true);
 		UICamera.Drag(item, new Vector2(-80, 0));
 		Host.Step();
 		Assert.Equal(x - 80, grid.transform.localPosition.x);
 		Host.SetMouseButton(0, true);
-		UICamera.Press(Find(ui, Panel + "RobotPartsPanel/Scroll Bar/Background"), true);
+		UICamera.Press(At(ui, Panel + "RobotPartsPanel/Scroll Bar/Background"), true);
 		Host.Step(3);
 		Assert.Equal(x - 80, grid.transform.localPosition.x);
 		Host.SetMouseButton(0, false);
@@ -318,7 +312,7 @@ public class RobotTests : HostTest
 	public void J20_BackClosesCleansUpAndSaves()
 	{
 		GameObject ui = Open();
-		UITexture texture = Find(ui, Grid + "/cholotron_head_1/Texture").GetComponent<UITexture>();
+		UITexture texture = At(ui, Grid + "/cholotron_head_1/Texture").GetComponent<UITexture>();
 		Assert.NotNull(texture.mainTexture);
 		Click(ui, "BackButton");
 		Host.Wait(1);
@@ -349,13 +343,13 @@ public class RobotTests : HostTest
 
 		ui.SendMessage("OnFETutorialToggleOwned");
 		Host.Step(15);
-		Assert.Contains("steambot_head_1", Names(Find(ui, Grid)));
+		Assert.Contains("steambot_head_1", Names(At(ui, Grid)));
 
 		ui.SendMessage("OnFETutorialUpgrade");
 		Host.Step();
 		Click(ScreenManager.Instance.FindPopup("MyRobotUpgradeUI"), "BackButton");
 		Assert.Null(ScreenManager.Instance.FindPopup("MyRobotUpgradeUI"));
-		Assert.True(Find(ui, "ToggleOwnedButton").activeSelf);
+		Assert.True(At(ui, "ToggleOwnedButton").activeSelf);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -388,22 +382,22 @@ public class RobotTests : HostTest
 		GameObject up = ScreenManager.Instance.FindPopup("UpgradeUI");
 		string bar = "UpgradeProgressBar/";
 
-		Assert.Equal(3, EB.Util.GetObjects(Find(up, bar + "emptyBar"), "star(Clone)").Count(s => s.activeSelf));
-		Assert.Equal(3, EB.Util.GetObjects(Find(up, bar + "progressOnEntry/artContainer"), "(Clone)").Length);
+		Assert.Equal(3, EB.Util.GetObjects(At(up, bar + "emptyBar"), "star(Clone)").Count(s => s.activeSelf));
+		Assert.Equal(3, EB.Util.GetObjects(At(up, bar + "progressOnEntry/artContainer"), "(Clone)").Length);
 		Assert.Equal(new float[] { 0, -10, 0, 36 }, Clip(up, bar + "progressOnEntry"));
 		Assert.Equal(new float[] { 17, -10, 34, 36 }, Clip(up, bar + "nextUpgradeFill"));
 		Assert.Equal(new float[] { 19, -10, 38, 36 }, Clip(up, bar + "nextUpgradeBorder"));
 
-		UICamera.Click(Find(up, "UpgradeButton"));
+		UICamera.Click(At(up, "UpgradeButton"));
 		Host.Step(3);
-		Assert.True(Find(up, "Rings").activeSelf);
-		Assert.NotEqual(Vector3.zero, Find(up, "Wheel").transform.localPosition);
+		Assert.True(At(up, "Rings").activeSelf);
+		Assert.NotEqual(Vector3.zero, At(up, "Wheel").transform.localPosition);
 		Host.Wait(3);
 
-		Assert.False(Find(up, "Rings").activeSelf);
-		Assert.Equal(Vector3.zero, Find(up, "Wheel").transform.localPosition);
+		Assert.False(At(up, "Rings").activeSelf);
+		Assert.Equal(Vector3.zero, At(up, "Wheel").transform.localPosition);
 		Assert.Equal("Tier 1", Text(up, "Wheel"));
-		Assert.Equal(Tuning.Instance.UpgradeUI_UpgradeColor, Find(up, "Wheel").GetComponent<UILabel>().color);
+		Assert.Equal(Tuning.Instance.UpgradeUI_UpgradeColor, At(up, "Wheel").GetComponent<UILabel>().color);
 		Assert.Equal(new float[] { 18, -10, 36, 36 }, Clip(up, bar + "updatedProgress"));
 		Assert.Equal(1, Profile.Instance.GetPartUpgradeProgress(101));
 		Assert.Equal(1, CharacterManager.Instance.LocalPlayer.recipe.UpgradeProgress[0]);
@@ -419,7 +413,7 @@ public class RobotTests : HostTest
 		Click(ui, Grid + "/cholotron_head_1");
 
 		Assert.Equal("3/3", Text(ui, Card + "Progress"));
-		Assert.False(Find(ui, Card + "UpgradeButton").activeSelf);
+		Assert.False(At(ui, Card + "UpgradeButton").activeSelf);
 		Assert.Equal("+152", Text(ui, Attr(0, "LabelAttributeValue")));
 	}
 }

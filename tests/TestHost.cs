@@ -19,6 +19,12 @@ public abstract class HostTest : System.IDisposable
 		Host.Reset();
 	}
 
+	protected static GameObject At(GameObject root, string path)
+	{
+		Transform t = root.transform.Find(path);
+		return t != null ? t.gameObject : null;
+	}
+
 	protected static Setup StartGame()
 	{
 		Setup setup = new GameObject("Setup").AddComponent<Setup>();

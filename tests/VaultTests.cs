@@ -36,12 +36,6 @@ public class VaultTests : HostTest
 		return ui;
 	}
 
-	static GameObject At(GameObject ui, string path)
-	{
-		Transform t = ui.transform.Find(path);
-		return t != null ? t.gameObject : null;
-	}
-
 	static GameObject Tile(GameObject ui, int i, string path)
 	{
 		return At(ui, ("GachaTableHolder/GachaTableItem " + i + "/" + path).TrimEnd('/'));

@@ -11,12 +11,6 @@ public class VisualsTests : HostTest
 		return (GameObject)Object.Instantiate(Resources.Load(path));
 	}
 
-	static void Begin()
-	{
-		StartGame();
-		Host.Errors.Clear();
-	}
-
 	static GameObject Sleeping(string name)
 	{
 		GameObject go = new GameObject(name);
@@ -33,7 +27,7 @@ public class VisualsTests : HostTest
 	[Fact]
 	public void UVAnimatorStepsSharedTilesAndWraps()
 	{
-		Begin();
+		StartGame();
 		Material shared = new Material(Shader.Find("Unlit/Transparent"));
 		GameObject go = Sleeping("Lava");
 		go.AddComponent<Renderer>().sharedMaterial = shared;
@@ -69,7 +63,7 @@ public class VisualsTests : HostTest
 	[Fact]
 	public void UVScrollerScrollsItsOwnMaterialAndWrapsEveryCycle()
 	{
-		Begin();
+		StartGame();
 		Material shared = new Material(Shader.Find("Unlit/Texture")) { name = "Clouds" };
 		GameObject go = Sleeping("Clouds");
 		go.AddComponent<Renderer>().sharedMaterial = shared;
@@ -93,7 +87,7 @@ public class VisualsTests : HostTest
 	[Fact]
 	public void ShurikenDestroysItsObjectOnceChildParticlesDie()
 	{
-		Begin();
+		StartGame();
 		GameObject fx = Sleeping("Explosion");
 		fx.AddComponent<CFX_AutoDestructShuriken>();
 		GameObject sparks = new GameObject("Sparks");
@@ -113,7 +107,7 @@ public class VisualsTests : HostTest
 	[Fact]
 	public void LightWaitsOffThenFadesAndDestroysItself()
 	{
-		Begin();
+		StartGame();
 		GameObject go = Sleeping("Flash");
 		go.AddComponent<Light>().intensity = 2;
 		CFX_LightIntensityFade fade = go.AddComponent<CFX_LightIntensityFade>();
@@ -141,7 +135,7 @@ public class VisualsTests : HostTest
 	[Fact]
 	public void LightWithoutAutodestructStays()
 	{
-		Begin();
+		StartGame();
 		GameObject go = new GameObject("Lamp", typeof(Light), typeof(CFX_LightIntensityFade));
 		Host.Wait(2);
 		Assert.True(go != null);
@@ -151,7 +145,7 @@ public class VisualsTests : HostTest
 	[Fact]
 	public void RewardsPilePopsInLowestFirstAfterDroppingSpritesBelowZero()
 	{
-		Begin();
+		StartGame();
 		GameObject go = Prefab("RewardsPile");
 		RewardsPile pile = go.GetComponent<RewardsPile>();
 		Assert.All(go.GetComponentsInChildren<UISprite>(), s => Assert.False(s.enabled));
@@ -180,7 +174,7 @@ public class VisualsTests : HostTest
 	[Fact]
 	public void StaticPanelLetsWidgetsUpdateFor15Frames()
 	{
-		Begin();
+		StartGame();
 		GameObject go = Sleeping("Panel");
 		UIPanel panel = go.AddComponent<UIPanel>();
 		panel.widgetsAreStatic = true;
@@ -200,7 +194,7 @@ public class VisualsTests : HostTest
 	[Fact]
 	public void ResizeForTextStretchesArtToRightPivotedLabelOnce()
 	{
-		Begin();
+		StartGame();
 		GameObject go = Prefab("ResizeForText");
 		UILabel label = go.transform.Find("Label").GetComponent<UILabel>();
 		Font font = new Font();
@@ -229,7 +223,7 @@ public class VisualsTests : HostTest
 	[Fact]
 	public void ProjectileOffScreenGetsEdgeMarker()
 	{
-		Begin();
+		StartGame();
 		new GameObject("MainCamera", typeof(Camera)).tag = "MainCamera";
 		GameObject ui = new GameObject("UI Root", typeof(Camera), typeof(UICamera));
 		ui.GetComponent<Camera>().orthographicSize = 1;
@@ -282,7 +276,7 @@ public class VisualsTests : HostTest
 	[Fact]
 	public void DelayEndOfGameAndCleanUp()
 	{
-		Begin();
+		StartGame();
 		new GameObject("MainCamera", typeof(Camera)).tag = "MainCamera";
 		ProjectileIndicatorManager pim = new GameObject("Indicators").AddComponent<ProjectileIndicatorManager>();
 		new GameObject("Shell").AddComponent<RangeWeapon>();
@@ -306,7 +300,7 @@ public class VisualsTests : HostTest
 	[Fact]
 	public void ResultsCardShowsPlayerAndKeepsFirstAnimPlaying()
 	{
-		Begin();
+		StartGame();
 		GameObject go = Prefab("ResultsPlayerUiItem");
 		ResultsPlayerUiItem card = go.GetComponent<ResultsPlayerUiItem>();
 		Func<string, GameObject> find = n => go.transform.Find(n).gameObject;
@@ -345,7 +339,7 @@ public class VisualsTests : HostTest
 	[Fact]
 	public void ReassignMissingTextureFillsOnlyEmptySlots()
 	{
-		Begin();
+		StartGame();
 		Texture fallback = new Texture2D(4, 4), own = new Texture2D(8, 8);
 		GameObject empty = Sleeping("Empty"), full = Sleeping("Full");
 		foreach (GameObject go in new[] { empty, full })
