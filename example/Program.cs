@@ -63,11 +63,12 @@ class Program
 				Host.Step();
 				Host.SetButton(rest, false);
 				break;
+			case "load": Load(rest); break;
 			case "wait": Host.Wait(Number(rest)); break;
 			case "show": Show(); break;
 			case "quit": return;
 			case "": break;
-			default: Console.WriteLine("commands: click PATH, type PATH TEXT, press PATH, drag PATH DX DY, release PATH, key NAME, axis NAME VALUE, button NAME, wait SECONDS, show, quit"); break;
+			default: Console.WriteLine("commands: click PATH, type PATH TEXT, press PATH, drag PATH DX DY, release PATH, key NAME, axis NAME VALUE, button NAME, load NAME, wait SECONDS, show, quit"); break;
 			}
 			Host.Step(3);
 		}
@@ -76,6 +77,21 @@ class Program
 	static float Number(string s)
 	{
 		return float.Parse(s, CultureInfo.InvariantCulture);
+	}
+
+	static void Load(string name)
+	{
+		UnityEngine.Object prefab = Resources.Load(name);
+		if (prefab == null)
+		{
+			Console.WriteLine("no prefab " + name);
+			return;
+		}
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab);
+		if (LevelData.Instance != null)
+		{
+			go.transform.parent = LevelData.Instance.transform;
+		}
 	}
 
 	static List<GameObject> Screens()

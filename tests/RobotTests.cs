@@ -232,7 +232,7 @@ public class RobotTests : HostTest
 	public void J17_UpgradeScreenListsEquippedPartsUpgradesAndGoesBack()
 	{
 		GameObject ui = Open();
-		var closed = VaultTests.Listen(new SequenceEvent_OnScreenClosed { ScreenId = "MyRobotUpgradeUI" });
+		VaultTests.Listen();
 		float y = At(ui, Panel + "RobotPartsPanel").transform.localPosition.y;
 		Click(ui, "UpgradeScreenButton");
 		GameObject screen = ScreenManager.Instance.FindPopup("MyRobotUpgradeUI");
@@ -250,7 +250,7 @@ public class RobotTests : HostTest
 		Click(screen, "BackButton");
 
 		Assert.Null(ScreenManager.Instance.FindPopup("MyRobotUpgradeUI"));
-		Assert.Equal(1, closed.hits);
+		Assert.Equal(1, VaultTests.Hits("closed"));
 		Assert.True(At(ui, "ToggleOwnedButton").activeSelf);
 		Assert.Equal(y, At(ui, Panel + "RobotPartsPanel").transform.localPosition.y);
 		Assert.Equal("+146", Text(ui, Attr(0, "LabelAttributeValue")));

@@ -5,19 +5,15 @@ using UnityEngine;
 
 public class VaultTests : HostTest
 {
-	internal class Probe : EB.Sequence.Runtime.Action
+	internal static void Listen()
 	{
-		public int hits;
-		public void Hit() { hits++; }
+		Probe.Log.Clear();
+		Object.Instantiate(Resources.Load("Sequences/screens"));
 	}
 
-	internal static Probe Listen(EB.Sequence.Runtime.Event evt)
+	internal static int Hits(string tag)
 	{
-		var seq = new EB.Sequence.Runtime.Sequence("probe");
-		Probe probe = seq.Add(new Probe());
-		seq.Link(seq.Add(evt), "Out", probe, "Hit");
-		new GameObject("Sequences").AddComponent<EB.Sequence.Component>().Sequences.Add(seq);
-		return probe;
+		return Probe.Log.FindAll(t => t == tag).Count;
 	}
 
 	static Hashtable ServerTable(int id)
@@ -189,7 +185,7 @@ public class VaultTests : HostTest
 	public void J4_ScreenOpensWithFourTilesAndUnlocks()
 	{
 		StartGame();
-		Probe opened = Listen(new SequenceEvent_OnScreenOpened { ScreenId = "GachaUI" });
+		Listen();
 		GameObject ui = OpenVault();
 		Assert.Equal(4, At(ui, "GachaTableHolder").transform.childCount);
 		Assert.Equal(366f, Tile(ui, 3, "").transform.localPosition.y);
@@ -210,7 +206,7 @@ public class VaultTests : HostTest
 		Assert.True(Tile(ui, 3, "LockedLayout").activeSelf);
 		Assert.Equal("Unlocks at level 10", Text(Tile(ui, 3, "LockedLayout/ItemUnlocksAt")));
 		Assert.False(Tile(ui, 3, "Shared/Tab").activeSelf);
-		Assert.Equal(1, opened.hits);
+		Assert.Equal(1, Hits("opened"));
 		Assert.True(At(ui, "BackButton").GetComponent<Collider>().enabled);
 		Assert.False(At(ui, "ButtonSpin").GetComponent<Collider>().enabled);
 		Assert.False(ScreenManager.Instance.GetPersistentScreen("BackgroundUI").transform.Find("Cliff").gameObject.activeSelf);
@@ -258,7 +254,7 @@ public class VaultTests : HostTest
 	public void J6_SpinPaysWithFreeSoftAndHardAndShowsTheResult()
 	{
 		StartGame();
-		Probe done = Listen(new SequenceEvent_OnLootinatorComplete());
+		Listen();
 		GameObject ui = OpenVault();
 		StatusBarUI bar = ScreenManager.Instance.GetPersistentScreen("StatusBar").GetComponent<StatusBarUI>();
 
@@ -278,7 +274,7 @@ public class VaultTests : HostTest
 		Assert.Equal(1, Hub.Instance.InventoryManager.GetCount("steambot_head_1"));
 		Assert.False(VaultTimer.Instance.FreeBundleAvailable);
 		Assert.True(Tile(ui, 0, "SingleButtonLayout/ButtonHard").activeSelf);
-		Assert.Equal(1, done.hits);
+		Assert.Equal(1, Hits("loot"));
 		Assert.Contains(Object.FindObjectsOfType(typeof(UILabel)), l => ((UILabel)l).text == "+20 XP");
 		Assert.True(bar.checkSoftCurrency);
 		Assert.False(bar.blockCurrencyStoreForUi);
@@ -292,7 +288,7 @@ public class VaultTests : HostTest
 		Spin(ui, 2, "DualButtonLayout/ButtonHard");
 		Assert.Equal(0, Profile.Instance.HardCurrency);
 		Assert.Equal(1, Hub.Instance.InventoryManager.GetCount("donbot_head_1"));
-		Assert.Equal(3, done.hits);
+		Assert.Equal(3, Hits("loot"));
 		Assert.Equal("GachaUI", TopPopup());
 		Assert.Empty(Host.Errors);
 	}

@@ -150,8 +150,9 @@ namespace UnityEngine
 			return null;
 		}
 
-		static object Value(JsonElement v, Type t, GameObject root)
+		internal static object Value(JsonElement v, Type t, GameObject root)
 		{
+			if (t == typeof(JsonElement)) return v.Clone();
 			if (v.ValueKind == JsonValueKind.Null) return t.IsValueType ? Activator.CreateInstance(t) : null;
 			if (v.ValueKind == JsonValueKind.String)
 			{

@@ -102,27 +102,6 @@ namespace EB.Sequence.Runtime
 			return node;
 		}
 
-		public void Link(Node from, string triggerField, Node to, string entryMethod = null)
-		{
-			var trigger = (Trigger)from.GetType().GetField(triggerField).GetValue(from);
-			trigger.Add(to, entryMethod == null ? null : to.GetType().GetMethod(entryMethod));
-		}
-
-		public void LinkVariable(Node node, string field, Variable variable)
-		{
-			var f = node.GetType().GetField(field);
-			if (f.FieldType.IsArray)
-			{
-				var list = new List<Variable>((Variable[])f.GetValue(node));
-				list.Add(variable);
-				f.SetValue(node, list.ToArray());
-			}
-			else
-			{
-				f.SetValue(node, variable);
-			}
-		}
-
 		public void KillSequence()
 		{
 			Killed = true;

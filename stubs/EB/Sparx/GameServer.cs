@@ -13,6 +13,7 @@ namespace EB.Sparx
 
 		public string Timestamp;
 		public int SoftBalance, HardBalance;
+		public bool InventoryOverriden, EverythingFree;
 		public readonly Dictionary<string, int> Inventory = new Dictionary<string, int>();
 		public readonly Dictionary<string, Hashtable> Saves = new Dictionary<string, Hashtable>();
 		public readonly Dictionary<string, Game> Games = new Dictionary<string, Game>();
@@ -28,6 +29,8 @@ namespace EB.Sparx
 			var wallet = Dot.Object("wallet", data, null);
 			SetBalance(Dot.Integer("soft", wallet, 0), Dot.Integer("hard", wallet, 0));
 			foreach (DictionaryEntry e in Dot.Object("inventory", data, new Hashtable())) Inventory[(string)e.Key] = Convert.ToInt32(e.Value);
+			InventoryOverriden = Dot.Bool("inventoryOverriden", data, false);
+			EverythingFree = Dot.Bool("everythingFree", data, false);
 			foreach (DictionaryEntry e in Dot.Object("saves", data, new Hashtable())) Saves[(string)e.Key] = (Hashtable)e.Value;
 			Tables = Dot.Array("tables", data, new ArrayList());
 			_attract = Dot.Array("attract", data, new ArrayList());

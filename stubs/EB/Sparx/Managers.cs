@@ -120,8 +120,8 @@ namespace EB.Sparx
 	public class InventoryManager
 	{
 		Dictionary<string, int> _items;
-		public bool IsOverriden { get; set; }
-		public bool EverythingFree { get; set; }
+		public bool IsOverriden { get { return GameServer.Instance.InventoryOverriden; } }
+		public bool EverythingFree { get { return GameServer.Instance.EverythingFree; } }
 
 		public void Sync()
 		{
