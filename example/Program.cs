@@ -14,6 +14,12 @@ class Program
 			return;
 		}
 		Host.Reset();
+		foreach (string arg in args.Skip(1).Where(a => a.StartsWith("language=")))
+		{
+			SystemLanguage language;
+			if (!Enum.TryParse(arg.Substring(9), true, out language)) { Console.WriteLine("no language " + arg.Substring(9)); return; }
+			Application.systemLanguage = language;
+		}
 		new GameObject("Setup").AddComponent<Setup>();
 		for (int i = 0; i < 300 && !Setup.Instance._gameStarted; i++)
 		{
@@ -139,7 +145,7 @@ class Program
 		{
 			UILabel label = w as UILabel;
 			UISprite sprite = w as UISprite;
-			text += label != null ? " \"" + label.text + "\"" : sprite != null ? " sprite=" + sprite.spriteName : " " + w.GetType().Name;
+			text += label != null ? " \"" + label.processedText.Replace("\n", "\\n") + "\"" : sprite != null ? " sprite=" + sprite.spriteName : " " + w.GetType().Name;
 			Color c = w.color;
 			text += string.Format(CultureInfo.InvariantCulture, " rgba({0:0.##},{1:0.##},{2:0.##},{3:0.##})", c.r, c.g, c.b, c.a);
 		}

@@ -14,14 +14,6 @@ public class FontsGridsTests : HostTest
 		void Ping(GameObject sender) { got.Add(sender); }
 	}
 
-	static UnityFont EnglishFont()
-	{
-		UnityFont uf = Resources.Load<UnityFont>("Fonts/English");
-		foreach (char c in "ab")
-			uf.font.glyphs[c] = new CharacterInfo { size = 32, vert = new Rect(0, 0, 16, -32), uv = new Rect(0.1f, 0.2f, 0.3f, 0.4f), flipped = c == 'b' };
-		return uf;
-	}
-
 	static string Names(Transform t)
 	{
 		string s = "";
@@ -30,39 +22,42 @@ public class FontsGridsTests : HostTest
 	}
 
 	[Fact]
-	public void UnityFontMeasuresPrintsAndRebuildMarksItsLabelsDirty()
+	public void VaultCostLabelsMeasureAndWrapInTheFontOfTheHostsLanguage()
 	{
+		Application.systemLanguage = SystemLanguage.Russian;
 		StartGame();
-		UnityFont uf = EnglishFont();
-		Assert.Equal(new Vector2(1.5625f, 2.125f), uf.CalculatePrintedSize("[FF0000]ab[-] a\nab", true, SymbolStyle.None));
+		foreach (System.Collections.Hashtable t in EB.Sparx.GameServer.Instance.Tables)
+			if (Dot.Integer("tableID", t, -1) == 2) t["softCost"] = 123456789L;
+		GachaManager.Instance.Initialize();
+		GameObject ui = ScreenManager.Instance.OpenPopup("GachaUI", true, true, false, true);
+		Host.Wait(1f);
+		Transform tile = ui.transform.Find("GachaTableHolder/GachaTableItem 2/DualButtonLayout");
+		UILabel cost = tile.Find("ButtonSoft/Label").GetComponent<UILabel>();
+		Assert.Equal("Золотое хранилище", tile.Find("ItemName").GetComponent<UILabel>().text);
+		Assert.True(cost.font.References(Resources.Load<UnityFont>("Fonts/Russian")));
+		Assert.Equal(24f * 80 / 108, cost.transform.localScale.x, 4);
+		Assert.Equal(24f, tile.Find("ButtonHard/Label").localScale.x);
+		Assert.Equal("123456789", cost.processedText);
+		cost.lineWidth = 40;
+		Assert.Equal("1234\n5678\n9", cost.processedText);
+		cost.maxLineCount = 2;
+		Assert.Equal("1234\n5678", cost.processedText);
 
-		BetterList<Vector3> verts = new BetterList<Vector3>();
-		BetterList<Vector2> uvs = new BetterList<Vector2>();
-		BetterList<Color> cols = new BetterList<Color>();
-		uf.Print("[FF0000]a[-]b", Color.white, verts, uvs, cols, true, SymbolStyle.None, Alignment.Left, 0, false);
-		Assert.Equal(new[] { new Vector3(0.5f, 0, 0), new Vector3(0.5f, -1, 0), new Vector3(0, -1, 0), new Vector3(0, 0, 0) }, verts.ToArray()[..4]);
-		Assert.Equal(new[] { new Vector2(0.4f, 0.6f), new Vector2(0.4f, 0.2f), new Vector2(0.1f, 0.2f), new Vector2(0.1f, 0.6f) }, uvs.ToArray()[..4]);
-		Assert.Equal(new[] { new Vector2(0.4f, 0.6f), new Vector2(0.1f, 0.6f), new Vector2(0.1f, 0.2f), new Vector2(0.4f, 0.2f) }, uvs.ToArray()[4..]);
-		Assert.Equal(new Color(1, 0, 0, 1), cols[3]);
-		Assert.Equal(Color.white, cols[4]);
-
-		GameObject go = new GameObject("Label");
-		UILabel mine = go.AddComponent<UILabel>(), other = new GameObject("Other").AddComponent<UILabel>();
-		mine.font = uf;
-		other.font = Resources.Load<UnityFont>("Fonts/Russian");
-		uf.font.characters.Add('c');
-		Assert.Equal(0.5f, uf.CalculatePrintedSize("ac", false, SymbolStyle.None).x);
-		Assert.True(mine.changed);
-		Assert.False(other.changed);
-		Assert.Equal(1f, uf.CalculatePrintedSize("ac", false, SymbolStyle.None).x);
+		Localizer.Current = Language.French;
+		Assert.True(cost.font.References(Resources.Load<UnityFont>("Fonts/English")));
 		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
-	public void UnityFontAlignsEachLineWithinTheLineWidth()
+	public void UnityFontSkipsColourTagsAndAlignsEachLineWithinTheLineWidth()
 	{
 		StartGame();
-		UnityFont uf = EnglishFont();
+		UnityFont uf = Resources.Load<UnityFont>("Fonts/English");
+		Assert.Equal(new Vector2(1.5625f, 2.125f), uf.CalculatePrintedSize("[FF0000]ab[-] a\nab", true, SymbolStyle.None));
+		BetterList<Color> cols = new BetterList<Color>();
+		uf.Print("[FF0000]a[-]b", Color.white, new BetterList<Vector3>(), new BetterList<Vector2>(), cols, true, SymbolStyle.None, Alignment.Left, 0, false);
+		Assert.Equal(new Color(1, 0, 0, 1), cols[3]);
+		Assert.Equal(Color.white, cols[4]);
 		BetterList<Vector3> verts = new BetterList<Vector3>();
 		uf.Print("a\naa", Color.white, verts, new BetterList<Vector2>(), new BetterList<Color>(), false, SymbolStyle.None, Alignment.Right, 64, false);
 		Assert.Equal(2f, verts[0].x);
@@ -77,41 +72,15 @@ public class FontsGridsTests : HostTest
 	public void UnityFontWrapsWordsSplitsLongWordsAndTruncatesTheLastLine()
 	{
 		StartGame();
-		UnityFont uf = EnglishFont();
-		foreach (char c in "[-]") uf.font.glyphs[c] = uf.font.glyphs['a'];
+		UnityFont uf = Resources.Load<UnityFont>("Fonts/English");
 		Assert.Equal("aaa\nbbb\naaa", uf.WrapText("aaa  bbb aaa", 2f, 0, false, SymbolStyle.None));
 		Assert.Equal("aaaa\naaaa\na", uf.WrapText("aaaaaaaaa", 2f, 0, false, SymbolStyle.None));
 		Assert.Equal("[FF0000]aaaa[-]\na", uf.WrapText("[FF0000]aaaa[-]a", 2f, 0, true, SymbolStyle.None));
-		Assert.Equal("aaa\nbbb ", uf.WrapText("aaa bbb aaa", 2f, 2, false, SymbolStyle.None));
+		Assert.Equal("aaa\nbbb a", uf.WrapText("aaa bbb aaa", 2f, 2, false, SymbolStyle.None));
 		Assert.Equal("aaaa", uf.WrapText("aaaaaa", 2f, 1, false, SymbolStyle.None));
 		Assert.Equal("a\nb", uf.WrapText("a\nb\na", 2f, 2, false, SymbolStyle.None));
 		Assert.Equal("ab", uf.WrapText("ab\nb", 2f, 1, false, SymbolStyle.None));
 		Assert.Equal("aaa bbb", uf.WrapText("aaa bbb", 0.01f, 0, false, SymbolStyle.None));
-	}
-
-	[Fact]
-	public void FontSelectorFollowsTheLanguageWithEnglishFallback()
-	{
-		StartGame();
-		UILabel label = new GameObject("Label").AddComponent<UILabel>();
-		label.font = Resources.Load<UIFontBase>("Fonts/GameFont");
-		UnityFont english = EnglishFont();
-		Localizer.Current = Language.French;
-		Assert.True(label.font.References(english));
-		Assert.Equal(32, label.font.size);
-		System.Func<UIFontBase, string> answers = f =>
-		{
-			BetterList<Vector3> v = new BetterList<Vector3>();
-			f.Print("ab", Color.white, v, new BetterList<Vector2>(), new BetterList<Color>(), false, SymbolStyle.None, Alignment.Left, 0, false);
-			return f.WrapText("aaa bbb aaa", 2f, 1, false, SymbolStyle.None) + f.CalculatePrintedSize("ab", false, SymbolStyle.None) + string.Join(",", v.ToArray());
-		};
-		Assert.Equal(answers(english), answers(label.font));
-		Assert.Same(english.material, label.font.material);
-
-		Localizer.Current = Language.Russian;
-		Assert.Equal(24, label.font.size);
-		Assert.True(label.font.References(Resources.Load<UnityFont>("Fonts/Russian")));
-		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
@@ -228,6 +197,7 @@ public class FontsGridsTests : HostTest
 		Assert.Equal("InvSword(Clone)", hand.GetChild(0).name);
 		Assert.Equal(sword.name, inv.Find("WeaponSlot/Label").GetComponent<UILabel>().text);
 		Assert.Equal("Sword", inv.Find("WeaponSlot/Icon").GetComponent<UISprite>().spriteName);
+		Assert.Equal("Shield", inv.Find("ShieldSlot/Icon").GetComponent<UISprite>().spriteName);
 
 		UICamera.Click(inv.Find("WeaponSlot").gameObject);
 		UICamera.Click(inv.Find("Bag/Slot0").gameObject);
@@ -236,6 +206,8 @@ public class FontsGridsTests : HostTest
 		Assert.Same(sword, inv.Find("Bag").GetComponent<UIItemStorage>().GetItem(2));
 		Assert.Equal(0, hand.childCount);
 		Assert.Equal("", inv.Find("WeaponSlot/Label").GetComponent<UILabel>().text);
+		Assert.Equal(sword.name, inv.Find("Bag/Slot0/Label").GetComponent<UILabel>().text);
+		Assert.Equal("Sword", inv.Find("Bag/Slot0/Icon").GetComponent<UISprite>().spriteName);
 
 		UICamera.Click(inv.Find("Bag/Slot0").gameObject);
 		UICamera.Click(inv.Find("WeaponSlot").gameObject);

@@ -94,12 +94,12 @@ public class VisualsTests : HostTest
 		sparks.transform.parent = fx.transform;
 		ParticleSystem child = sparks.AddComponent<ParticleSystem>();
 		child.particleCount = 9;
+		child.startLifetime = 1;
 		fx.SetActive(true);
 
-		Host.Step(3);
+		Host.Wait(0.9f);
 		Assert.True(fx != null);
-		child.particleCount = 0;
-		Host.Step();
+		Host.Wait(0.2f);
 		Assert.True(fx == null);
 		Assert.True(sparks == null);
 	}
@@ -195,29 +195,23 @@ public class VisualsTests : HostTest
 	public void ResizeForTextStretchesArtToRightPivotedLabelOnce()
 	{
 		StartGame();
-		GameObject go = Prefab("ResizeForText");
+		GameObject go = ScreenManager.Instance.OpenPopup("ResizeForText", true, true, false, true);
 		UILabel label = go.transform.Find("Label").GetComponent<UILabel>();
-		Font font = new Font();
-		font.characters.UnionWith("Helo Wrd");
-		font.RequestCharactersInTexture("Hello World", 32);
-		((UnityFont)label.font).font = font;
-		label.text = "Hello";
-
 		Host.Step();
-		Assert.Equal(30f, go.transform.Find("ArtStretch").localScale.x);
+		Assert.Equal(82f, go.transform.Find("ArtStretch").localScale.x);
 		Assert.Equal(40f, go.transform.Find("ArtStretch").localScale.y);
-		Assert.Equal(50f, go.transform.Find("ArtLeft").localPosition.x);
-
-		label.text = "Hello World";
-		Host.Step();
-		Assert.Equal(50f, go.transform.Find("ArtLeft").localPosition.x);
-		go.GetComponent<ResizeForText>().Resize();
 		Assert.Equal(-2f, go.transform.Find("ArtLeft").localPosition.x);
+
+		label.text = "Hello";
+		Host.Step();
+		Assert.Equal(-2f, go.transform.Find("ArtLeft").localPosition.x);
+		go.GetComponent<ResizeForText>().Resize();
+		Assert.Equal(50f, go.transform.Find("ArtLeft").localPosition.x);
 
 		label.pivot = UIWidget.Pivot.Left;
 		label.text = "Hi";
 		go.GetComponent<ResizeForText>().Resize();
-		Assert.Equal(-2f, go.transform.Find("ArtLeft").localPosition.x);
+		Assert.Equal(50f, go.transform.Find("ArtLeft").localPosition.x);
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 // Stand-in for EB.Localizer: string table per language from Resources/Localization/<Language>.txt.
+using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -6,39 +7,43 @@ namespace EB
 {
 	public static class Localizer
 	{
-		static Language _current = Language.English;
+		static Language? _set;
+		static Language _loaded;
 		static Dictionary<string, string> _strings;
 
 		static Localizer()
 		{
-			UnityEngine.Host.OnReset += () => Current = Language.English;
+			UnityEngine.Host.OnReset += () => _set = null;
 		}
 
 		public static Language Current
 		{
-			get { return _current; }
-			set { _current = value; _strings = null; }
+			get
+			{
+				Language system;
+				return _set ?? (Enum.TryParse(UnityEngine.Application.systemLanguage.ToString(), out system) ? system : Language.English);
+			}
+			set { _set = value; }
 		}
 
 		static Dictionary<string, string> Strings
 		{
 			get
 			{
-				if (_strings == null)
+				if (_strings == null || _loaded != Current)
 				{
+					_loaded = Current;
 					_strings = new Dictionary<string, string>();
-					var path = Path.Combine(UnityEngine.Host.ResourcesRoot, "Localization", _current + ".txt");
-					if (File.Exists(path))
+					var path = Path.Combine(UnityEngine.Host.ResourcesRoot, "Localization", _loaded + ".txt");
+					if (!File.Exists(path))
 					{
-						foreach (var line in File.ReadAllLines(path))
-						{
-							int eq = line.IndexOf('=');
-							if (eq > 0) _strings[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Replace("\\n", "\n");
-						}
+						UnityEngine.Debug.LogWarning("Localizer: no string table at " + path + ", using English");
+						path = Path.Combine(UnityEngine.Host.ResourcesRoot, "Localization", "English.txt");
 					}
-					else
+					foreach (var line in File.ReadAllLines(path))
 					{
-						UnityEngine.Debug.LogWarning("Localizer: no string table at " + path);
+						int eq = line.IndexOf('=');
+						if (eq > 0) _strings[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Replace("\\n", "\n");
 					}
 				}
 				return _strings;

@@ -31,7 +31,10 @@ public class UILabel : UIWidget
 	public string text = "";
 	public UIFontBase font;
 	public int lineWidth;
+	public int maxLineCount;
 	public bool changed;
+
+	public string processedText { get { return font != null ? font.WrapText(text, lineWidth / transform.localScale.x, maxLineCount, true, SymbolStyle.None) : text; } }
 }
 
 public class UITexture : UIWidget

@@ -79,23 +79,14 @@ namespace UnityEngine
 		public delegate void FontTextureRebuildCallback();
 		public FontTextureRebuildCallback textureRebuildCallback;
 		public Material material = new Material();
-		public readonly Dictionary<char, CharacterInfo> glyphs = new Dictionary<char, CharacterInfo>();
-		public readonly HashSet<char> characters = new HashSet<char>();
 
-		public bool HasCharacter(char c) { return glyphs.ContainsKey(c) || characters.Contains(c); }
-		public bool GetCharacterInfo(char c, out CharacterInfo info, int size = 0, FontStyle style = FontStyle.Normal) { return glyphs.TryGetValue(c, out info); }
-		public void RequestCharactersInTexture(string text, int size = 0, FontStyle style = FontStyle.Normal)
+		public bool HasCharacter(char c) { return true; }
+		public bool GetCharacterInfo(char c, out CharacterInfo info, int size = 0, FontStyle style = FontStyle.Normal)
 		{
-			bool added = false;
-			foreach (char c in text)
-				if (!glyphs.ContainsKey(c) && characters.Contains(c))
-				{
-					float w = size * 0.5f;
-					glyphs[c] = new CharacterInfo { size = size, vert = new Rect(0, 0, w, -size), uv = new Rect(0, 0, 0, 0) };
-					added = true;
-				}
-			if (added && textureRebuildCallback != null) textureRebuildCallback();
+			info = new CharacterInfo { size = size, vert = new Rect(0, 0, char.IsWhiteSpace(c) ? 0 : size * 0.5f, -size) };
+			return true;
 		}
+		public void RequestCharactersInTexture(string text, int size = 0, FontStyle style = FontStyle.Normal) { }
 	}
 
 	public class Camera : Behaviour
@@ -140,7 +131,15 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public int particleCount;
+		int count;
+		float born;
+		public float startLifetime = 5;
+		public int particleCount
+		{
+			get { return Time.time - born < startLifetime ? count : 0; }
+			set { count = value; born = Time.time; }
+		}
+		void Awake() { born = Time.time; }
 		public bool IsAlive(bool withChildren = true)
 		{
 			if (!withChildren) return particleCount > 0;

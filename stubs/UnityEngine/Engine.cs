@@ -40,6 +40,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsEditor;
+		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static bool isPlaying { get { return true; } }
 	}
 
@@ -128,6 +129,7 @@ namespace UnityEngine
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 	public enum RPCMode { Others = 1, All = 2, AllBuffered = 6 }
 	public enum FontStyle { Normal }
+	public enum SystemLanguage { English, French, German, Italian, Portuguese, Russian, Spanish, Unknown }
 	public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8 }
 	public enum KeyCode
 	{

@@ -138,6 +138,7 @@ namespace UnityEngine
 			Input.mouse = new Input.Pad<int>();
 			Input.axes.Clear();
 			Application.platform = RuntimePlatform.WindowsEditor;
+			Application.systemLanguage = SystemLanguage.English;
 			Screen.width = 960;
 			Screen.height = 640;
 			Graphics.calls.Clear();
