@@ -90,6 +90,28 @@ public class HudTests : HostTest
 	}
 
 	[Fact]
+	public void BothSticksAreHeldAndDraggedAtOnce()
+	{
+		Play();
+		GameObject aim = Obj("Controls/Aim/Stick/ButtonAim");
+		GameObject move = Obj("Controls/Move/Stick/Joystick");
+		UICamera.Press(aim, true);
+		Drag(aim, 80, 0);
+		UICamera.Press(move, true);
+		Drag(move, 60, 30);
+		Drag(aim, 5, 0);
+		Drag(move, 0, 10);
+		Assert.True(control.Aiming);
+		Assert.Equal(Color.red, Obj("Controls/Aim/SlicedSprite (aim_circle)").GetComponent<UISlicedSprite>().color);
+		Near(85, 0, aim.transform.localPosition);
+		Near(60, 40, control.MoveDir);
+		UICamera.Press(aim, false);
+		Drag(move, 0, -20);
+		Assert.Equal(1, control.Shots);
+		Near(60, 20, control.MoveDir);
+	}
+
+	[Fact]
 	public void AimIsCancelledWhileAimingIsNotAllowedAndTheWeaponLabelHidesInTutorials()
 	{
 		GameAttributes.Current["Tutorial"] = 1;

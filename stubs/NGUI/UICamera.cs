@@ -8,7 +8,6 @@ public partial class UICamera : MonoBehaviour
 		public Vector2 pos;
 		public Vector2 delta;
 		public Vector2 totalDelta;
-		public GameObject current;
 	}
 
 	public static MouseOrTouch currentTouch;
