@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 class Program
@@ -14,7 +15,18 @@ class Program
 			return;
 		}
 		Host.Reset();
+		RuntimePlatform platform;
+		foreach (string arg in args.Where(a => a.StartsWith("platform=")))
+		{
+			if (!Enum.TryParse(arg.Substring(9), true, out platform)) { Console.WriteLine("platforms: " + string.Join(", ", Enum.GetNames(typeof(RuntimePlatform)))); return; }
+			Host.SetPlatform(platform);
+		}
 		new GameObject("Setup").AddComponent<Setup>();
+		EBGamepad.EBGamepadSnapShotData pad = new EBGamepad.EBGamepadSnapShotData();
+		if (Application.platform == RuntimePlatform.IPhonePlayer)
+		{
+			Host.OnStep += () => EBGamepadDevice.Poll(pad);
+		}
 		for (int i = 0; i < 300 && !Setup.Instance._gameStarted; i++)
 		{
 			Host.Step();
@@ -63,11 +75,19 @@ class Program
 				Host.Step();
 				Host.SetButton(rest, false);
 				break;
+			case "pad":
+				FieldInfo field = typeof(EBGamepad.EBGamepadSnapShotData).GetField(words.Length > 1 ? words[1] : "");
+				if (field == null || words.Length < 3) { Console.WriteLine("pad FIELD VALUE, fields: " + string.Join(", ", typeof(EBGamepad.EBGamepadSnapShotData).GetFields().Select(f => f.Name))); break; }
+				object boxed = pad;
+				field.SetValue(boxed, Number(words[2]));
+				pad = (EBGamepad.EBGamepadSnapShotData)boxed;
+				break;
+			case "keyboardpad": EBGamepad.Instance.ToggleKeyboardGamepadType(rest == "on"); break;
 			case "wait": Host.Wait(Number(rest)); break;
 			case "show": Show(); break;
 			case "quit": return;
 			case "": break;
-			default: Console.WriteLine("commands: click PATH, type PATH TEXT, press PATH, drag PATH DX DY, release PATH, key NAME, axis NAME VALUE, button NAME, wait SECONDS, show, quit"); break;
+			default: Console.WriteLine("commands: click PATH, type PATH TEXT, press PATH, drag PATH DX DY, release PATH, key NAME, axis NAME VALUE, button NAME, pad FIELD VALUE, keyboardpad on|off, wait SECONDS, show, quit"); break;
 			}
 			Host.Step(3);
 		}

@@ -4,6 +4,7 @@ public class CameraController : MonoBehaviour
 {
 	public float introTime;
 	public Vector3 introOffset;
+	public float panSpeed = 300f;
 
 	Vector3 _home;
 	float _elapsed;
@@ -25,6 +26,10 @@ public class CameraController : MonoBehaviour
 		{
 			_elapsed += Time.deltaTime;
 			transform.position = Vector3.Lerp(_home + introOffset, _home, _elapsed / introTime);
+		}
+		else
+		{
+			transform.position += (Vector3)VelbetraGamepad.Instance.GetCameraPan() * panSpeed * Time.deltaTime;
 		}
 	}
 }

@@ -10,6 +10,7 @@ public class ConfirmationDialogUI : MonoBehaviour
 
 	EB.Action<ButtonIds> _callback;
 	bool _answered;
+	bool _okHeld;
 
 	public void SetContents(string titleId, string bodyId, string leftButtonId, string rightButtonId, EB.Action<ButtonIds> callback)
 	{
@@ -32,6 +33,16 @@ public class ConfirmationDialogUI : MonoBehaviour
 			EB.UIUtils.SetLabelContents(right, "Label", rightButtonId);
 			EB.Util.FindComponent<ButtonScript>(right).onButtonClick += delegate { OnButton(ButtonIds.Right); };
 		}
+	}
+
+	void Update()
+	{
+		bool ok = VelbetraGamepad.Instance.OkPressed();
+		if (_okHeld && !ok && ScreenManager.Instance.GetPopupStack().Peek().root == gameObject)
+		{
+			OnButton(ButtonIds.Left);
+		}
+		_okHeld = ok;
 	}
 
 	void OnButton(ButtonIds id)

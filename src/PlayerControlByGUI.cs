@@ -17,6 +17,7 @@ public class PlayerControlByGUI : MonoBehaviour
 	public int Drops { get; private set; }
 
 	float _reload;
+	bool _switchWeaponHeld;
 
 	void Update()
 	{
@@ -25,6 +26,17 @@ public class PlayerControlByGUI : MonoBehaviour
 			CanAim = true;
 			PostActivationAiming = false;
 		}
+		if (VelbetraGamepad.Instance.JumpPressed())
+		{
+			InputJump();
+		}
+		bool switchWeapon = VelbetraGamepad.Instance.SwitchWeaponPressed();
+		if (switchWeapon && !_switchWeaponHeld)
+		{
+			Player player = GetComponent<Player>();
+			player.SelectWeapon((player.weaponIndex + 1) % InventoryDB.GetCategoryList(InventoryItem.Category.Weapon).Count);
+		}
+		_switchWeaponHeld = switchWeapon;
 	}
 
 	public void InputStartAim()

@@ -20,6 +20,7 @@ public class ScreenManager : MonoBehaviour
 	float _fadeTarget;
 	EB.Action _fadeDone;
 	bool _transitionBlocker;
+	bool _cancelHeld;
 
 	public bool PopupOpen
 	{
@@ -177,10 +178,12 @@ public class ScreenManager : MonoBehaviour
 			done();
 		}
 
-		if (!_transitionBlocker && _popups.Count > 0 && Input.GetKeyUp(KeyCode.Escape))
+		bool cancel = VelbetraGamepad.Instance.CancelPressed();
+		if (!_transitionBlocker && _popups.Count > 0 && (Input.GetKeyUp(KeyCode.Escape) || (_cancelHeld && !cancel)))
 		{
 			OnBackButton();
 		}
+		_cancelHeld = cancel;
 	}
 
 	void OnBackButton()

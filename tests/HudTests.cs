@@ -324,7 +324,7 @@ public class HudTests : HostTest
 		Host.Step();
 		Assert.True(pad.ButtonReleased(EBGamepad.EB_GAMEPAD_BUTTON.BUTTON_A));
 
-		Application.platform = RuntimePlatform.OSXEditor;
+		Host.SetPlatform(RuntimePlatform.OSXEditor);
 		Host.SetAxis("LEFT_THUMBSTICK_X_OSX", 0.5f);
 		Host.SetButton("DPAD_Y_DOWN_OSX", true);
 		Host.SetButton("DPAD_X_LEFT_OSX", true);
@@ -355,7 +355,7 @@ public class HudTests : HostTest
 	public void J31_IPhoneSnapshotsDriveTheHudThroughEachGamepadType()
 	{
 		Play();
-		Application.platform = RuntimePlatform.IPhonePlayer;
+		Host.SetPlatform(RuntimePlatform.IPhonePlayer);
 		EBGamepad.EBGamepadSnapShotData basic = new EBGamepad.EBGamepadSnapShotData { gamepadType = 1, dpadX = 1, buttonA = 1, rightThumbstickX = 1 };
 		EBGamepadDevice.Poll(basic);
 		Host.Step();

@@ -39,7 +39,7 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsEditor;
+		public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.WindowsEditor;
 		public static bool isPlaying { get { return true; } }
 	}
 

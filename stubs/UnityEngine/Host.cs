@@ -23,11 +23,13 @@ namespace UnityEngine
 		public static string ResourcesRoot = AppContext.BaseDirectory + "Resources";
 		public static readonly List<string> Errors = new List<string>();
 		public static event Action OnReset;
+		public static event Action OnStep;
 
 		public static void SetAxis(string name, float value) { Input.axes[name] = value; }
 		public static void SetButton(string name, bool down) { Input.buttons.want[name] = down; }
 		public static void SetKey(KeyCode key, bool down) { Input.keys.want[key] = down; }
 		public static void SetMouseButton(int button, bool down) { Input.mouse.want[button] = down; }
+		public static void SetPlatform(RuntimePlatform platform) { Application.platform = platform; }
 
 		public static void Step(int frames) { for (int i = 0; i < frames; i++) Step(); }
 		public static void Wait(float seconds) { for (float t = 0; t < seconds - 1e-4f; t += 1f / 30f) Step(); }
@@ -42,6 +44,7 @@ namespace UnityEngine
 			Input.buttons.Frame();
 			Input.keys.Frame();
 			Input.mouse.Frame();
+			if (OnStep != null) OnStep();
 			Graphics.calls.Clear();
 			foreach (Component c in Scripts())
 				if (!c.started && c.Live) { c.started = true; Messages.Call(c, "Start"); }
