@@ -10,7 +10,6 @@ public class ConfirmationDialogUI : MonoBehaviour
 
 	EB.Action<ButtonIds> _callback;
 	bool _answered;
-	bool _okHeld;
 
 	public void SetContents(string titleId, string bodyId, string leftButtonId, string rightButtonId, EB.Action<ButtonIds> callback)
 	{
@@ -35,14 +34,9 @@ public class ConfirmationDialogUI : MonoBehaviour
 		}
 	}
 
-	void Update()
+	void OnGamepadOk()
 	{
-		bool ok = VelbetraGamepad.Instance.OkPressed();
-		if (_okHeld && !ok && ScreenManager.Instance.GetPopupStack().Peek().root == gameObject)
-		{
-			OnButton(ButtonIds.Left);
-		}
-		_okHeld = ok;
+		OnButton(ButtonIds.Left);
 	}
 
 	void OnButton(ButtonIds id)

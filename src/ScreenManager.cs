@@ -21,6 +21,7 @@ public class ScreenManager : MonoBehaviour
 	EB.Action _fadeDone;
 	bool _transitionBlocker;
 	bool _cancelHeld;
+	bool _okHeld;
 
 	public bool PopupOpen
 	{
@@ -179,11 +180,17 @@ public class ScreenManager : MonoBehaviour
 		}
 
 		bool cancel = VelbetraGamepad.Instance.CancelPressed();
+		bool ok = VelbetraGamepad.Instance.OkPressed();
 		if (!_transitionBlocker && _popups.Count > 0 && (Input.GetKeyUp(KeyCode.Escape) || (_cancelHeld && !cancel)))
 		{
 			OnBackButton();
 		}
+		else if (_okHeld && !ok && _popups.Count > 0 && _popups[_popups.Count - 1].root != null)
+		{
+			_popups[_popups.Count - 1].root.SendMessage("OnGamepadOk", null, SendMessageOptions.DontRequireReceiver);
+		}
 		_cancelHeld = cancel;
+		_okHeld = ok;
 	}
 
 	void OnBackButton()

@@ -304,8 +304,70 @@ public class HudTests : HostTest
 		Assert.Equal(opens, Obj("Subscreens/BoostInventory").activeSelf);
 	}
 
+	[Theory]
+	[InlineData(RuntimePlatform.WindowsEditor, "BUTTON_A", "BUTTON_B", "BUTTON_X", "DPAD_Y")]
+	[InlineData(RuntimePlatform.OSXEditor, "BUTTON_A_OSX", "BUTTON_B_OSX", "BUTTON_X_OSX", "DPAD_Y_UP_OSX")]
+	[InlineData(RuntimePlatform.IPhonePlayer, "buttonA", "buttonB", "buttonX", "dpadY")]
+	public void J31_GamepadJumpsSwitchesWeaponPansTheCameraAndAnswersPopupsOnEachPlatform(RuntimePlatform platform, string a, string b, string x, string up)
+	{
+		Host.SetPlatform(platform);
+		Play();
+		EBGamepad.EBGamepadSnapShotData snapshot = new EBGamepad.EBGamepadSnapShotData { gamepadType = 2 };
+		System.Action<string, float> hold = (name, value) =>
+		{
+			if (platform == RuntimePlatform.IPhonePlayer)
+			{
+				object boxed = snapshot;
+				typeof(EBGamepad.EBGamepadSnapShotData).GetField(name).SetValue(boxed, value);
+				EBGamepadDevice.Poll(snapshot = (EBGamepad.EBGamepadSnapShotData)boxed);
+			}
+			else if (name == "DPAD_Y")
+			{
+				Host.SetAxis(name, value);
+			}
+			else
+			{
+				Host.SetButton(name, value != 0);
+			}
+			Host.Step();
+		};
+		Host.Wait(1);
+		Vector3 camera = Obj("MainCamera").transform.position;
+		hold(up, 1);
+		Host.Step(2);
+		hold(up, 0);
+		Assert.Equal(camera + new Vector3(0, 30, 0), Obj("MainCamera").transform.position);
+
+		hold(a, 1);
+		hold(a, 0);
+		Assert.Equal(1, control.Jumps);
+		hold(x, 1);
+		Host.Step();
+		hold(x, 0);
+		hold(x, 1);
+		Assert.Equal(2, control.GetComponent<Player>().weaponIndex);
+
+		ConfirmationDialogUI.ButtonIds? answer = null;
+		ScreenManager.Instance.Confirmation(false, "", "", "ID_UI_COMMON_YES", "ID_UI_COMMON_NO", id => answer = id, true);
+		ScreenManager.Instance.OpenPopup("PromoPopupUI", true, true, false, true).GetComponent<PromoPopupUI>().Init("", "", PromoPopupUI.ImageType.Weapon, null);
+		ScreenManager.Instance.Confirmation(false, "", "", "ID_UI_COMMON_YES", "ID_UI_COMMON_NO", null, true);
+		hold(a, 1);
+		Assert.Equal(3, ScreenManager.Instance.GetPopupStack().Count);
+		hold(a, 0);
+		hold(b, 1);
+		hold(b, 0);
+		Host.Wait(1);
+		Assert.Null(answer);
+		Assert.Equal("ConfirmationDialogUI", ScreenManager.Instance.GetPopupStack().Peek().name);
+		hold(a, 1);
+		hold(a, 0);
+		Assert.Equal(ConfirmationDialogUI.ButtonIds.Left, answer);
+		Assert.False(ScreenManager.Instance.PopupOpen);
+		Assert.Empty(Host.Errors);
+	}
+
 	[Fact]
-	public void J31_EditorPlatformsReadAxesButtonsAndTheKeyboardMap()
+	public void EditorPlatformsReadAxesButtonsWithADeadZoneAndTheKeyboardMapOutsideVelbetrasControls()
 	{
 		StartGame();
 		EBGamepad pad = EBGamepad.Instance;
@@ -319,7 +381,6 @@ public class HudTests : HostTest
 		Assert.True(pad.ButtonPressed(EBGamepad.EB_GAMEPAD_BUTTON.LEFT_TRIGGER));
 		Host.SetAxis("LEFT_TRIGGER", 0.3f);
 		Assert.True(pad.ButtonPressed(EBGamepad.EB_GAMEPAD_BUTTON.LEFT_TRIGGER));
-		Assert.True(VelbetraGamepad.Instance.JumpPressed());
 		Host.SetButton("BUTTON_A", false);
 		Host.Step();
 		Assert.True(pad.ButtonReleased(EBGamepad.EB_GAMEPAD_BUTTON.BUTTON_A));
@@ -328,11 +389,9 @@ public class HudTests : HostTest
 		Host.SetAxis("LEFT_THUMBSTICK_X_OSX", 0.5f);
 		Host.SetButton("DPAD_Y_DOWN_OSX", true);
 		Host.SetButton("DPAD_X_LEFT_OSX", true);
-		Host.SetButton("BUTTON_A_OSX", true);
 		Host.Step();
 		Assert.Equal(new Vector2(0.5f, 0), VelbetraGamepad.Instance.GetMovement());
 		Assert.Equal(new Vector2(-1, -1), VelbetraGamepad.Instance.GetCameraPan());
-		Assert.True(VelbetraGamepad.Instance.JumpPressed());
 
 		pad.ToggleKeyboardGamepadType(true);
 		Host.SetKey(KeyCode.LeftArrow, true);
@@ -352,17 +411,17 @@ public class HudTests : HostTest
 	}
 
 	[Fact]
-	public void J31_IPhoneSnapshotsDriveTheHudThroughEachGamepadType()
+	public void IPhoneSnapshotsDriveTheHudThroughEachGamepadType()
 	{
-		Play();
 		Host.SetPlatform(RuntimePlatform.IPhonePlayer);
+		Play();
 		EBGamepad.EBGamepadSnapShotData basic = new EBGamepad.EBGamepadSnapShotData { gamepadType = 1, dpadX = 1, buttonA = 1, rightThumbstickX = 1 };
 		EBGamepadDevice.Poll(basic);
 		Host.Step();
 		Assert.True(control.Moving);
 		Assert.True(control.MoveRight);
 		Assert.False(control.Aiming);
-		Assert.True(VelbetraGamepad.Instance.JumpPressed());
+		Assert.Equal(1, control.Jumps);
 		EBGamepadDevice.Poll(new EBGamepad.EBGamepadSnapShotData { gamepadType = 1 });
 		Host.Step();
 		Assert.True(EBGamepad.Instance.ButtonReleased(EBGamepad.EB_GAMEPAD_BUTTON.BUTTON_A));
@@ -372,7 +431,6 @@ public class HudTests : HostTest
 		EBGamepadDevice.Poll(new EBGamepad.EBGamepadSnapShotData { gamepadType = 2, dpadY = 1, leftThumbstickX = -0.5f, rightThumbstickY = 0.9f });
 		Host.Step();
 		Assert.Equal(new Vector2(-0.5f, 0), control.MoveDir);
-		Assert.Equal(new Vector2(0, 1), VelbetraGamepad.Instance.GetCameraPan());
 		Assert.True(control.Aiming);
 		EBGamepadDevice.Poll(new EBGamepad.EBGamepadSnapShotData { gamepadType = 2, rightThumbstickY = 0.9f, rightShoulder = 1 });
 		Host.Step();
