@@ -348,21 +348,20 @@ public class HudTests : HostTest
 		Assert.Equal(2, control.GetComponent<Player>().weaponIndex);
 
 		ConfirmationDialogUI.ButtonIds? answer = null;
+		for (int i = 0; i < 2; i++)
+		{
+			ScreenManager.Instance.OpenPopup("PromoPopupUI", true, true, false, true).GetComponent<PromoPopupUI>().Init("", "", PromoPopupUI.ImageType.Weapon, null);
+		}
 		ScreenManager.Instance.Confirmation(false, "", "", "ID_UI_COMMON_YES", "ID_UI_COMMON_NO", id => answer = id, true);
-		ScreenManager.Instance.OpenPopup("PromoPopupUI", true, true, false, true).GetComponent<PromoPopupUI>().Init("", "", PromoPopupUI.ImageType.Weapon, null);
-		ScreenManager.Instance.Confirmation(false, "", "", "ID_UI_COMMON_YES", "ID_UI_COMMON_NO", null, true);
 		hold(a, 1);
 		Assert.Equal(3, ScreenManager.Instance.GetPopupStack().Count);
 		hold(a, 0);
+		Assert.Equal(ConfirmationDialogUI.ButtonIds.Left, answer);
 		hold(b, 1);
+		Host.Wait(1);
 		hold(b, 0);
 		Host.Wait(1);
-		Assert.Null(answer);
-		Assert.Equal("ConfirmationDialogUI", ScreenManager.Instance.GetPopupStack().Peek().name);
-		hold(a, 1);
-		hold(a, 0);
-		Assert.Equal(ConfirmationDialogUI.ButtonIds.Left, answer);
-		Assert.False(ScreenManager.Instance.PopupOpen);
+		Assert.Equal("PromoPopupUI", Assert.Single(ScreenManager.Instance.GetPopupStack()).name);
 		Assert.Empty(Host.Errors);
 	}
 
