@@ -34,6 +34,11 @@ public class ConfirmationDialogUI : MonoBehaviour
 		}
 	}
 
+	void OnGamepadOk()
+	{
+		OnButton(ButtonIds.Left);
+	}
+
 	void OnButton(ButtonIds id)
 	{
 		if (_answered)

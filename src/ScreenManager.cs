@@ -20,6 +20,8 @@ public class ScreenManager : MonoBehaviour
 	float _fadeTarget;
 	EB.Action _fadeDone;
 	bool _transitionBlocker;
+	bool _cancelHeld;
+	bool _okHeld;
 
 	public bool PopupOpen
 	{
@@ -177,10 +179,18 @@ public class ScreenManager : MonoBehaviour
 			done();
 		}
 
-		if (!_transitionBlocker && _popups.Count > 0 && Input.GetKeyUp(KeyCode.Escape))
+		bool cancel = VelbetraGamepad.Instance.CancelPressed();
+		bool ok = VelbetraGamepad.Instance.OkPressed();
+		if (!_transitionBlocker && _popups.Count > 0 && (Input.GetKeyUp(KeyCode.Escape) || (_cancelHeld && !cancel)))
 		{
 			OnBackButton();
 		}
+		else if (_okHeld && !ok && _popups.Count > 0 && _popups[_popups.Count - 1].root != null)
+		{
+			_popups[_popups.Count - 1].root.SendMessage("OnGamepadOk", null, SendMessageOptions.DontRequireReceiver);
+		}
+		_cancelHeld = cancel;
+		_okHeld = ok;
 	}
 
 	void OnBackButton()

@@ -39,7 +39,7 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsEditor;
+		public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.WindowsEditor;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static bool isPlaying { get { return true; } }
 	}
