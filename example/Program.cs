@@ -19,7 +19,7 @@ class Program
 		{
 			Host.Step();
 		}
-		if (args[0] == "GameHUD")
+		if (args[0] == "GameHUD" || args[0] == "GameHUDAlt")
 		{
 			ScreenManager.Instance.AddPersistentScreen(args[0]);
 		}
@@ -80,7 +80,7 @@ class Program
 
 	static List<GameObject> Screens()
 	{
-		List<GameObject> screens = new List<GameObject> { ScreenManager.Instance.GetPersistentScreen("BackgroundUI"), ScreenManager.Instance.GetPersistentScreen("StatusBar"), ScreenManager.Instance.GetPersistentScreen("GameHUD") };
+		List<GameObject> screens = new List<GameObject> { ScreenManager.Instance.GetPersistentScreen("BackgroundUI"), ScreenManager.Instance.GetPersistentScreen("StatusBar"), ScreenManager.Instance.GetPersistentScreen("GameHUD"), ScreenManager.Instance.GetPersistentScreen("GameHUDAlt") };
 		screens.AddRange(ScreenManager.Instance.GetPopupStack().Reverse().Select(p => p.root));
 		return screens.Where(go => go != null).ToList();
 	}
@@ -126,6 +126,13 @@ class Program
 		{
 			Print(screen, "");
 		}
+		foreach (Type type in new[] { typeof(Player), typeof(Crate), typeof(RangeWeapon) })
+		{
+			foreach (Component c in UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().Where(c => c.transform.parent == null))
+			{
+				Print(c.gameObject, "");
+			}
+		}
 	}
 
 	static void Print(GameObject go, string indent)
@@ -142,6 +149,16 @@ class Program
 			text += label != null ? " \"" + label.text + "\"" : sprite != null ? " sprite=" + sprite.spriteName : " " + w.GetType().Name;
 			Color c = w.color;
 			text += string.Format(CultureInfo.InvariantCulture, " rgba({0:0.##},{1:0.##},{2:0.##},{3:0.##})", c.r, c.g, c.b, c.a);
+		}
+		Vector3 p = go.transform.localPosition, s = go.transform.localScale;
+		text += p != Vector3.zero ? string.Format(CultureInfo.InvariantCulture, " at({0:0.#},{1:0.#},{2:0.#})", p.x, p.y, p.z) : "";
+		text += s != Vector3.one ? string.Format(CultureInfo.InvariantCulture, " scale({0:0.##},{1:0.##},{2:0.##})", s.x, s.y, s.z) : "";
+		UIPanel panel = go.GetComponent<UIPanel>();
+		text += panel != null && panel.clipRange != Vector4.zero ? string.Format(CultureInfo.InvariantCulture, " clip({0:0.#},{1:0.#},{2:0.#},{3:0.#})", panel.clipRange.x, panel.clipRange.y, panel.clipRange.z, panel.clipRange.w) : "";
+		foreach (Graphics.DrawCall call in Graphics.calls.Where(d => d.camera != null && d.camera.gameObject == go))
+		{
+			Matrix4x4 m = call.matrix;
+			text += string.Format(CultureInfo.InvariantCulture, " marker({0:0.#},{1:0.#} turned {2:0})", m.m03, m.m13, (Math.Atan2(m.m10, m.m00) * 180 / Math.PI + 360) % 360);
 		}
 		Console.WriteLine(text);
 		for (int i = 0; i < go.transform.childCount; i++)

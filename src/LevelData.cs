@@ -9,6 +9,7 @@ public class LevelData : MonoBehaviour
 	public GameObject playerPrefab;
 	public string playerSpawnPoint = "PlayerSpawn";
 	public GameAttributes.ModeType mode = GameAttributes.ModeType.SP;
+	public Rect bounds = new Rect(-1000f, -400f, 2000f, 1400f);
 	public GameObject[] aiPrefabs = new GameObject[0];
 	public List<Player> aiPlayers = new List<Player>();
 

@@ -5,18 +5,28 @@ public class PlayerControlByGUI : MonoBehaviour
 	public float reloadTime = 1f;
 	public bool CanAim = true;
 	public bool CanMove = true;
+	public float moveSpeed = 150f;
+	public float jumpSpeed = 400f;
+	public float gravity = 1000f;
 
 	public bool PostActivationAiming { get; private set; }
 	public bool Aiming { get; private set; }
 	public Vector3 AimDir { get; private set; }
-	public int Shots { get; private set; }
 	public bool Moving { get; private set; }
 	public bool MoveRight { get; private set; }
 	public Vector2 MoveDir { get; private set; }
-	public int Jumps { get; private set; }
-	public int Drops { get; private set; }
 
 	float _reload;
+	float _ground;
+	float _rise;
+	bool _held;
+	int _moveFrame;
+	int _jumpFrame;
+
+	void Start()
+	{
+		_ground = transform.position.y;
+	}
 
 	void Update()
 	{
@@ -25,6 +35,26 @@ public class PlayerControlByGUI : MonoBehaviour
 			CanAim = true;
 			PostActivationAiming = false;
 		}
+		if (Moving && !_held && _moveFrame < Time.frameCount - 1)
+		{
+			Moving = false;
+		}
+		Vector3 p = transform.position;
+		if (Moving)
+		{
+			p.x += (MoveRight ? moveSpeed : -moveSpeed) * Time.deltaTime;
+		}
+		if (p.y > _ground || _rise > 0f)
+		{
+			_rise -= gravity * Time.deltaTime;
+			p.y += _rise * Time.deltaTime;
+			if (p.y <= _ground)
+			{
+				p.y = _ground;
+				_rise = 0f;
+			}
+		}
+		transform.position = p;
 	}
 
 	public void InputStartAim()
@@ -48,9 +78,12 @@ public class PlayerControlByGUI : MonoBehaviour
 		if (Aiming)
 		{
 			Aiming = false;
-			Shots++;
 			CanAim = false;
 			_reload = reloadTime;
+			GameObject shot = (GameObject)Instantiate(Resources.Load("Projectile"), transform.position, Quaternion.identity);
+			shot.transform.parent = transform.parent;
+			RangeWeapon weapon = shot.GetComponent<RangeWeapon>();
+			weapon.velocity = AimDir.normalized * weapon.speed;
 			Player player = GetComponent<Player>();
 			if (player != null)
 			{
@@ -69,12 +102,12 @@ public class PlayerControlByGUI : MonoBehaviour
 
 	public void InputStartMove()
 	{
-		Moving = CanMove;
+		Moving = _held = CanMove;
 	}
 
 	public void InputEndMove()
 	{
-		Moving = false;
+		Moving = _held = false;
 	}
 
 	public void InputMove(bool right)
@@ -83,6 +116,7 @@ public class PlayerControlByGUI : MonoBehaviour
 		{
 			Moving = true;
 			MoveRight = right;
+			_moveFrame = Time.frameCount;
 		}
 	}
 
@@ -95,15 +129,19 @@ public class PlayerControlByGUI : MonoBehaviour
 	{
 		if (CanMove)
 		{
-			Jumps++;
+			if (_jumpFrame < Time.frameCount - 1 && transform.position.y <= _ground)
+			{
+				_rise = jumpSpeed;
+			}
+			_jumpFrame = Time.frameCount;
 		}
 	}
 
 	public void InputDrop(bool right)
 	{
-		if (CanMove)
+		if (CanMove && transform.position.y > _ground)
 		{
-			Drops++;
+			_rise = Mathf.Min(_rise, -jumpSpeed);
 		}
 	}
 }

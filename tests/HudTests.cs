@@ -5,23 +5,21 @@ public class HudTests : HostTest
 {
 	GameObject hud;
 	PlayerControlByGUI control;
+	Transform robot;
 
-	void Play(params string[] alternates)
+	void Play(string view = "GameHUD")
 	{
 		StartGame();
-		ScreenManager.Instance.AddPersistentScreen("GameHUD");
-		hud = ScreenManager.Instance.GetPersistentScreen("GameHUD");
-		if (alternates.Length > 0)
-		{
-			Obj("Controls").SetActive(false);
-			foreach (Transform t in Obj("AltControls").transform)
-			{
-				t.gameObject.SetActive(System.Array.IndexOf(alternates, t.name) >= 0);
-			}
-			Obj("AltControls").SetActive(true);
-		}
+		ScreenManager.Instance.AddPersistentScreen(view);
+		hud = ScreenManager.Instance.GetPersistentScreen(view);
 		Host.Step(2);
 		control = LevelData.Instance.GetPlayerObject().GetComponent<PlayerControlByGUI>();
+		robot = control.transform;
+	}
+
+	static RangeWeapon[] Shots()
+	{
+		return LevelData.Instance.GetComponentsInChildren<RangeWeapon>();
 	}
 
 	GameObject Obj(string path)
@@ -42,11 +40,11 @@ public class HudTests : HostTest
 	}
 
 	[Theory]
-	[InlineData(null, "Controls/Aim", "ButtonAim")]
-	[InlineData("AimTemp", "AltControls/AimTemp", "ButtonAimTemp")]
-	public void J27_AimStickStartsAimsCancelsAndFiresByTouchAndGamepad(string alternate, string group, string button)
+	[InlineData("GameHUD", "Controls/Aim", "ButtonAim")]
+	[InlineData("GameHUDAlt", "AltControls/AimTemp", "ButtonAimTemp")]
+	public void J27_AimStickStartsAimsCancelsAndFiresByTouchAndGamepad(string view, string group, string button)
 	{
-		Play(alternate == null ? new string[0] : new[] { alternate });
+		Play(view);
 		GameObject stick = Obj(group + "/Stick/" + button);
 		UISlicedSprite circle = Obj(group + "/SlicedSprite (aim_circle)").GetComponent<UISlicedSprite>();
 
@@ -68,7 +66,9 @@ public class HudTests : HostTest
 		Drag(stick, 0, 86);
 		UICamera.Press(stick, false);
 		Host.Step();
-		Assert.Equal(1, control.Shots);
+		RangeWeapon shot = Assert.Single(Shots());
+		Vector3 flown = new Vector3(14, 86, 0).normalized * (500 / 30f);
+		Near(flown.x - 200, flown.y, shot.transform.position);
 		Assert.False(control.CanAim);
 		Assert.True(control.PostActivationAiming);
 		Near(14, 86, stick.transform.localPosition);
@@ -84,8 +84,11 @@ public class HudTests : HostTest
 		Assert.Equal(0.5f, control.AimDir.x, 4);
 		Host.SetButton("RIGHT_SHOULDER", true);
 		Host.Step();
-		Assert.Equal(2, control.Shots);
+		Assert.Equal(2, Shots().Length);
+		Assert.Equal(new Vector3(500, 0, 0), Shots()[1].velocity);
 		Assert.False(control.Aiming);
+		Host.Wait(0.8f);
+		Assert.Equal(new Vector3(500, 0, 0), Assert.Single(Shots()).velocity);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -106,7 +109,7 @@ public class HudTests : HostTest
 		Assert.False(Obj("Controls/Aim/Stick/ButtonAim/Knob").activeSelf);
 		UICamera.Press(stick, false);
 		Host.Step();
-		Assert.Equal(0, control.Shots);
+		Assert.Empty(Shots());
 
 		GameAttributes.Current["Tutorial"] = 0;
 		Host.Step();
@@ -117,33 +120,37 @@ public class HudTests : HostTest
 	}
 
 	[Theory]
-	[InlineData(null, "Controls/Move", 1)]
-	[InlineData("MoveTemp", "AltControls/MoveTemp", 0)]
-	public void J28_MoveStickMovesJumpsDropsAndSetsMoveDirByTouchAndGamepad(string alternate, string group, int drops)
+	[InlineData("GameHUD", "Controls/Move", true)]
+	[InlineData("GameHUDAlt", "AltControls/MoveTemp", false)]
+	public void J28_MoveStickMovesJumpsDropsAndSetsMoveDirByTouchAndGamepad(string view, string group, bool drops)
 	{
-		Play(alternate == null ? new string[0] : new[] { alternate });
+		Play(view);
 		GameObject stick = Obj(group + "/Stick/Joystick");
 
 		UICamera.Press(stick, true);
 		Drag(stick, 60, 30);
 		Assert.True(control.Moving);
 		Assert.True(control.MoveRight);
+		Near(-195, 0, robot.position);
 		Near(60, 30, control.MoveDir);
 		Near(60, 30, Obj(group + "/Stick/Joystick/ButtonJoystick").transform.localPosition);
-		Assert.Equal(drops == 0, Obj(group + "/Stick/Joystick/hud_joystick_disk").activeSelf);
+		Assert.Equal(!drops, Obj(group + "/Stick/Joystick/hud_joystick_disk").activeSelf);
 		Drag(stick, -60, 10);
-		Assert.Equal(0, control.Jumps);
-		Drag(stick, -60, 40);
+		Assert.Equal(0f, robot.position.y);
+		Drag(stick, 0, 40);
+		Host.Step();
+		Assert.False(control.Moving);
+		float x = robot.position.x;
+		Assert.True(robot.position.y > 0);
+		Host.Wait(1);
+		Near(x, 0, robot.position);
+		Drag(stick, -60, -80);
 		Assert.False(control.MoveRight);
-		Assert.Equal(1, control.Jumps);
-		Drag(stick, 60, -60);
-		Assert.Equal(1, control.Jumps);
-		Drag(stick, 10, 70);
-		Assert.False(control.MoveRight);
-		Assert.Equal(2, control.Jumps);
-		Drag(stick, -10, -170);
-		Assert.Equal(2, control.Jumps);
-		Assert.Equal(drops, control.Drops);
+		Assert.True(robot.position.x < x);
+		Drag(stick, 60, 80);
+		Assert.True(robot.position.y > 0);
+		Drag(stick, 0, -160);
+		Assert.Equal(drops, robot.position.y == 0);
 		Near(0, -80, control.MoveDir);
 		UICamera.Press(stick, false);
 		Host.Step();
@@ -152,8 +159,10 @@ public class HudTests : HostTest
 
 		Host.SetAxis("LEFT_THUMBSTICK_X", -1);
 		Host.Step();
+		x = robot.position.x;
+		Host.Step();
 		Assert.True(control.Moving);
-		Assert.False(control.MoveRight);
+		Assert.Equal(x - 5, robot.position.x, 3);
 		Assert.Equal(new Vector2(-1, 0), control.MoveDir);
 		Assert.Equal(new Vector3(-100, 0, 0), Obj(group + "/Stick/Joystick/ButtonJoystick").transform.localPosition);
 		Host.SetAxis("LEFT_THUMBSTICK_X", 0.3f);
@@ -197,20 +206,24 @@ public class HudTests : HostTest
 		Play();
 		GameObject jump = Obj("Controls/ButtonJump");
 		UICamera.Press(jump, true);
-		Assert.Equal(1, control.Jumps);
 		UICamera.Press(jump, false);
+		Host.Step(5);
+		Assert.True(robot.position.y > 0);
 		UICamera.Click(jump);
-		Assert.Equal(2, control.Jumps);
+		Host.Wait(0.65f);
+		Assert.Equal(0f, robot.position.y);
 
 		Host.Reset();
-		Play("ButtonMove", "ButtonMoveJump");
+		Play("GameHUDAlt");
 		Host.Wait(1);
 		GameObject move = Obj("AltControls/ButtonMove");
 		UICamera.Press(move, true);
-		Drag(move, 30, 10);
-		Drag(move, 20, 0);
-		Assert.True(control.Moving);
+		UICamera.Drag(move, new Vector2(30, 10));
+		UICamera.Drag(move, new Vector2(20, 0));
 		Near(50, 10, control.MoveDir);
+		Host.Wait(0.5f);
+		Assert.True(control.Moving);
+		Assert.Equal(-275, robot.position.x, 3);
 		UICamera.Press(move, false);
 		Assert.False(control.Moving);
 
@@ -222,14 +235,66 @@ public class HudTests : HostTest
 		Assert.True(control.Moving);
 		Assert.False(control.MoveRight);
 		Drag(moveJump, 70, 50);
-		Assert.Equal(1, control.Jumps);
+		Host.Step();
+		Assert.False(control.Moving);
+		Assert.True(robot.position.y > 0);
 		Drag(moveJump, 50, -70);
 		Assert.True(control.MoveRight);
 		UICamera.Press(moveJump, false);
-		Host.Step();
+		Host.Wait(1);
 		Assert.False(control.Moving);
-		Assert.Equal(1, control.Jumps);
+		Assert.Equal(0f, robot.position.y);
 		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J40_AFiredProjectileOffScreenGetsAnEdgeMarkerUntilItLeavesTheLevel()
+	{
+		Play();
+		Host.Wait(1);
+		GameObject stick = Obj("Controls/Aim/Stick/ButtonAim");
+		UICamera.Press(stick, true);
+		Drag(stick, 100, 0);
+		UICamera.Press(stick, false);
+		Host.Step();
+		RangeWeapon shot = Assert.Single(Shots());
+		Assert.Empty(Graphics.calls);
+		Host.Wait(1.5f);
+		Graphics.DrawCall call = Assert.Single(Graphics.calls);
+		Assert.Equal(5000, call.material.renderQueue);
+		Assert.Equal(2000, Resources.Load<Material>("Materials/offscreenIndicatorMaterial").renderQueue);
+		Assert.Same(Obj("MainCamera").GetComponent<Camera>(), call.camera);
+		Assert.Equal(LayerMask.NameToLayer("GUI"), call.layer);
+		Assert.Equal(new Vector3(-1, -0.5f, 0), call.mesh.vertices[0]);
+		Marker(480, 0, 0);
+		shot.transform.position = new Vector3(-600, 100, 0);
+		Host.Step();
+		Marker(-480, 100, 180);
+		shot.transform.position = new Vector3(-600, 400, 0);
+		Host.Step();
+		Marker(-480, 320, 135);
+		shot.transform.position = new Vector3(600, 400, 0);
+		Host.Step();
+		Marker(480, 320, 45);
+		shot.transform.position = new Vector3(100, 400, 0);
+		Host.Step();
+		Marker(100, 320, 90);
+
+		shot.transform.position = new Vector3(990, 0, 0);
+		Host.Step(2);
+		Assert.Empty(Shots());
+		Assert.Empty(Graphics.calls);
+		Assert.Empty(Host.Errors);
+	}
+
+	static void Marker(float x, float y, float angle)
+	{
+		Matrix4x4 m = Assert.Single(Graphics.calls).matrix;
+		Assert.Equal(x, m.m03, 3);
+		Assert.Equal(y, m.m13, 3);
+		Assert.Equal(-15f, m.m23, 3);
+		Assert.Equal(48f, (float)System.Math.Sqrt(m.m00 * m.m00 + m.m10 * m.m10), 3);
+		Assert.Equal(angle, (System.Math.Atan2(m.m10, m.m00) * 180 / System.Math.PI + 360) % 360, 2);
 	}
 
 	[Fact]
@@ -354,7 +419,7 @@ public class HudTests : HostTest
 		Assert.True(control.Aiming);
 		EBGamepadDevice.Poll(new EBGamepad.EBGamepadSnapShotData { gamepadType = 2, rightThumbstickY = 0.9f, rightShoulder = 1 });
 		Host.Step();
-		Assert.Equal(1, control.Shots);
+		Assert.Single(Shots());
 		EBGamepadDevice.Poll(new EBGamepad.EBGamepadSnapShotData { gamepadType = 2, buttonY = 1 });
 		Host.Step();
 		Assert.True(Obj("Subscreens/BoostInventory").activeSelf);

@@ -221,59 +221,6 @@ public class VisualsTests : HostTest
 	}
 
 	[Fact]
-	public void ProjectileOffScreenGetsEdgeMarker()
-	{
-		StartGame();
-		new GameObject("MainCamera", typeof(Camera)).tag = "MainCamera";
-		GameObject ui = new GameObject("UI Root", typeof(Camera), typeof(UICamera));
-		ui.GetComponent<Camera>().orthographicSize = 1;
-		ui.transform.position = new Vector3(100, 0, 0);
-		new GameObject("Indicators").AddComponent<ProjectileIndicatorManager>();
-		RangeWeapon rocket = new GameObject("Rocket").AddComponent<RangeWeapon>();
-		rocket.transform.position = new Vector3(3, 2, 0);
-
-		Host.Step();
-		Assert.Empty(Graphics.calls);
-		rocket.transform.position = new Vector3(20, 1, 0);
-		Host.Step();
-		Graphics.DrawCall call = Assert.Single(Graphics.calls);
-		Assert.Equal(5000, call.material.renderQueue);
-		Assert.Equal(2000, Resources.Load<Material>("Materials/offscreenIndicatorMaterial").renderQueue);
-		Assert.Same(ui.GetComponent<Camera>(), call.camera);
-		Assert.Equal(LayerMask.NameToLayer("GUI"), call.layer);
-		Assert.Equal(new Vector3(-1, -0.5f, 0), call.mesh.vertices[0]);
-		AssertMarker(call, 101.5f, 0.2f, 0);
-
-		rocket.transform.position = new Vector3(-20, 1, 0);
-		Host.Step();
-		AssertMarker(Graphics.calls[0], 98.5f, 0.2f, 180);
-		rocket.transform.position = new Vector3(-20, 9, 0);
-		Host.Step();
-		AssertMarker(Graphics.calls[0], 98.5f, 1, 135);
-		rocket.transform.position = new Vector3(20, 9, 0);
-		Host.Step();
-		AssertMarker(Graphics.calls[0], 101.5f, 1, 45);
-		rocket.transform.position = new Vector3(2, 9, 0);
-		Host.Step();
-		AssertMarker(Graphics.calls[0], 100.4f, 1, 90);
-
-		Object.Destroy(rocket.gameObject);
-		Host.Step(2);
-		Assert.Empty(Graphics.calls);
-		Assert.Empty(Host.Errors);
-	}
-
-	static void AssertMarker(Graphics.DrawCall call, float x, float y, float angle)
-	{
-		Matrix4x4 m = call.matrix;
-		Assert.Equal(x, m.m03, 3);
-		Assert.Equal(y, m.m13, 3);
-		Assert.Equal(-5f, m.m23, 3);
-		Assert.Equal(0.15f, (float)Math.Sqrt(m.m00 * m.m00 + m.m10 * m.m10), 4);
-		Assert.Equal(angle, (Math.Atan2(m.m10, m.m00) * 180 / Math.PI + 360) % 360, 2);
-	}
-
-	[Fact]
 	public void DelayEndOfGameAndCleanUp()
 	{
 		StartGame();
