@@ -76,7 +76,7 @@ namespace UnityEngine
 		{
 			JsonElement e;
 			GameObject g = new GameObject(j.TryGetProperty("name", out e) ? e.GetString() : name, true);
-			if (parent != null) g.transform.parent = parent;
+			if (parent != null) { g.transform.parent = parent; g.transform.localPosition = Vector3.zero; g.transform.localScale = Vector3.one; g.transform.localRotation = Quaternion.identity; }
 			if (j.TryGetProperty("active", out e)) g.SetActive(e.GetBoolean());
 			if (j.TryGetProperty("tag", out e)) g.tag = e.GetString();
 			if (j.TryGetProperty("position", out e)) g.transform.localPosition = (Vector3)Value(e, typeof(Vector3), null);
