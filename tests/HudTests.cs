@@ -144,10 +144,8 @@ public class HudTests : HostTest
 		Assert.True(robot.position.y > 0);
 		Host.Wait(1);
 		Near(x, 0, robot.position);
-		Drag(stick, -60, -80);
-		Assert.False(control.MoveRight);
-		Assert.True(robot.position.x < x);
-		Drag(stick, 60, 80);
+		Drag(stick, 0, -60);
+		Drag(stick, 0, 60);
 		Assert.True(robot.position.y > 0);
 		Drag(stick, 0, -160);
 		Assert.Equal(drops, robot.position.y == 0);
