@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class CurrencyInsufficientUI : MonoBehaviour
+public class CurrencyInsufficientUI : PopupScript
 {
 	public void SetInfo(CurrencyType currencyType, int cost)
 	{

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class StoreCurrencyUI : MonoBehaviour
+public class StoreCurrencyUI : PopupScript
 {
 	public CurrencyType currencyType
 	{

@@ -295,7 +295,8 @@ public class MenusTests : HostTest
 		Assert.Equal("Not enough gems: this costs 50.", Text(ScreenManager.Instance.FindPopup("CurrencyInsufficientUI"), "LabelDescription"));
 		Assert.Equal(5, Profile.Instance.EnergyMax);
 
-		ScreenManager.Instance.ClosePopup();
+		Escape();
+		Assert.Equal("GetMoreEnergyUI", Stack());
 		GameServer.Instance.SetBalance(5000, 5);
 		Click(Find(ui, "OnEnergyDefault"), "BuyEnergyButton");
 		Assert.Equal("Not enough gems: this costs 10.", Text(ScreenManager.Instance.FindPopup("CurrencyInsufficientUI"), "LabelDescription"));

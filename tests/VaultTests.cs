@@ -311,7 +311,11 @@ public class VaultTests : HostTest
 		Assert.Equal(100, Profile.Instance.SoftCurrency);
 		Assert.False(ScreenManager.Instance.GetPersistentScreen("StatusBar").GetComponent<StatusBarUI>().blockCurrencyStoreForUi);
 
-		ScreenManager.Instance.ClosePopup();
+		Host.SetKey(KeyCode.Escape, true);
+		Host.Step();
+		Host.SetKey(KeyCode.Escape, false);
+		Host.Step();
+		Assert.Equal("GachaUI", TopPopup());
 		GameServer.Instance.SetBalance(GameServer.Instance.SoftBalance, 5);
 		Spin(ui, 2, "DualButtonLayout/ButtonHard");
 		store = ScreenManager.Instance.FindPopup("StoreCurrencyUI");
