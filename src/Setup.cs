@@ -26,6 +26,8 @@ public class Setup : MonoBehaviour
 		gameObject.AddComponent<PartManager>();
 		gameObject.AddComponent<EBGamepadDevice>();
 		gameObject.AddComponent<VelbetraGamepad>();
+		gameObject.AddComponent<GarbageCollector>();
+		gameObject.AddComponent<EmoteManager>();
 		ScreenManager.Instance.AddPersistentScreen("StatusBar");
 		ScreenManager.Instance.AddPersistentScreen("BackgroundUI");
 	}

@@ -140,7 +140,7 @@ public class FontsGridsTests : HostTest
 	public void EmoteGridBuildsItemsFadesTexturesAndReportsClicks()
 	{
 		StartGame();
-		new GameObject("EmoteManager").AddComponent<EmoteManager>().Emotes = new[] { "Wave", "Dance", "Laugh" };
+		EmoteManager.Instance.Emotes = new[] { "Wave", "Dance", "Laugh" };
 		GameObject root = new GameObject("EmoteUI");
 		Heard heard = root.AddComponent<Heard>();
 		GameObject view = NGUITools.AddChild(root, (GameObject)Resources.Load("EmoteGrid"));

@@ -358,7 +358,7 @@ public class VisualsTests : HostTest
 	public void GarbageCollectorCollectsEveryFrameFreqFramesOnceGameStarted()
 	{
 		Setup setup = new GameObject("Setup").AddComponent<Setup>();
-		GarbageCollector gc = new GameObject("GC").AddComponent<GarbageCollector>();
+		GarbageCollector gc = setup.GetComponent<GarbageCollector>();
 		gc.frameFreq = 1;
 		int steps = 0;
 		for (; steps < 100 && !setup._gameStarted; steps++)
