@@ -215,6 +215,7 @@ public class MyRobotUI : MonoBehaviour
 	private void OnInventoryUpdated()
 	{
 		UpdateArt(upgradingPart);
+		detailedItem.UpdateArt();
 	}
 	
 	private void InitializeStaticGui()

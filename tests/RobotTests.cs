@@ -225,6 +225,14 @@ public class RobotTests : HostTest
 		tutorial.run = false;
 		tutorial.Process();
 		Assert.False(At(up, "UpgradeButton/TutorialArrow/Arrow").activeSelf);
+
+		for (int i = 0; i < 3; i++)
+		{
+			Click(up, "UpgradeButton");
+			Host.Wait(3);
+		}
+		Assert.Equal("3/3", Text(ui, Card + "Progress"));
+		Assert.False(At(ui, Card + "UpgradeButton").activeSelf);
 		Assert.Empty(Host.Errors);
 	}
 
