@@ -233,7 +233,7 @@ public class MenusTests : HostTest
 	public void GetMoreEnergyFirstRefillIsFree()
 	{
 		StartGame();
-		GameServer.Instance.Saves["profile"] = new Hashtable { { "energy", 0L } };
+		GameServer.Instance.Saves["guest/profile"] = new Hashtable { { "energy", 0L } };
 		Hub.Instance.SaveLoadManager.Register(Profile.Instance);
 		GameObject ui = Open("GetMoreEnergyUI");
 		Assert.Equal("OnFreeRefill", ActiveState(ui));
@@ -250,7 +250,7 @@ public class MenusTests : HostTest
 		Assert.Equal(5, Profile.Instance.Energy);
 		Assert.Equal(100, GameServer.Instance.HardBalance);
 		Assert.True(Profile.Instance.HasRefilledEnergyBefore);
-		Assert.Equal(true, GameServer.Instance.Saves["profile"]["refilledEnergy"]);
+		Assert.Equal(true, GameServer.Instance.Saves["guest/profile"]["refilledEnergy"]);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -377,7 +377,7 @@ public class MenusTests : HostTest
 		Assert.True(unlocks.AreAnyUnlocked("desert", "starter"));
 		Assert.False(unlocks.AreAnyUnlocked());
 		Assert.Equal(new ArrayList { "arena" }, unlocks.GetUnlocks());
-		Assert.Equal(new ArrayList { "arena" }, (ArrayList)GameServer.Instance.Saves["unlocks"]["values"]);
+		Assert.Equal(new ArrayList { "arena" }, (ArrayList)GameServer.Instance.Saves["guest/unlocks"]["values"]);
 		Assert.Equal(version + 1, unlocks.Version);
 
 		UnlocksManager.UnlockAll();
@@ -392,19 +392,20 @@ public class MenusTests : HostTest
 		new GameObject("Setup").AddComponent<Setup>();
 		Assert.Null(UnlocksManager.Instance.Unlock("early"));
 		Assert.Contains("Can't save until we have loaded!", Host.Errors);
-		Assert.False(GameServer.Instance.Saves.ContainsKey("unlocks"));
+		Assert.False(GameServer.Instance.Saves.ContainsKey("guest/unlocks"));
 
 		Host.Step(3);
 		Assert.True(Setup.Instance._gameStarted);
 		UnlocksManager.Instance.Unlock("arena");
-		Assert.Equal(new ArrayList { "early", "arena" }, (ArrayList)GameServer.Instance.Saves["unlocks"]["values"]);
+		Assert.Equal(new ArrayList { "early", "arena" }, (ArrayList)GameServer.Instance.Saves["guest/unlocks"]["values"]);
 
-		GameServer.Instance.Saves["unlocks"] = new Hashtable { { "values", new ArrayList { "desert" } } };
 		Hub.Instance.LoginManager.Logout();
-		Assert.Equal(new ArrayList { "desert" }, UnlocksManager.Instance.GetUnlocks());
-		GameServer.Instance.Saves["unlocks"] = new Hashtable { { "values", new ArrayList { "arena" } } };
+		Assert.Empty(UnlocksManager.Instance.GetUnlocks());
+		UnlocksManager.Instance.Unlock("desert");
 		Hub.Instance.LoginManager.Login(false);
 		Host.Step(2);
-		Assert.Equal(new ArrayList { "desert", "arena" }, UnlocksManager.Instance.GetUnlocks());
+		Assert.Equal(new ArrayList { "desert", "early", "arena" }, UnlocksManager.Instance.GetUnlocks());
+		Hub.Instance.LoginManager.Logout();
+		Assert.Equal(new ArrayList { "desert" }, UnlocksManager.Instance.GetUnlocks());
 	}
 }

@@ -157,7 +157,7 @@ public class RobotTests : HostTest
 		Click(ui, Card + "EquipButton");
 
 		Assert.Equal(102, CharacterManager.Instance.LocalPlayer.recipe.parts[0]);
-		Assert.Equal(102L, GameServer.Instance.Saves["character"]["parts"] is System.Collections.ArrayList a ? a[0] : null);
+		Assert.Equal(102L, GameServer.Instance.Saves["guest/character"]["parts"] is System.Collections.ArrayList a ? a[0] : null);
 		Assert.True(At(ui, Grid + "/lancebot_head_1/Equipped").activeSelf);
 		Assert.False(At(ui, Grid + "/cholotron_head_1/Equipped").activeSelf);
 		Assert.False(At(ui, Card + "EquipButton").activeSelf);
@@ -166,6 +166,9 @@ public class RobotTests : HostTest
 		Assert.Equal("lancebot_head_1", Names(Display())[0]);
 
 		Hub.Instance.LoginManager.Logout();
+		Assert.Equal(101, CharacterManager.Instance.LocalPlayer.recipe.parts[0]);
+		Hub.Instance.LoginManager.Login(false);
+		Host.Step(2);
 		Assert.Equal(102, CharacterManager.Instance.LocalPlayer.recipe.parts[0]);
 		Assert.Empty(Host.Errors);
 	}
@@ -330,7 +333,7 @@ public class RobotTests : HostTest
 		Assert.True(ScreenManager.Instance.GetPersistentScreen("StatusBar").transform.Find("HoF").gameObject.activeSelf);
 		Assert.Null(texture.mainTexture);
 		Assert.Null(CacGridItem.GetItem(101));
-		Assert.True(GameServer.Instance.Saves.ContainsKey("profile"));
+		Assert.True(GameServer.Instance.Saves.ContainsKey("guest/profile"));
 		Assert.Empty(Host.Errors);
 	}
 

@@ -172,7 +172,7 @@ public class VaultTests : HostTest
 		Assert.InRange(VaultTimer.Instance.GrantTimeLeft, interval - 1, interval);
 		Assert.Equal(0, GachaManager.GetFreeSpins(0));
 		Assert.False(GachaManager.UseFreeSpin(0));
-		Assert.InRange(EB.Dot.Integer("lastGrantTime", GameServer.Instance.Saves["vaultTimer"], 0), EB.Time.Now - 1, EB.Time.Now);
+		Assert.InRange(EB.Dot.Integer("lastGrantTime", GameServer.Instance.Saves["guest/vaultTimer"], 0), EB.Time.Now - 1, EB.Time.Now);
 		Assert.True(GachaManager.UseFreeSpin(2));
 		Assert.Equal(0, GachaManager.GetFreeSpins(2));
 
@@ -180,7 +180,7 @@ public class VaultTests : HostTest
 		Assert.Equal(1, GachaManager.GetFreeSpins(0));
 		Hub.Instance.SaveLoadManager.Register(VaultTimer.Instance);
 		Assert.False(VaultTimer.Instance.FreeBundleAvailable);
-		GameServer.Instance.Saves["vaultTimer"] = new Hashtable { { "lastGrantTime", (long)(EB.Time.Now - 100) } };
+		GameServer.Instance.Saves["guest/vaultTimer"] = new Hashtable { { "lastGrantTime", (long)(EB.Time.Now - 100) } };
 		Hub.Instance.SaveLoadManager.Register(VaultTimer.Instance);
 		Assert.InRange(VaultTimer.Instance.GrantTimeLeft, interval - 101, interval - 99);
 	}

@@ -43,7 +43,7 @@ namespace EB.Sparx
 			LoginState = LoginState.LoggingIn;
 			Coroutines.NextFrame(() =>
 			{
-				LocalUser = _guest = _guest ?? new User(new Id("guest_" + Nonce.Generate().Substring(0, 8)));
+				LocalUser = _guest = _guest ?? new User(new Id("guest"));
 				LoginState = LoginState.Online;
 				Hub.Instance.SaveLoadManager.LoadAll();
 			});
@@ -97,7 +97,7 @@ namespace EB.Sparx
 		void Load(ISaveLoadInterface s)
 		{
 			Hashtable saved;
-			GameServer.Instance.Saves.TryGetValue(s.Key, out saved);
+			GameServer.Instance.Saves.TryGetValue(UserId + "/" + s.Key, out saved);
 			Drain(s.Load(UserId, (Hashtable)GameServer.Copy(saved) ?? new Hashtable()));
 			Drain(s.PostLoad(UserId));
 			if (s.PostLoadSaveRequired) Save(s);
@@ -107,7 +107,7 @@ namespace EB.Sparx
 		{
 			var data = new Hashtable();
 			Drain(s.Save(UserId, data));
-			GameServer.Instance.Saves[s.Key] = (Hashtable)GameServer.Copy(data);
+			GameServer.Instance.Saves[UserId + "/" + s.Key] = (Hashtable)GameServer.Copy(data);
 			return Coroutines.Run(Drain());
 		}
 
