@@ -329,9 +329,8 @@ public class VaultTests : HostTest
 	{
 		StartGame();
 		GameObject ui = OpenVault();
-		Profile.Instance.MarkTutorialDone("mp");
-		GameServer.Instance.Timestamp = "2";
 		ServerTable(1)["name"] = new Hashtable { { "en", "Fresh Vault" } };
+		Host.Step(300f);
 		UICamera.Click(Tile(ui, 1, "SingleButtonLayout/ButtonSoft"));
 		UICamera.Click(At(ui, "ButtonSpin"));
 		Host.Wait(1f);
@@ -352,6 +351,7 @@ public class VaultTests : HostTest
 	public void StaleTimestampStillBuysBeforeTheMpTutorial()
 	{
 		StartGame();
+		Hub.Instance.LoginManager.Logout();
 		GameObject ui = OpenVault();
 		GameServer.Instance.Timestamp = "2";
 		Spin(ui, 1, "SingleButtonLayout/ButtonSoft");

@@ -20,11 +20,15 @@ namespace EB.Sparx
 		readonly ArrayList _attract;
 		readonly HashSet<string> _nonces = new HashSet<string>();
 		readonly Random _random = new Random(0);
+		readonly int _restockPeriod;
+		float _restockAt;
 
 		public GameServer()
 		{
 			var data = (Hashtable)Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "EB", "Sparx", "GameServer.json")));
 			Timestamp = Dot.String("timestamp", data, "");
+			_restockPeriod = Dot.Integer("restockPeriod", data, 0);
+			_restockAt = UnityEngine.Time.realtimeSinceStartup + _restockPeriod;
 			var wallet = Dot.Object("wallet", data, null);
 			SetBalance(Dot.Integer("soft", wallet, 0), Dot.Integer("hard", wallet, 0));
 			foreach (DictionaryEntry e in Dot.Object("inventory", data, new Hashtable())) Inventory[(string)e.Key] = Convert.ToInt32(e.Value);
@@ -75,6 +79,10 @@ namespace EB.Sparx
 				case "GET /gacha/getAttract":
 					return _attract;
 				case "GET /gacha/getTimestamp":
+					for (; _restockPeriod > 0 && UnityEngine.Time.realtimeSinceStartup >= _restockAt; _restockAt += _restockPeriod)
+					{
+						Timestamp = ((int)_restockAt).ToString();
+					}
 					return new Hashtable { { "timestamp", Timestamp } };
 				case "GET /gacha/getRandomPickSelection":
 					var table = Table(r);
