@@ -223,9 +223,10 @@ public class OptionsUI : PopupScript
 			EB.Sparx.Hub.Instance.LoginManager.Login(false);
 		}
 
-		// Set after either path, so every button on this screen stays blocked until
-		// OnChildScreenOSBackButtonPressed clears it.
+		// Set after either path, so every button on this screen stays blocked until the
+		// frontend returns after 1000 ms, as after a logout.
 		_loginChangeInProgress = true;
+		EB.Coroutines.SetTimeout(Setup.Instance.ReturnToFrontendScreen, 1000);
 	}
 
 	

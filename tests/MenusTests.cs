@@ -136,7 +136,8 @@ public class MenusTests : HostTest
 		Click(options, "AudioButton");
 		Assert.Equal(1, EB.Options.sound);
 
-		ScreenManager.Instance.ClosePopup();
+		Host.Wait(1f);
+		Assert.Equal("HomeUI", Stack());
 		options = Open("OptionsUI");
 		Assert.True(Find(options, "logout").activeSelf);
 		Assert.False(Find(options, "upgrade").activeSelf);
@@ -155,13 +156,16 @@ public class MenusTests : HostTest
 		Assert.False(Find(options, "UpgradeButton").GetComponent<Collider>().enabled);
 
 		Host.Wait(0.8f);
-		Assert.Equal("OptionsUI", Stack());
+		Assert.Equal("HomeUI,OptionsUI", Stack());
 		Host.Wait(0.3f);
 		Assert.Equal("HomeUI", Stack());
 
 		options = Open("OptionsUI");
 		Click(options, "UpgradeButton");
 		Assert.Equal(LoginState.Online, Hub.Instance.LoginManager.LoginState);
+		Host.Wait(1f);
+		Assert.Equal("HomeUI", Stack());
+		Assert.Equal("guest@example.com", Text(Open("OptionsUI"), "PrivetorId"));
 		Assert.Empty(Host.Errors);
 	}
 
