@@ -9,6 +9,8 @@ public class Setup : MonoBehaviour
 	public bool _gameStarted;
 	public List<string> nextScreenStack = new List<string>();
 
+	Game _game;
+
 	void Awake()
 	{
 		Instance = this;
@@ -44,6 +46,11 @@ public class Setup : MonoBehaviour
 			_gameStarted = true;
 			GachaManager.Instance.Initialize();
 		}
+		if (_game != null && Hub.Instance.GameManager.Game == null)
+		{
+			ReturnToFrontendScreen();
+		}
+		_game = Hub.Instance.GameManager.Game;
 	}
 
 	public void Login(bool showUI)

@@ -320,7 +320,8 @@ public class MenusTests : HostTest
 		Click(Open("GetMoreEnergyUI"), "MultiplayerButton");
 		Assert.True(game.Ended);
 		Assert.Null(Hub.Instance.GameManager.Game);
-		Assert.Equal(new[] { "HomeUI", "MatchmakingGameModeSelectUI" }, Setup.Instance.nextScreenStack);
+		Assert.Equal("HomeUI,MatchmakingGameModeSelectUI", Stack());
+		Assert.Empty(Setup.Instance.nextScreenStack);
 		Assert.Empty(Host.Errors);
 	}
 
