@@ -9,6 +9,8 @@ public class Setup : MonoBehaviour
 	public bool _gameStarted;
 	public List<string> nextScreenStack = new List<string>();
 
+	Game _game;
+
 	void Awake()
 	{
 		Instance = this;
@@ -26,6 +28,8 @@ public class Setup : MonoBehaviour
 		gameObject.AddComponent<PartManager>();
 		gameObject.AddComponent<EBGamepadDevice>();
 		gameObject.AddComponent<VelbetraGamepad>();
+		gameObject.AddComponent<GarbageCollector>();
+		gameObject.AddComponent<EmoteManager>();
 		ScreenManager.Instance.AddPersistentScreen("StatusBar");
 		ScreenManager.Instance.AddPersistentScreen("BackgroundUI");
 	}
@@ -42,6 +46,11 @@ public class Setup : MonoBehaviour
 			_gameStarted = true;
 			GachaManager.Instance.Initialize();
 		}
+		if (_game != null && Hub.Instance.GameManager.Game == null)
+		{
+			ReturnToFrontendScreen();
+		}
+		_game = Hub.Instance.GameManager.Game;
 	}
 
 	public void Login(bool showUI)

@@ -136,7 +136,8 @@ public class MenusTests : HostTest
 		Click(options, "AudioButton");
 		Assert.Equal(1, EB.Options.sound);
 
-		ScreenManager.Instance.ClosePopup();
+		Host.Wait(1f);
+		Assert.Equal("HomeUI", Stack());
 		options = Open("OptionsUI");
 		Assert.True(Find(options, "logout").activeSelf);
 		Assert.False(Find(options, "upgrade").activeSelf);
@@ -155,13 +156,16 @@ public class MenusTests : HostTest
 		Assert.False(Find(options, "UpgradeButton").GetComponent<Collider>().enabled);
 
 		Host.Wait(0.8f);
-		Assert.Equal("OptionsUI", Stack());
+		Assert.Equal("HomeUI,OptionsUI", Stack());
 		Host.Wait(0.3f);
 		Assert.Equal("HomeUI", Stack());
 
 		options = Open("OptionsUI");
 		Click(options, "UpgradeButton");
 		Assert.Equal(LoginState.Online, Hub.Instance.LoginManager.LoginState);
+		Host.Wait(1f);
+		Assert.Equal("HomeUI", Stack());
+		Assert.Equal("guest@example.com", Text(Open("OptionsUI"), "PrivetorId"));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -233,7 +237,7 @@ public class MenusTests : HostTest
 	public void GetMoreEnergyFirstRefillIsFree()
 	{
 		StartGame();
-		GameServer.Instance.Saves["profile"] = new Hashtable { { "energy", 0L } };
+		GameServer.Instance.Saves["guest/profile"] = new Hashtable { { "energy", 0L } };
 		Hub.Instance.SaveLoadManager.Register(Profile.Instance);
 		GameObject ui = Open("GetMoreEnergyUI");
 		Assert.Equal("OnFreeRefill", ActiveState(ui));
@@ -250,7 +254,7 @@ public class MenusTests : HostTest
 		Assert.Equal(5, Profile.Instance.Energy);
 		Assert.Equal(100, GameServer.Instance.HardBalance);
 		Assert.True(Profile.Instance.HasRefilledEnergyBefore);
-		Assert.Equal(true, GameServer.Instance.Saves["profile"]["refilledEnergy"]);
+		Assert.Equal(true, GameServer.Instance.Saves["guest/profile"]["refilledEnergy"]);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -295,7 +299,8 @@ public class MenusTests : HostTest
 		Assert.Equal("Not enough gems: this costs 50.", Text(ScreenManager.Instance.FindPopup("CurrencyInsufficientUI"), "LabelDescription"));
 		Assert.Equal(5, Profile.Instance.EnergyMax);
 
-		ScreenManager.Instance.ClosePopup();
+		Escape();
+		Assert.Equal("GetMoreEnergyUI", Stack());
 		GameServer.Instance.SetBalance(5000, 5);
 		Click(Find(ui, "OnEnergyDefault"), "BuyEnergyButton");
 		Assert.Equal("Not enough gems: this costs 10.", Text(ScreenManager.Instance.FindPopup("CurrencyInsufficientUI"), "LabelDescription"));
@@ -315,7 +320,8 @@ public class MenusTests : HostTest
 		Click(Open("GetMoreEnergyUI"), "MultiplayerButton");
 		Assert.True(game.Ended);
 		Assert.Null(Hub.Instance.GameManager.Game);
-		Assert.Equal(new[] { "HomeUI", "MatchmakingGameModeSelectUI" }, Setup.Instance.nextScreenStack);
+		Assert.Equal("HomeUI,MatchmakingGameModeSelectUI", Stack());
+		Assert.Empty(Setup.Instance.nextScreenStack);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -376,7 +382,7 @@ public class MenusTests : HostTest
 		Assert.True(unlocks.AreAnyUnlocked("desert", "starter"));
 		Assert.False(unlocks.AreAnyUnlocked());
 		Assert.Equal(new ArrayList { "arena" }, unlocks.GetUnlocks());
-		Assert.Equal(new ArrayList { "arena" }, (ArrayList)GameServer.Instance.Saves["unlocks"]["values"]);
+		Assert.Equal(new ArrayList { "arena" }, (ArrayList)GameServer.Instance.Saves["guest/unlocks"]["values"]);
 		Assert.Equal(version + 1, unlocks.Version);
 
 		UnlocksManager.UnlockAll();
@@ -391,19 +397,20 @@ public class MenusTests : HostTest
 		new GameObject("Setup").AddComponent<Setup>();
 		Assert.Null(UnlocksManager.Instance.Unlock("early"));
 		Assert.Contains("Can't save until we have loaded!", Host.Errors);
-		Assert.False(GameServer.Instance.Saves.ContainsKey("unlocks"));
+		Assert.False(GameServer.Instance.Saves.ContainsKey("guest/unlocks"));
 
 		Host.Step(3);
 		Assert.True(Setup.Instance._gameStarted);
 		UnlocksManager.Instance.Unlock("arena");
-		Assert.Equal(new ArrayList { "early", "arena" }, (ArrayList)GameServer.Instance.Saves["unlocks"]["values"]);
+		Assert.Equal(new ArrayList { "early", "arena" }, (ArrayList)GameServer.Instance.Saves["guest/unlocks"]["values"]);
 
-		GameServer.Instance.Saves["unlocks"] = new Hashtable { { "values", new ArrayList { "desert" } } };
 		Hub.Instance.LoginManager.Logout();
-		Assert.Equal(new ArrayList { "desert" }, UnlocksManager.Instance.GetUnlocks());
-		GameServer.Instance.Saves["unlocks"] = new Hashtable { { "values", new ArrayList { "arena" } } };
+		Assert.Empty(UnlocksManager.Instance.GetUnlocks());
+		UnlocksManager.Instance.Unlock("desert");
 		Hub.Instance.LoginManager.Login(false);
 		Host.Step(2);
-		Assert.Equal(new ArrayList { "desert", "arena" }, UnlocksManager.Instance.GetUnlocks());
+		Assert.Equal(new ArrayList { "desert", "early", "arena" }, UnlocksManager.Instance.GetUnlocks());
+		Hub.Instance.LoginManager.Logout();
+		Assert.Equal(new ArrayList { "desert" }, UnlocksManager.Instance.GetUnlocks());
 	}
 }

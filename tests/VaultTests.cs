@@ -168,7 +168,7 @@ public class VaultTests : HostTest
 		Assert.InRange(VaultTimer.Instance.GrantTimeLeft, interval - 1, interval);
 		Assert.Equal(0, GachaManager.GetFreeSpins(0));
 		Assert.False(GachaManager.UseFreeSpin(0));
-		Assert.InRange(EB.Dot.Integer("lastGrantTime", GameServer.Instance.Saves["vaultTimer"], 0), EB.Time.Now - 1, EB.Time.Now);
+		Assert.InRange(EB.Dot.Integer("lastGrantTime", GameServer.Instance.Saves["guest/vaultTimer"], 0), EB.Time.Now - 1, EB.Time.Now);
 		Assert.True(GachaManager.UseFreeSpin(2));
 		Assert.Equal(0, GachaManager.GetFreeSpins(2));
 
@@ -176,7 +176,7 @@ public class VaultTests : HostTest
 		Assert.Equal(1, GachaManager.GetFreeSpins(0));
 		Hub.Instance.SaveLoadManager.Register(VaultTimer.Instance);
 		Assert.False(VaultTimer.Instance.FreeBundleAvailable);
-		GameServer.Instance.Saves["vaultTimer"] = new Hashtable { { "lastGrantTime", (long)(EB.Time.Now - 100) } };
+		GameServer.Instance.Saves["guest/vaultTimer"] = new Hashtable { { "lastGrantTime", (long)(EB.Time.Now - 100) } };
 		Hub.Instance.SaveLoadManager.Register(VaultTimer.Instance);
 		Assert.InRange(VaultTimer.Instance.GrantTimeLeft, interval - 101, interval - 99);
 	}
@@ -307,7 +307,11 @@ public class VaultTests : HostTest
 		Assert.Equal(100, Profile.Instance.SoftCurrency);
 		Assert.False(ScreenManager.Instance.GetPersistentScreen("StatusBar").GetComponent<StatusBarUI>().blockCurrencyStoreForUi);
 
-		ScreenManager.Instance.ClosePopup();
+		Host.SetKey(KeyCode.Escape, true);
+		Host.Step();
+		Host.SetKey(KeyCode.Escape, false);
+		Host.Step();
+		Assert.Equal("GachaUI", TopPopup());
 		GameServer.Instance.SetBalance(GameServer.Instance.SoftBalance, 5);
 		Spin(ui, 2, "DualButtonLayout/ButtonHard");
 		store = ScreenManager.Instance.FindPopup("StoreCurrencyUI");
@@ -321,9 +325,8 @@ public class VaultTests : HostTest
 	{
 		StartGame();
 		GameObject ui = OpenVault();
-		Profile.Instance.MarkTutorialDone("mp");
-		GameServer.Instance.Timestamp = "2";
 		ServerTable(1)["name"] = new Hashtable { { "en", "Fresh Vault" } };
+		Host.Step(300f);
 		UICamera.Click(Tile(ui, 1, "SingleButtonLayout/ButtonSoft"));
 		UICamera.Click(At(ui, "ButtonSpin"));
 		Host.Wait(1f);
@@ -344,6 +347,7 @@ public class VaultTests : HostTest
 	public void StaleTimestampStillBuysBeforeTheMpTutorial()
 	{
 		StartGame();
+		Hub.Instance.LoginManager.Logout();
 		GameObject ui = OpenVault();
 		GameServer.Instance.Timestamp = "2";
 		Spin(ui, 1, "SingleButtonLayout/ButtonSoft");
