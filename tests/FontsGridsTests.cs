@@ -109,7 +109,6 @@ public class FontsGridsTests : HostTest
 	public void EmoteGridBuildsItemsFadesTexturesAndReportsClicks()
 	{
 		StartGame();
-		EmoteManager.Instance.Emotes = new[] { "Wave", "Dance", "Laugh" };
 		GameObject root = new GameObject("EmoteUI");
 		Heard heard = root.AddComponent<Heard>();
 		GameObject view = NGUITools.AddChild(root, (GameObject)Resources.Load("EmoteGrid"));
