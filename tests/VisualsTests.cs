@@ -108,12 +108,8 @@ public class VisualsTests : HostTest
 	public void LightWaitsOffThenFadesAndDestroysItself()
 	{
 		StartGame();
-		GameObject go = Sleeping("Flash");
-		go.AddComponent<Light>().intensity = 2;
-		CFX_LightIntensityFade fade = go.AddComponent<CFX_LightIntensityFade>();
-		fade.delay = 0.5f;
-		fade.duration = 2;
-		fade.autodestruct = true;
+		GameObject go = Prefab("Visuals/Flash");
+		Assert.Single(go.GetComponents<Light>());
 		go.SetActive(true);
 
 		Host.Step(0.25f);

@@ -86,7 +86,8 @@ namespace UnityEngine
 				foreach (JsonElement c in e.EnumerateArray())
 				{
 					Type t = FindType(c.GetProperty("type").GetString());
-					Component k = t == typeof(Transform) ? g.transform : g.AddComponent(t);
+					Component k = t == typeof(Transform) ? g.transform : g.GetComponent(t);
+					if (k == null || fill.Exists(f => f.Key == (object)k)) k = g.AddComponent(t);
 					fill.Add(new KeyValuePair<object, JsonElement>(k, c));
 				}
 			if (j.TryGetProperty("children", out e))
