@@ -135,6 +135,10 @@ public class PlayerControlByGUI : MonoBehaviour
 	public void InputMoveDir(Vector2 dir)
 	{
 		MoveDir = CanMove ? dir : Vector2.zero;
+		if (_held && dir.x != 0f)
+		{
+			MoveRight = dir.x > 0f;
+		}
 	}
 
 	public void InputJump()

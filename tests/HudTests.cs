@@ -243,7 +243,7 @@ public class HudTests : HostTest
 		Near(50, 10, control.MoveDir);
 		Host.Wait(0.5f);
 		Assert.True(control.Moving);
-		Assert.Equal(-275, robot.position.x, 3);
+		Assert.Equal(-125, robot.position.x, 3);
 		UICamera.Press(move, false);
 		Assert.False(control.Moving);
 
