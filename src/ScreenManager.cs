@@ -8,6 +8,7 @@ public class ScreenManager : MonoBehaviour
 		public string name;
 		public bool fader;
 		public GameObject root;
+		public bool reopen;
 	}
 
 	public static ScreenManager Instance { get; private set; }
@@ -53,6 +54,10 @@ public class ScreenManager : MonoBehaviour
 		{
 			return null;
 		}
+		if (!fader && !b2 && _popups.Count > 0)
+		{
+			_popups[_popups.Count - 1].reopen = true;
+		}
 		PopupInfo info = new PopupInfo();
 		info.name = name;
 		info.fader = fader;
@@ -90,7 +95,9 @@ public class ScreenManager : MonoBehaviour
 		}
 		if (index == _popups.Count && index > 0 && _popups[index - 1].root != null)
 		{
-			_popups[index - 1].root.SendMessage("OnFocusPopup", null, SendMessageOptions.DontRequireReceiver);
+			PopupInfo top = _popups[index - 1];
+			top.root.SendMessage(top.reopen ? "OnOpenPopup" : "OnFocusPopup", null, SendMessageOptions.DontRequireReceiver);
+			top.reopen = false;
 		}
 	}
 

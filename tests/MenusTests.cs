@@ -58,10 +58,8 @@ public class MenusTests : HostTest
 		myStuff = Open("MyStuffUI");
 		Click(myStuff, "BoostButton");
 		Assert.Equal("HomeUI,MyStuffUI,StoreBoostUI", Stack());
-
-		ScreenManager.Instance.ClosePopup();
-		ScreenManager.Instance.ClosePopup();
-		myStuff = Open("MyStuffUI");
+		Escape();
+		Host.Step(3);
 		Click(myStuff, "BackButton");
 		Assert.Equal("HomeUI", Stack());
 		Assert.Empty(Host.Errors);
