@@ -120,16 +120,16 @@ class Program
 		}
 	}
 
-	static List<GameObject> Screens()
+	static List<GameObject> Screens(bool topPopupOnly = false)
 	{
 		List<GameObject> screens = new List<GameObject> { ScreenManager.Instance.GetPersistentScreen("BackgroundUI"), ScreenManager.Instance.GetPersistentScreen("StatusBar"), ScreenManager.Instance.GetPersistentScreen("GameHUD"), ScreenManager.Instance.GetPersistentScreen("GameHUDAlt") };
-		screens.AddRange(ScreenManager.Instance.GetPopupStack().Reverse().Select(p => p.root));
+		screens.AddRange(ScreenManager.Instance.GetPopupStack().Reverse().Select(p => p.root).Skip(topPopupOnly ? ScreenManager.Instance.GetPopupStack().Count() - 1 : 0));
 		return screens.Where(go => go != null).ToList();
 	}
 
 	static void Touch(string path, Action<GameObject> touch)
 	{
-		foreach (GameObject screen in Enumerable.Reverse(Screens()))
+		foreach (GameObject screen in Enumerable.Reverse(Screens(true)))
 		{
 			GameObject go = Find(screen, path.Split('/'));
 			if (go != null)

@@ -27,6 +27,7 @@ public class CacDisplay : MonoBehaviour
 		}
 		_character = new GameObject("Character " + string.Join("-", recipe.parts));
 		_character.transform.parent = transform;
+		_character.transform.localPosition = Vector3.zero;
 		_character.AddComponent<SmoothMoves.BoneAnimation>();
 		foreach (int hash in recipe.parts)
 		{

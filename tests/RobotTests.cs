@@ -75,6 +75,7 @@ public class RobotTests : HostTest
 		Assert.Equal(Tuning.Instance.ColorTint_Store, At(ui, "ToggleOwnedButton/Background").GetComponent<UISprite>().color);
 		Assert.Equal("Store", Text(ui, "ToggleOwnedButton/Label"));
 		Assert.Equal(new[] { "cholotron_head_1", "cholotron_torso_1", "cholotron_legs_1" }, Names(Display()));
+		Assert.Equal(Vector3.zero, Display().transform.localPosition);
 		Assert.False(At(ui, Card + "BuyButton").activeSelf);
 		Assert.False(At(ui, Panel + "RobotPartsPanel/ArrowButtonRight").activeSelf);
 		Assert.Equal(1, Spawned("sequence_tutorial_parts_myrobotintro"));
@@ -308,11 +309,11 @@ public class RobotTests : HostTest
 		UICamera.Drag(item, new Vector2(-80, 0));
 		Host.Step();
 		Assert.Equal(x - 80, grid.transform.localPosition.x);
-		Host.SetMouseButton(0, true);
-		UICamera.Press(At(ui, Panel + "RobotPartsPanel/Scroll Bar/Background"), true);
+		GameObject bar = At(ui, Panel + "RobotPartsPanel/Scroll Bar/Background");
+		UICamera.Press(bar, true);
 		Host.Step(3);
 		Assert.Equal(x - 80, grid.transform.localPosition.x);
-		Host.SetMouseButton(0, false);
+		UICamera.Press(bar, false);
 		Host.Step(2);
 		Assert.Equal(x - 110, grid.transform.localPosition.x);
 		Assert.Equal(220, panel.clipRange.x);

@@ -14,6 +14,7 @@ public partial class UICamera
 
 	public static void Press(GameObject go, bool pressed)
 	{
+		Host.SetMouseButton(0, pressed);
 		if (Touch(go, pressed)) go.SendMessage("OnPress", pressed, SendMessageOptions.DontRequireReceiver);
 		if (!pressed) touches.Remove(go);
 	}
