@@ -37,6 +37,10 @@ class Program
 		{
 			Host.Step();
 		}
+		foreach (string arg in args.Skip(1).Where(a => a.StartsWith("load=")))
+		{
+			Load(arg.Substring(5));
+		}
 		if (args[0] == "GameHUD" || args[0] == "GameHUDAlt")
 		{
 			ScreenManager.Instance.AddPersistentScreen(args[0]);
@@ -82,6 +86,7 @@ class Program
 				Host.SetButton(rest, false);
 				break;
 			case "load": Load(rest); break;
+			case "open": if (ScreenManager.Instance.OpenPopup(rest, true, true, false, true) == null) Console.WriteLine("no popup " + rest); break;
 			case "pad":
 				FieldInfo field = typeof(EBGamepad.EBGamepadSnapShotData).GetField(words.Length > 1 ? words[1] : "");
 				if (field == null || words.Length < 3) { Console.WriteLine("pad FIELD VALUE, fields: " + string.Join(", ", typeof(EBGamepad.EBGamepadSnapShotData).GetFields().Select(f => f.Name))); break; }
@@ -94,7 +99,7 @@ class Program
 			case "show": Show(); break;
 			case "quit": return;
 			case "": break;
-			default: Console.WriteLine("commands: click PATH, type PATH TEXT, press PATH, drag PATH DX DY, release PATH, key NAME, axis NAME VALUE, button NAME, load NAME, pad FIELD VALUE, keyboardpad on|off, wait SECONDS, show, quit"); break;
+			default: Console.WriteLine("commands: click PATH, type PATH TEXT, press PATH, drag PATH DX DY, release PATH, key NAME, axis NAME VALUE, button NAME, load NAME, open NAME, pad FIELD VALUE, keyboardpad on|off, wait SECONDS, show, quit"); break;
 			}
 			Host.Step(3);
 		}
