@@ -182,6 +182,33 @@ class Program
 		}
 	}
 
+	static string Rgba(Color c)
+	{
+		return string.Format(CultureInfo.InvariantCulture, " rgba({0:0.##},{1:0.##},{2:0.##},{3:0.##})", c.r, c.g, c.b, c.a);
+	}
+
+	static string Printed(UILabel label)
+	{
+		BetterList<Vector3> verts = new BetterList<Vector3>();
+		BetterList<Color> cols = new BetterList<Color>();
+		label.font.Print(label.processedText, label.color, verts, new BetterList<Vector2>(), cols, true, SymbolStyle.None, Alignment.Left, label.lineWidth, false);
+		string printed = "", run = "";
+		Color? colour = null;
+		int glyph = 0;
+		foreach (char ch in NGUITools.StripSymbols(label.processedText))
+		{
+			if (ch != ' ' && ch != '\n' && glyph < cols.size && cols[glyph] != colour)
+			{
+				printed += run.Length > 0 ? " \"" + run + "\"" + Rgba(colour.Value) : "";
+				colour = cols[glyph];
+				run = "";
+			}
+			glyph += ch != ' ' && ch != '\n' ? 4 : 0;
+			run += ch == '\n' ? "\\n" : ch.ToString();
+		}
+		return printed + " \"" + run + "\"" + Rgba(colour ?? label.color);
+	}
+
 	static void Print(GameObject go, string indent)
 	{
 		if (!go.activeSelf)
@@ -193,9 +220,13 @@ class Program
 		{
 			UILabel label = w as UILabel;
 			UISprite sprite = w as UISprite;
+			if (label != null && label.font != null && NGUITools.StripSymbols(label.processedText) != label.processedText)
+			{
+				text += Printed(label);
+				continue;
+			}
 			text += label != null ? " \"" + label.processedText.Replace("\n", "\\n") + "\"" : sprite != null ? " sprite=" + sprite.spriteName : " " + w.GetType().Name;
-			Color c = w.color;
-			text += string.Format(CultureInfo.InvariantCulture, " rgba({0:0.##},{1:0.##},{2:0.##},{3:0.##})", c.r, c.g, c.b, c.a);
+			text += Rgba(w.color);
 		}
 		Vector3 p = go.transform.localPosition, s = go.transform.localScale;
 		text += p != Vector3.zero ? string.Format(CultureInfo.InvariantCulture, " at({0:0.#},{1:0.#},{2:0.#})", p.x, p.y, p.z) : "";
