@@ -59,7 +59,8 @@ namespace EB
 
 	public static class Time
 	{
-		public static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+		static readonly int _start = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		public static int Now { get { return _start + (int)UnityEngine.Time.realtimeSinceStartup; } }
 	}
 
 	public static class StringUtil
