@@ -128,7 +128,8 @@ class Program
 	static List<GameObject> Screens(bool topPopupOnly = false)
 	{
 		List<GameObject> screens = new List<GameObject> { ScreenManager.Instance.GetPersistentScreen("BackgroundUI"), ScreenManager.Instance.GetPersistentScreen("StatusBar"), ScreenManager.Instance.GetPersistentScreen("GameHUD"), ScreenManager.Instance.GetPersistentScreen("GameHUDAlt") };
-		screens.AddRange(ScreenManager.Instance.GetPopupStack().Reverse().Select(p => p.root).Skip(topPopupOnly ? ScreenManager.Instance.GetPopupStack().Count() - 1 : 0));
+		List<GameObject> popups = ScreenManager.Instance.GetPopupStack().Reverse().Select(p => p.root).ToList();
+		screens.AddRange(popups.Skip(topPopupOnly ? popups.Count - 1 : 0));
 		return screens.Where(go => go != null).ToList();
 	}
 
@@ -197,13 +198,14 @@ class Program
 		int glyph = 0;
 		foreach (char ch in NGUITools.StripSymbols(label.processedText))
 		{
-			if (ch != ' ' && ch != '\n' && glyph < cols.size && cols[glyph] != colour)
+			bool drawn = ch != ' ' && ch != '\n';
+			if (drawn && glyph < cols.size && cols[glyph] != colour)
 			{
 				printed += run.Length > 0 ? " \"" + run + "\"" + Rgba(colour.Value) : "";
 				colour = cols[glyph];
 				run = "";
 			}
-			glyph += ch != ' ' && ch != '\n' ? 4 : 0;
+			glyph += drawn ? 4 : 0;
 			run += ch == '\n' ? "\\n" : ch.ToString();
 		}
 		return printed + " \"" + run + "\"" + Rgba(colour ?? label.color);
