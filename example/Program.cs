@@ -174,7 +174,7 @@ class Program
 		{
 			Print(screen, "");
 		}
-		foreach (Type type in new[] { typeof(Player), typeof(Crate), typeof(RangeWeapon) })
+		foreach (Type type in new[] { typeof(Player), typeof(Crate), typeof(RangeWeapon), typeof(UILabel) })
 		{
 			foreach (Component c in UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().Where(c => c.transform.parent == null))
 			{

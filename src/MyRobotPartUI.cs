@@ -60,12 +60,12 @@ public class MyRobotPartUI : MonoBehaviour
 		}
 		Hub.Instance.InventoryManager.Sync();
 		Profile.Instance.MarkTutorialDone("part_bought");
-		EB.Sequence.Component.Activate(gameObject, _part.name, typeof(SequenceEvent_OnPurchaseComplete));
 		ScreenManager.Instance.ClosePopup();
 		if (_parent != null)
 		{
 			_parent.RefreshData();
 		}
+		EB.Sequence.Component.Activate(gameObject, _part.name, typeof(SequenceEvent_OnPurchaseComplete));
 	}
 
 	void OnCancel(GameObject caller)

@@ -63,8 +63,17 @@ public class UpgradeUI : MonoBehaviour
 	void OnUpgrade(GameObject caller)
 	{
 		int cost = Cost();
-		if (_busy || _progress >= _part.numUpgradeStars || !Profile.Instance.RemoveSoftCurrency(cost))
+		if (_busy || _progress >= _part.numUpgradeStars)
 		{
+			return;
+		}
+		if (!Profile.Instance.RemoveSoftCurrency(cost))
+		{
+			GameObject go = ScreenManager.Instance.OpenPopup("CurrencyInsufficientUI", true, true, false, true);
+			if (go != null)
+			{
+				EB.Util.FindComponent<CurrencyInsufficientUI>(go).SetInfo(CurrencyType.Soft, cost);
+			}
 			return;
 		}
 		_busy = true;

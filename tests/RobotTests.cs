@@ -209,6 +209,29 @@ public class RobotTests : HostTest
 		Assert.Equal(0, Hub.Instance.InventoryManager.GetCount("lancebot_head_1"));
 		Assert.Equal(500, Profile.Instance.SoftCurrency);
 		Assert.False(Profile.Instance.IsTutorialDone("part_bought"));
+
+		Host.SetKey(KeyCode.Escape, true);
+		Host.Step();
+		Host.SetKey(KeyCode.Escape, false);
+		Host.Step();
+		Click(ScreenManager.Instance.FindPopup("MyRobotPartUI"), "CancelButton");
+		Click(ui, "ToggleOwnedButton");
+		Click(ui, Grid + "/cholotron_head_1");
+		Click(ui, Card + "UpgradeButton");
+		Profile.Instance.RemoveSoftCurrency(450);
+		GameObject up = ScreenManager.Instance.FindPopup("UpgradeUI");
+		Click(up, "UpgradeButton");
+		Assert.Equal("Not enough rivets: this costs 100.", Text(ScreenManager.Instance.FindPopup("CurrencyInsufficientUI"), "LabelDescription"));
+
+		Host.SetKey(KeyCode.Escape, true);
+		Host.Step();
+		Host.SetKey(KeyCode.Escape, false);
+		Host.Step();
+		Assert.Null(ScreenManager.Instance.FindPopup("CurrencyInsufficientUI"));
+		Assert.Same(up, ScreenManager.Instance.FindPopup("UpgradeUI"));
+		Assert.Equal("Tier 0", Text(up, "Wheel"));
+		Assert.Equal(0, Profile.Instance.GetPartUpgradeProgress(101));
+		Assert.Equal(50, Profile.Instance.SoftCurrency);
 	}
 
 	[Fact]
@@ -342,26 +365,19 @@ public class RobotTests : HostTest
 	public void J21_TutorialMessagesSelectBuyToggleAndUpgrade()
 	{
 		GameObject ui = Open();
-		ui.SendMessage("OnTutorialSelect", "lancebot_head_1");
+		Object.Instantiate(Resources.Load("Sequences/myrobot"));
+		Click(ui, "UpgradeScreenButton");
+		Click(ScreenManager.Instance.FindPopup("MyRobotUpgradeUI"), "BackButton");
 		Assert.Equal("Lancebot Head", Text(ui, Card + "Name"));
 		Assert.Equal("lancebot_head_1", Names(Display())[0]);
-		ui.SendMessage("OnTutorialSelect", "cholotron_torso_1");
-		Assert.Equal("Lancebot Head", Text(ui, Card + "Name"));
+		Assert.Equal("Lancebot Head", Text(ScreenManager.Instance.FindPopup("MyRobotPartUI"), "Part/Name"));
 
-		ui.SendMessage("OnTutorialBuy", "steambot_head_1");
-		Host.Step();
-		Assert.Equal("Steambot Head", Text(ScreenManager.Instance.FindPopup("MyRobotPartUI"), "Part/Name"));
-		Click(ScreenManager.Instance.FindPopup("MyRobotPartUI"), "CancelButton");
-
-		ui.SendMessage("OnFETutorialToggleOwned");
-		Host.Step(15);
-		Assert.Contains("steambot_head_1", Names(At(ui, Grid)));
-
-		ui.SendMessage("OnFETutorialUpgrade");
-		Host.Step();
-		Click(ScreenManager.Instance.FindPopup("MyRobotUpgradeUI"), "BackButton");
-		Assert.Null(ScreenManager.Instance.FindPopup("MyRobotUpgradeUI"));
-		Assert.True(At(ui, "ToggleOwnedButton").activeSelf);
+		Click(ScreenManager.Instance.FindPopup("MyRobotPartUI"), "Part/BuyButton");
+		Assert.Equal(1, Hub.Instance.InventoryManager.GetCount("lancebot_head_1"));
+		Assert.Equal("steambot_head_1", Names(At(ui, Grid))[0]);
+		Assert.DoesNotContain("lancebot_head_1", Names(At(ui, Grid)));
+		Assert.NotNull(ScreenManager.Instance.FindPopup("MyRobotUpgradeUI"));
+		Assert.False(At(ui, "ToggleOwnedButton").activeSelf);
 		Assert.Empty(Host.Errors);
 	}
 
