@@ -35,7 +35,7 @@ public class MenusTests : HostTest
 		return string.Join(",", ScreenManager.Instance.GetPopupStack().Select(p => p.name).Reverse());
 	}
 
-	static void Escape()
+	internal static void Escape()
 	{
 		Host.SetKey(KeyCode.Escape, true);
 		Host.Step();

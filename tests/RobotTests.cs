@@ -210,10 +210,7 @@ public class RobotTests : HostTest
 		Assert.Equal(500, Profile.Instance.SoftCurrency);
 		Assert.False(Profile.Instance.IsTutorialDone("part_bought"));
 
-		Host.SetKey(KeyCode.Escape, true);
-		Host.Step();
-		Host.SetKey(KeyCode.Escape, false);
-		Host.Step();
+		MenusTests.Escape();
 		Click(ScreenManager.Instance.FindPopup("MyRobotPartUI"), "CancelButton");
 		Click(ui, "ToggleOwnedButton");
 		Click(ui, Grid + "/cholotron_head_1");
@@ -223,10 +220,7 @@ public class RobotTests : HostTest
 		Click(up, "UpgradeButton");
 		Assert.Equal("Not enough rivets: this costs 100.", Text(ScreenManager.Instance.FindPopup("CurrencyInsufficientUI"), "LabelDescription"));
 
-		Host.SetKey(KeyCode.Escape, true);
-		Host.Step();
-		Host.SetKey(KeyCode.Escape, false);
-		Host.Step();
+		MenusTests.Escape();
 		Assert.Null(ScreenManager.Instance.FindPopup("CurrencyInsufficientUI"));
 		Assert.Same(up, ScreenManager.Instance.FindPopup("UpgradeUI"));
 		Assert.Equal("Tier 0", Text(up, "Wheel"));
