@@ -166,9 +166,8 @@ public class ButtonAim : MonoBehaviour
 			// (0.65 - 0.3) / 0.7 = 0.5.
 			float powerMagnitude = Mathf.Max(magnitude - minPowerActivationRadius, 0.0f) / (1.0f - minPowerActivationRadius);
 			
-			// Rescales the direction to powerMagnitude. A magnitude of 0 would divide by zero
-			// here.
-			normalized *= powerMagnitude / magnitude;
+			// Rescales the direction to powerMagnitude. A magnitude of 0 leaves the zero vector.
+			normalized *= magnitude > 0.0f ? powerMagnitude / magnitude : 0.0f;
 
 			_playerControl.InputAim(normalized);
 		}

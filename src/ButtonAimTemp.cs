@@ -144,10 +144,9 @@ public class ButtonAimTemp : MonoBehaviour
 			}
 			
 			// Strength is rescaled so the dead zone edge is 0 and the rim is 1; with minDeflection
-			// 0.4 and deflection 0.7 the result is 0.5. If deltaMagnitude is 0, dividing by it
-			// gives NaN.
+			// 0.4 and deflection 0.7 the result is 0.5. A deltaMagnitude of 0 leaves the zero vector.
 			float mag = Mathf.Max(deltaMagnitude - minDeflection, 0f) / (1.0f-minDeflection);
-			deltaNormalized *= mag / deltaMagnitude;
+			deltaNormalized *= deltaMagnitude > 0f ? mag / deltaMagnitude : 0f;
 			
 			_playerControl.InputAim(deltaNormalized);
 		}

@@ -110,8 +110,8 @@ public class GachaManager : MonoBehaviour
         }
 
         /// <summary>
-        /// On null input or an empty type this returns early and leaves every property at its
-        /// default, so callers get a blank result, not an exception.
+        /// On null input, an empty type or an unknown type this returns early and leaves the
+        /// remaining properties at their default, so callers get a blank result, not an exception.
         /// </summary>
         public GachaResult (Hashtable result)
         {
@@ -129,10 +129,13 @@ public class GachaManager : MonoBehaviour
             }
             this.rewardCount = EB.Dot.Integer("quantity", result, 0);
 
-            // GetRewardInfo returns null for an unknown type, and the next lines dereference it,
-            // so every type the server can send must be registered in BuildRewardsData.
+            // GetRewardInfo returns null with an error for a type missing from BuildRewardsData; the
+            // result then keeps only its type and count.
             GachaRewardInfo rewardInfo = GachaManager.Instance.GetRewardInfo(this.rewardType);
             EB.Debug.Log("GachaResult > rewardType: '{0}' rewardCount: '{1}'",this.rewardType,this.rewardCount);
+            if(rewardInfo==null){
+                return;
+            }
             this.rewardTexturePath = rewardInfo.texturePath;
             this.rewardName = EB.Localizer.GetString(rewardInfo.friendlyName);
             this.rewardCategory = rewardInfo.category;
@@ -331,9 +334,9 @@ public class GachaManager : MonoBehaviour
             getRequest.AddData ("gachaTableID", tableId);
             getRequest.AddData ("pickCount", prePickCount);
 
-            // gachaResult is still null here if the pick request failed, so this dereference
-            // depends on the pick succeeding.
-            getRequest.AddData ("realReward", gachaResult.rewardName);
+            // gachaResult is still null here if the pick request failed; the decoys then name no
+            // real reward.
+            getRequest.AddData ("realReward", gachaResult != null ? gachaResult.rewardName : string.Empty);
 
             EB.Debug.Log ("> request getRandomPickSelection ...");
 

@@ -79,7 +79,7 @@ public class GachaTableItem : MonoBehaviour
             bgOverlayLerp.BeginAnimation();
 
             // Only make starburst widget colors transition if they exist (null if table is advertising)
-            if (starburstColorLerps != null)
+            if (starburstColorLerps != null && table != null)
             {
                 foreach (LerpColorAnimation lerp in starburstColorLerps)
                 {
@@ -185,7 +185,7 @@ public class GachaTableItem : MonoBehaviour
         {
             // Only want token to stop rotating if a popup other than GachaUI with a fader is on top of the stack
 
-            if(isTokenRotating)
+            if(isTokenRotating && tokenRotator != null)
             {
                 EB.Collections.Stack<ScreenManager.PopupInfo> popupStack = ScreenManager.Instance.GetPopupStack();
                 ScreenManager.PopupInfo popupStackTop = popupStack.Peek();

@@ -384,6 +384,8 @@ public class GachaUI : MonoBehaviour
 			else
 			{
 				// must have been a problem; close the spinner
+				statusBarUi.checkSoftCurrency = true;
+				statusBarUi.blockCurrencyStoreForUi = false;
 				gachaSpinner.Exit ();
 			}
 		});
@@ -489,6 +491,8 @@ public class GachaUI : MonoBehaviour
 			else
 			{
 				EB.Debug.LogError("GachaUI > DoPurchase > Failed to use free spin token from inventory: '{0}'", selected.table.tableID);
+				statusBarUi.blockCurrencyStoreForUi = false;
+				selected.HandlePostSpin();
 			}
 		}
 		else if (selected.Selected == GachaTableItem.Selection.SelectedSoft)
@@ -526,6 +530,7 @@ public class GachaUI : MonoBehaviour
 					}
 					else
 					{
+						CloseBlockingUi();
 						HandleInsufficientCurrency(CurrencyType.Hard);
 					}
 					});

@@ -181,7 +181,10 @@ public class MyRobotUI : MonoBehaviour
 		detailedItem = EB.Util.FindComponent<CacUiItem>(gameObject);
 		detailedItem.metaData = null;
 		detailedItem.UpdateArt();
+		// OnCacItemsReady may have subscribed these already, so they are removed first.
+		detailedItem.buyButton.onButtonClick -= OnBuy;
 		detailedItem.buyButton.onButtonClick += OnBuy;
+		detailedItem.equipButton.onButtonClick -= OnEquip;
 		detailedItem.equipButton.onButtonClick += OnEquip;
 		if (detailedItem.upgradeButton != null)
 		{

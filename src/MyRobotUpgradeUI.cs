@@ -71,10 +71,9 @@ public class MyRobotUpgradeUI : MonoBehaviour
 	void 
 	OnBack ( GameObject caller )
 	{
-		if (_enableInput)
+		if (_enableInput && parentScreen != null)
 		{
-			// Tells the parent before dropping the reference; a second OnBack would reach a null
-			// parentScreen.
+			// Tells the parent before dropping the reference, so a second OnBack does nothing.
 			parentScreen.OnSubscreenClose();
 			parentScreen = null;
 			ScreenManager.Instance.ClosePopup();

@@ -63,7 +63,7 @@ public class ProjectileIndicatorManager : MonoBehaviour {
 	{
 		foreach (ProjectileTracker tracked in activeProjectiles) 
 		{
-			// Null entries are skipped here, but Update passes them to Draw unchecked.
+			// Null entries are skipped here and in Update.
 			if (tracked.projectile != null && tracked.projectile.WillDelayEndOfGame())
 			{
 				return true;
@@ -77,7 +77,10 @@ public class ProjectileIndicatorManager : MonoBehaviour {
 	{
 		foreach (ProjectileTracker tracked in activeProjectiles) 
 		{
-			Draw(tracked.projectile);
+			if (tracked.projectile != null)
+			{
+				Draw(tracked.projectile);
+			}
 		}
 	}
 	

@@ -66,10 +66,14 @@ public class UnityFont : UIFontBase
 
     void SetupCallback()
     {
-        // Registration happens on first measurement; Print does not call it.
+        // Registration happens on measurement; Print does not call it. The callback is set up for
+        // whichever font is assigned at the time.
         if (!_fonts.Contains(this))
         {
             _fonts.Add(this);
+        }
+        if (font != null)
+        {
             SetupCallback(font);
         }
     }

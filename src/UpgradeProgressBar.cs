@@ -36,7 +36,9 @@ public class UpgradeProgressBar : MonoBehaviour
 
 	public void ShowUpgrade(float newVal, EB.Action animCompleteCb)
     {
-        updatedProgress.SetValueAnimated(newVal, EB.SafeAction.Wrap(this, () => {
+        // Without the optional updatedProgress child the entry bar animates instead.
+        ClippedProgressBar bar = updatedProgress != null ? updatedProgress : progressOnEntry;
+        bar.SetValueAnimated(newVal, EB.SafeAction.Wrap(this, () => {
             if(animCompleteCb != null) 
             {
                 animCompleteCb();

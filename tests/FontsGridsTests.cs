@@ -66,6 +66,12 @@ public class FontsGridsTests : HostTest
 		uf.Print("a\naaaaa", Color.white, verts, new BetterList<Vector2>(), new BetterList<Color>(), false, SymbolStyle.None, Alignment.Center, 64, false);
 		Assert.Equal(0.75f + 0.5f, verts[0].x);
 		Assert.Equal(0f, verts[6].x);
+
+		UnityFont unset = new GameObject("Unset").AddComponent<UnityFont>();
+		Assert.Equal(Vector2.zero, unset.CalculatePrintedSize("ab", false, SymbolStyle.None));
+		unset.font = new Font();
+		unset.CalculatePrintedSize("ab", false, SymbolStyle.None);
+		Assert.NotNull(unset.font.textureRebuildCallback);
 	}
 
 	[Fact]

@@ -89,6 +89,17 @@ public class HudTests : HostTest
 		Assert.False(control.Aiming);
 		Host.Wait(0.8f);
 		Assert.Equal(new Vector3(500, 0, 0), Assert.Single(Shots()).velocity);
+
+		Host.SetAxis("RIGHT_THUMBSTICK_X", 0);
+		Host.SetButton("RIGHT_SHOULDER", false);
+		Host.Wait(0.5f);
+		UICamera.Press(stick, true);
+		Host.Step();
+		Tuning.Instance.Control_MinPowerActivationDeflection = 0f;
+		Drag(stick, 40, 0);
+		Drag(stick, -40, 0);
+		Assert.True(control.Aiming);
+		Assert.Equal(Vector3.zero, control.AimDir);
 		Assert.Empty(Host.Errors);
 	}
 

@@ -177,7 +177,10 @@ public class RobotTests : HostTest
 	[Fact]
 	public void J15_BuyingAPartThroughThePartScreen()
 	{
-		GameObject ui = Open();
+		StartGame();
+		GameObject ui = ScreenManager.Instance.OpenPopup("MyRobotUI", false, false, false, true);
+		EB.Util.FindComponent<CacItemFactory>(ui).SendMessageUpwards("OnCacItemsReady", CharacterDB.Category.kHead);
+		Host.Step(15);
 		Click(ui, "ToggleOwnedButton");
 		Click(ui, Grid + "/lancebot_head_1");
 		Click(ui, Card + "BuyButton");
@@ -426,6 +429,16 @@ public class RobotTests : HostTest
 		Assert.Equal(4900, Profile.Instance.SoftCurrency);
 		Assert.Equal("+144", Text(ui, Attr(0, "LabelAttributeValue")));
 		Assert.Empty(Host.Errors);
+
+		GameObject entry = new GameObject("progressOnEntry");
+		entry.AddComponent<UIPanel>().clipRange = new Vector4(0, 0, 40, 20);
+		entry.AddComponent<ClippedProgressBar>();
+		entry.transform.parent = new GameObject("Bar").transform;
+		bool shown = false;
+		entry.transform.parent.gameObject.AddComponent<UpgradeProgressBar>().ShowUpgrade(0.5f, () => shown = true);
+		Host.Wait(1);
+		Assert.True(shown);
+		Assert.Equal(20f, entry.GetComponent<UIPanel>().clipRange.z);
 	}
 
 	[Fact]

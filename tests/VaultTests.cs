@@ -151,6 +151,39 @@ public class VaultTests : HostTest
 		Assert.Null(GachaManager.Instance.GetRewardInfo("mystery_box"));
 		Assert.Contains(Host.Errors, e => e.Contains("mystery_box"));
 		Assert.Equal(GachaManager.GachaResult.RewardCategory.Cac, GachaManager.Instance.GetRewardInfo("samuroid_torso_1").category);
+
+		ServerTable(2)["rewards"] = new ArrayList { new Hashtable { { "type", "mystery_box" }, { "quantity", 2L } } };
+		GachaManager.GachaResult result = null;
+		List<GachaManager.GachaResult> decoys = null;
+		GachaManager.Instance.DoGachaPick(2, 1, 0, 0, 0, 0, (r, d) => { result = r; decoys = d; });
+		Host.Step(3);
+		Assert.Equal("mystery_box", result.rewardType);
+		Assert.Equal(2, result.rewardCount);
+		Assert.Null(result.rewardName);
+		Assert.Equal("mystery_box", Assert.Single(decoys).rewardType);
+	}
+
+	[Fact]
+	public void AFailedPickOrDebitClosesTheBlockingScreenAndFreesTheStore()
+	{
+		StartGame();
+		GameObject ui = OpenVault();
+		StatusBarUI bar = ScreenManager.Instance.GetPersistentScreen("StatusBar").GetComponent<StatusBarUI>();
+		GameServer.Instance.SetBalance(100, 0);
+		Spin(ui, 1, "SingleButtonLayout/ButtonSoft");
+		Assert.Equal("GachaUI", TopPopup());
+		Assert.True(bar.checkSoftCurrency);
+		Assert.False(bar.blockCurrencyStoreForUi);
+		Assert.Contains(Host.Errors, e => e.Contains("not enough soft currency"));
+
+		GameServer.Instance.SetBalance(100, 10);
+		UICamera.Click(Tile(ui, 2, "DualButtonLayout/ButtonHard"));
+		UICamera.Click(At(ui, "ButtonSpin"));
+		Host.Step();
+		GameServer.Instance.SetBalance(100, 0);
+		Host.Wait(1f);
+		Assert.Equal("StoreCurrencyUI", TopPopup());
+		Assert.Null(ScreenManager.Instance.FindPopup("BlockingUI"));
 	}
 
 	[Fact]
