@@ -15,8 +15,8 @@ public class BoostSelectHudButton : MonoBehaviour
 	
 	void Awake()
 	{
-		var _myListener = UIEventListener.Get(gameObject);
-		_myListener.onClick+=HandleClick;
+		var listener = UIEventListener.Get(gameObject);
+		listener.onClick+=HandleClick;
 	}
 	
 	private void OnPlayerReady()

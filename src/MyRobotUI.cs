@@ -529,11 +529,11 @@ public class MyRobotUI : MonoBehaviour
 		foreach (RobotAttribute.RobotAttributeType attrib in System.Enum.GetValues(typeof(RobotAttribute.RobotAttributeType)))
 		{
 			float value = Profile.Instance.GetRobotAttributeValue(attrib);
-			float lastValue = value;		
+			float comparedValue = value;		
 			// The equipped hash is read from the recipe for the factory's current category, so the
 			// comparison is only meaningful for a preview in that same category.
-			lastValue -= PartManager.Instance.GetUpgradedPartAttributeValue(curPartHash, attrib);
-			lastValue += PartManager.Instance.GetUpgradedPartAttributeValue(compareToHash, attrib);
+			comparedValue -= PartManager.Instance.GetUpgradedPartAttributeValue(curPartHash, attrib);
+			comparedValue += PartManager.Instance.GetUpgradedPartAttributeValue(compareToHash, attrib);
 			
 			GameObject newAttribObj = EB.Util.GetObjectExactMatch(attribPanel, "Attribute" + curIndex);
 			newAttribObj.SetActive(true);
@@ -545,7 +545,7 @@ public class MyRobotUI : MonoBehaviour
 				string text = EB.Localizer.Format("ID_UI_ATTRIBUTE_PLUS", value.ToString("0"));
 				EB.UIUtils.SetLabelContents(newAttribObj, "LabelAttributeValue", text);
 				
-				text = EB.Localizer.Format("ID_UI_ATTRIBUTE_PLUS", lastValue.ToString("0"));
+				text = EB.Localizer.Format("ID_UI_ATTRIBUTE_PLUS", comparedValue.ToString("0"));
 				EB.UIUtils.SetLabelContents(newAttribObj, "LabelChangedAttributeValue", text);
 			}
 			else
@@ -554,12 +554,12 @@ public class MyRobotUI : MonoBehaviour
 				// 1.5 displays as "+15"; health is shown as stored. Both values are scaled the
 				// same way, so the arrow comparison below is unaffected.
 				value = value * 10.0f;
-				lastValue = lastValue * 10.0f;
+				comparedValue = comparedValue * 10.0f;
 				
 				string text = EB.Localizer.Format("ID_UI_ATTRIBUTE_PLUS", value.ToString("0"));
 				EB.UIUtils.SetLabelContents(newAttribObj, "LabelAttributeValue", text);
 				
-				text = EB.Localizer.Format("ID_UI_ATTRIBUTE_PLUS", lastValue.ToString("0"));
+				text = EB.Localizer.Format("ID_UI_ATTRIBUTE_PLUS", comparedValue.ToString("0"));
 				EB.UIUtils.SetLabelContents(newAttribObj, "LabelChangedAttributeValue", text);
 			}
 			
@@ -572,7 +572,7 @@ public class MyRobotUI : MonoBehaviour
 			
 			// A lower compared value means the candidate makes the robot worse, so the tint and
 			// arrow go red and point down (180 degrees).
-			if (lastValue < value)
+			if (comparedValue < value)
 			{
 				//something has "gotten worse" show a red down arrow
 				label.color = statTintDecrease;
@@ -581,7 +581,7 @@ public class MyRobotUI : MonoBehaviour
 				arrowTintable.SetActive(true);
 				arrowOutline.SetActive(true);	
 			}
-			else if (lastValue > value)
+			else if (comparedValue > value)
 			{
 				//something has gotten better, show a green up arrow
 				label.color = statTintIncrease;
@@ -863,9 +863,9 @@ public class MyRobotUI : MonoBehaviour
 			backSprite.color = showOwned ? Tuning.Instance.ColorTint_Owned : Tuning.Instance.ColorTint_Store;
 		}
 		GameObject toggleBack = EB.Util.GetObjectExactMatch(toggleOwnedButton, "Background");
-		UISprite backSprite2 = toggleBack.GetComponent<UISprite>();
+		UISprite toggleBackSprite = toggleBack.GetComponent<UISprite>();
 		// The toggle button gets the opposite tint, showing the mode it will switch to.
-		backSprite2.color = showOwned ? Tuning.Instance.ColorTint_Store : Tuning.Instance.ColorTint_Owned;
+		toggleBackSprite.color = showOwned ? Tuning.Instance.ColorTint_Store : Tuning.Instance.ColorTint_Owned;
 	}
 
 	public void OnSubscreenClose()

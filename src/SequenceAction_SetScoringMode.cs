@@ -13,8 +13,8 @@ public class SequenceAction_SetScoringMode : EB.Sequence.Runtime.Action
     public void Set()
     {
         // Set the scoring mode
-        Scoring score = Scoring.Instance;
+        Scoring scoring = Scoring.Instance;
         // Sent as an RPC to all so every peer applies the same mode; no trigger follows.
-        score.GetComponent<ReplicationView>().RPC("SetScoringMode", RPCMode.All, new object[] { Mode } );
+        scoring.GetComponent<ReplicationView>().RPC("SetScoringMode", RPCMode.All, new object[] { Mode } );
     }
 }

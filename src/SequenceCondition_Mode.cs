@@ -17,9 +17,9 @@ public class SequenceCondition_Mode : Condition
 		var gameMode = GameAttributes.GetMode(typeId);
 
 		// Only SP takes the SP branch; every other mode value, known or not, fires MP.
-		bool mode = gameMode == GameAttributes.ModeType.SP;
+		bool isSP = gameMode == GameAttributes.ModeType.SP;
 
-		if (mode)
+		if (isSP)
 		{
 			this.SP.Invoke();
 		}
