@@ -149,7 +149,7 @@ public class ButtonAim : MonoBehaviour
 			
 			
 			
-			float magnitude = (float)normalized.magnitude;
+			float magnitude = normalized.magnitude;
 			// Hysteresis: activation starts above the threshold and ends below half of it. With a
 			// threshold of 0.3, it turns on above 0.3 and off below 0.15, which avoids flicker at
 			// the boundary.
@@ -260,7 +260,7 @@ public class ButtonAim : MonoBehaviour
 	{
 		// The offset is the total touch drag plus the stick position at press time, so the stick
 		// continues from where it was rather than snapping back to the centre.
-		Vector3 deltaWithInitialOffset = (Vector3)(UICamera.currentTouch.totalDelta + _pressedPos);
+		Vector3 deltaWithInitialOffset = UICamera.currentTouch.totalDelta + _pressedPos;
 		float magnitude = deltaWithInitialOffset.magnitude;
 		deltaWithInitialOffset.Normalize();
 		

@@ -310,7 +310,7 @@ public class GachaUI : MonoBehaviour
 		{
 			GachaManager.GachaTable table = GachaManager.Instance.GetTableByIndex(i);
 									
-			GameObject item = NGUITools.AddChild(holder, gachaTableItemPrefab) as GameObject;
+			GameObject item = NGUITools.AddChild(holder, gachaTableItemPrefab);
 
 			Vector3 itemPos = item.transform.localPosition;
 			itemPos.y += (gachaTableItemOffset * i);

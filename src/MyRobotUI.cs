@@ -690,7 +690,7 @@ public class MyRobotUI : MonoBehaviour
 			// previewed on the robot.
 			if (meta.IsOwned || !meta.IsLocked)
 			{
-				PreviewPart((CharacterDB.Category)meta.category, meta.hash);
+				PreviewPart(meta.category, meta.hash);
 			}
 		}
 	}
@@ -1063,7 +1063,7 @@ public class MyRobotUI : MonoBehaviour
 			detailedItem.metaData = meta;
 			detailedItem.UpdateArt();
 			
-			PreviewPart((CharacterDB.Category)meta.category, meta.hash);
+			PreviewPart(meta.category, meta.hash);
 		}
 	}
 	

@@ -23,7 +23,7 @@ public class SequenceEvent_OnScreenOpened : EB.Sequence.Runtime.Event
             if (!Target.IsNull)
             {
                 string screenName = Target.Value as string;
-                EB.Debug.LogWarning(string.Format("Checking {0} against {1}", screenName, (string)target));
+                EB.Debug.LogWarning(string.Format("Checking {0} against {1}", screenName, target));
                 return screenName == (string)target;
             }
             else 

@@ -92,7 +92,7 @@ public class UnityFont : UIFontBase
             float rw = 0f, rh = 0f, bw = 0f;
             // Line height in font-size units. Example: fontSize 32 and lineSpace 2 give 34 / 32 =
             // 1.0625 per line.
-            float sizeMod = ((float)size + lineSpace) / fontSize;
+            float sizeMod = (size + lineSpace) / fontSize;
             bool shouldNotAdvance = true;
 
             for (int i = 0, imax = text.Length; i < imax; ++i)
@@ -158,7 +158,7 @@ public class UnityFont : UIFontBase
         {
             // Converts the pixel line width to font-size units to match x. Example: lineWidth 320,
             // fontSize 32, x 6 shifts right by 4 or centres by 2.
-            lineWidth /= (float)fontSize;
+            lineWidth /= fontSize;
 
             float val = (alignment == Alignment.Right) ? (lineWidth - x) : (lineWidth - x) * 0.5f;
             // Lines wider than the box are never shifted left.
@@ -207,7 +207,7 @@ public class UnityFont : UIFontBase
                     }
                     start = 0f;
                     // Same step as sizeMod in CalculatePrintedSize, moving down one line.
-                    pos -= ((float)fontSize + lineSpace) / (float)fontSize;
+                    pos -= (fontSize + lineSpace) / fontSize;
                     continue;
                 }
 
@@ -226,7 +226,7 @@ public class UnityFont : UIFontBase
 
                 if (c == ' ')
                 {
-                    start += spaceWidth / (float)fontSize;
+                    start += spaceWidth / fontSize;
                     continue;
                 }
                 else if (font.GetCharacterInfo(c, out ch, fontSize, fontStyle))
