@@ -239,8 +239,7 @@ public class ButtonAim : MonoBehaviour
 		_down = isDown;
 		if (_down)
 		{
-			var pos = transform.localPosition;
-			_pressedPos = pos;
+			_pressedPos = transform.localPosition;
 		}
 		else
 		{

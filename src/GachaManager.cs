@@ -349,8 +349,7 @@ public class GachaManager : MonoBehaviour
                     List<GachaResult> randomPicksResults = new List<GachaResult>();
                     foreach(Hashtable itemPickHashtable in response.arrayList)
                     {
-                        GachaResult tempResult = new GachaResult(itemPickHashtable); 
-                        randomPicksResults.Add(tempResult);
+                        randomPicksResults.Add(new GachaResult(itemPickHashtable));
                     }
                     randomPicks = randomPicksResults;
 

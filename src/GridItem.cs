@@ -78,12 +78,11 @@ public class GridItem : MonoBehaviour {
 	{
 		if (texture != null && uiTexture != null)
 		{
-			UITexture tmpUiTexture = uiTexture;
-			tmpUiTexture.enabled = false;
-			tmpUiTexture.alpha = 0.0f;
-			tmpUiTexture.mainTexture = texture;
+			uiTexture.enabled = false;
+			uiTexture.alpha = 0.0f;
+			uiTexture.mainTexture = texture;
 			GetComponent<TextureFade>().SetTexture(uiTexture);
-			tmpUiTexture.enabled = true;
+			uiTexture.enabled = true;
 		}
 	}
 

@@ -18,8 +18,7 @@ public class SequenceVariable_PartType : Variable
         {
             // Writes must be boxed floats; fractions truncate toward zero, so 2.7 stores category
             // 2.
-            float fVal = (float)(value);
-            _partCategory = (int)(fVal);
+            _partCategory = (int)(float)value;
         }
     }
 }
